@@ -1,0 +1,3 @@
+namespace BUG.NorvaTor.Pelnotia.Nas.BMailLib
+{
+}

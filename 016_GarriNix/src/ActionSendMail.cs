@@ -1,0 +1,28 @@
+using System;
+
+namespace GarriNix
+{
+    public class ActionSendMail
+    {
+        /// <summary>
+        /// Starts the mail script; an empty resolved path means no script is run, and start
+        /// failures are only logged.
+        /// </summary>
+        public void DoAction(string sctiptFile)
+        {
+            try
+            {
+                string sctiptFileFullPath = LanbeLixLibrary.LanbeLixBMail.GetSctiptFileFullPath(sctiptFile);
+
+                if( sctiptFileFullPath != "" )
+                {
+                    System.Diagnostics.Process.Start(sctiptFileFullPath);
+                }
+            }
+            catch (Exception ex)
+            {
+                SelreNex.Logger.ExceptionError(ex);
+            }
+        }
+    }
+}

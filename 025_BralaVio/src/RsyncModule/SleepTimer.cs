@@ -1,0 +1,59 @@
+using System;
+using System.Threading;
+
+namespace RsyncModule
+{
+    /// <summary>
+    /// One-shot wait. SetTimer arms the timer, and StartTimer then blocks until the timeout
+    /// (returns true) or timerBreak (returns false).
+    /// </summary>
+    class SleepTimer
+    {
+        private TimerCallback dgtTimer;
+        private Timer timer;
+        private AutoResetEvent TimerFinish;
+        private Boolean Result;
+
+        public SleepTimer()
+		{
+		}
+
+        public Boolean SetTimer(int _msec)
+        {
+            TimerFinish = new AutoResetEvent(false);
+            dgtTimer = new TimerCallback(TimeOutCallback);
+            timer = new Timer(dgtTimer, this, _msec, -1);
+            return true;
+        }
+
+        public Boolean StartTimer()
+        {
+            // Result is reset before waiting, so an early timerBreak yields false. SetTimer must
+            // be called first, or TimerFinish is null.
+            Result = false;
+            TimerFinish.WaitOne();
+	        return Result;
+        }
+
+        public void ClearTimer()
+        {
+            dgtTimer = null;
+            timer = null;
+            TimerFinish = null;
+        }
+
+        public void timerBreak()
+        {
+            timer.Dispose();
+            TimerFinish.Set();
+        }
+
+        private void TimeOutCallback(Object _obj)
+        {
+            SleepTimer myself = (SleepTimer)_obj;
+            myself.Result = true;
+            myself.TimerFinish.Set();
+        }
+    }
+
+}
