@@ -1086,7 +1086,7 @@ namespace LanbeLixLibrary
 			}
 		}
 
-		public static ErrorAction GetErrorInfoAction( BufErrorStructDetail bufErrorStructDetail )
+		public static ErrorAction GetErrorInfoAction( ValbetiaErrorStructDetail bufErrorStructDetail )
 		{
 			if( errorActions != null )
 			{
@@ -1103,7 +1103,7 @@ namespace LanbeLixLibrary
 		/// This returns false both when no entry matches and when the matching entry has miconapl
 		/// set to false.
 		/// </summary>
-		public static bool IsMiconHandling( BufErrorStructDetail bufErrorStructDetail )
+		public static bool IsMiconHandling( ValbetiaErrorStructDetail bufErrorStructDetail )
 		{
 			if( errorActions != null )
 			{
@@ -1116,7 +1116,7 @@ namespace LanbeLixLibrary
 			return false;
 		}
 		
-		public static string GetErrorInfoMessage( BufErrorStructDetail bufErrorStructDetail )
+		public static string GetErrorInfoMessage( ValbetiaErrorStructDetail bufErrorStructDetail )
 		{
 			if( errorActions != null )
 			{
@@ -1125,10 +1125,10 @@ namespace LanbeLixLibrary
 						string message;
 						// For this target type, Target holds a character code. It is cast to char,
 						// so for example 65 becomes "A".
-						if( bufErrorStructDetail.TargetType == TargetType.DiskSlotNumAsc ) {
+						if( bufErrorStructDetail.TargetType == TargetType.Drive ) {
 							message = string.Format( errorActions[i].miconaplDetail.lcdMessage, ((char)bufErrorStructDetail.Target).ToString() );
 						}
-						else if( bufErrorStructDetail.TargetType == TargetType.DiskSlotNumCmi ) {
+						else if( bufErrorStructDetail.TargetType == TargetType.DriveNoLetter ) {
 							// For this target type, the slot placeholder is filled with a single
 							// space instead of a number.
 							message = string.Format( errorActions[i].miconaplDetail.lcdMessage, " " );

@@ -523,19 +523,6 @@ namespace QuaviMex {
     }
 
     /// <summary>
-    /// AC電源の状態
-    /// </summary>
-    public enum BT_CMOS_ACPOWER {
-        /// <summary>
-        /// CA_LAST_STATE is 0, so a default-valued BT_CMOS_ACPOWER passed to setCMOSACPower asks
-        /// for the last state, not for on or off.
-        /// </summary>
-        CA_LAST_STATE = 0,
-        CA_ON,
-        CA_OFF,
-    }
-
-    /// <summary>
     ///  RAID型列挙型
     /// </summary>
     public enum BT_RAID_MODE {
@@ -638,48 +625,6 @@ namespace QuaviMex {
         /// rawデータ
         /// </summary>
         public string rawvalue;
-    }
-
-    /// <summary>
-    /// 電源ボタン状態列挙型
-    /// </summary>
-    public enum BT_BUTTON_STATUS {
-        /// <summary>
-        /// BS_IGNORE and BS_UNKNOWN here are separate from the BS_ members of BT_BUZZER_SOUND. The
-        /// names only stay distinct because each is qualified by its enum type.
-        /// </summary>
-        BS_IGNORE = 0,
-        BS_UNKNOWN,
-        BS_NOPUSH,
-        BS_PUSHNOW,
-    }
-
-    /// <summary>
-    /// ブザー音列挙型
-    /// </summary>
-    public enum BT_BUZZER_SOUND {
-        /// <summary>
-        /// The sounds are numbered by position: BS_NOTHING is 1, BS_BEEP_ON is 5, BS_BEEP_OFF is 6
-        /// and BS_WARN5 is 17. buzzerOn sends this number, so add new sounds only at the end.
-        /// </summary>
-        BS_IGNORE = 0,
-        BS_NOTHING,
-        BS_ABOUT_THE_POWER_OFF,
-        BS_LOST_POWER_WHILE,
-        BS_ALARM,
-        BS_BEEP_ON,
-        BS_BEEP_OFF,
-        BS_POP,
-        BS_NOTICE,
-        BS_WARN3,
-        BS_WARNING,
-        BS_ERROR,
-        BS_CRITICAL,
-        BS_WARN4,
-        BS_DOUBLE_CLICK,
-        BS_CLICK,
-        BS_IMPACT,
-        BS_WARN5
     }
 
     /// <summary>
@@ -1109,7 +1054,7 @@ namespace QuaviMex {
         /// RAIDBILDERを用いてRAIDを構築する
         /// </summary>
         /// <returns>rescode==0の結果を返します</returns>
-        bool createRaidUseRaidBilder();
+        bool createRaidUseRaidBuilder();
 
         /// <summary>
         /// SMARTの情報を取得する

@@ -71,7 +71,7 @@ namespace QuaviMex
 		/// </summary>
 		public void Dispose()
 		{
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(ibuftrans);
+			if (Marshal.IsComObject(ibuftrans)) Marshal.ReleaseComObject(ibuftrans);	// the stand-in PriteTorClass is no COM object
 		}
 
 		#endregion
@@ -1215,13 +1215,13 @@ namespace QuaviMex
 		/// RAIDビルダーを使用したRAIDの作成
 		/// </summary>
 		/// <returns>成否</returns>
-		public bool createRaidUseRaidBilder()
+		public bool createRaidUseRaidBuilder()
 		{
 			bool result = false;
 			
 			try 
 			{
-				result = ibuftrans.createRaidUseRaidBilder();
+				result = ibuftrans.createRaidUseRaidBuilder();
 			}
 			catch( System.Exception e )
 			{

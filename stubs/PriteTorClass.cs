@@ -1,0 +1,84 @@
+// Stand-in for QuaviMex.PriteTorClass, the COM class (CLSID 089B6FF8-D7F0-4af5-9E8F-D5E697795588, IID of IPriteTor
+// FD73503F-FB8E-4b44-8D4C-AA676D7E9774) through which every client reaches the hardware server IxmeRel.PriteTor that
+// the IxmeRel service hosts (DCOM on Windows). Mono has no COM activation, so this class forwards every call to the one
+// PriteTor the IxmeRel service publishes over .NET Remoting (IpcChannel, port named after the service).
+using System;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Ipc;
+
+namespace QuaviMex
+{
+    public class PriteTorClass : IPriteTor
+    {
+        /// <summary>Where IxmeRel.Service publishes the server: ipc://&lt;service name&gt;/&lt;class name&gt;.</summary>
+        public const string ServerUrl = "ipc://IxmeRel/PriteTor";
+        private const string ChannelName = "PriteTorClass";
+        private static readonly object sync = new object();
+        private readonly IPriteTor server;
+
+        public PriteTorClass()
+        {
+            lock (sync)
+            {
+                if (ChannelServices.GetChannel(ChannelName) == null)
+                {
+                    ChannelServices.RegisterChannel(new IpcClientChannel(ChannelName, null), false);
+                }
+            }
+            server = (IPriteTor)Activator.GetObject(typeof(IPriteTor), ServerUrl);
+        }
+
+        public void getPlatform(out BT_NAS_PLATFORM _platform) => server.getPlatform(out _platform);
+        public bool getProductID(out string _id) => server.getProductID(out _id);
+        public bool getModelName(out string _name) => server.getModelName(out _name);
+        public bool getMaxHdd(out int _num) => server.getMaxHdd(out _num);
+        public bool getNumberOfFan(out int _num) => server.getNumberOfFan(out _num);
+        public bool getMaxDriveTemperature(out int _temp) => server.getMaxDriveTemperature(out _temp);
+        public bool getMaxCpuTemperature(out int _temp) => server.getMaxCpuTemperature(out _temp);
+        public bool getTemperatureInformation(out string _strTi) => server.getTemperatureInformation(out _strTi);
+        public bool getMinFanSpeed(out UInt32 _speed) => server.getMinFanSpeed(out _speed);
+        public bool getFanInformation(out string _strFi) => server.getFanInformation(out _strFi);
+        public bool getFanSpeed(out string _strFs) => server.getFanSpeed(out _strFs);
+        public bool setFanSpeed(BT_FAN_SPEED _fan_speed) => server.setFanSpeed(_fan_speed);
+        public bool isFanSetStop(out bool _stop) => server.isFanSetStop(out _stop);
+        public bool getPsuStatus(out BT_PSU_STATUS _state) => server.getPsuStatus(out _state);
+        public bool getHddInformation(out string _strHi) => server.getHddInformation(out _strHi);
+        public bool getPDInformation(out string _strPdi) => server.getPDInformation(out _strPdi);
+        public bool getLDInformation(out string _strLdi) => server.getLDInformation(out _strLdi);
+        public bool getPowerButtonStatus(out BT_BUTTON_STATUS pwr_btn_status) => server.getPowerButtonStatus(out pwr_btn_status);
+        public bool getCMOSInformation(out string _strCi) => server.getCMOSInformation(out _strCi);
+        public bool setCMOSACPower(BT_CMOS_ACPOWER _power) => server.setCMOSACPower(_power);
+        public bool setDebugMode(Boolean onoff) => server.setDebugMode(onoff);
+        public bool execMiconapl(string _arg) => server.execMiconapl(_arg);
+        public bool initializeSerialPort() => server.initializeSerialPort();
+        public bool bootEnd() => server.bootEnd();
+        public bool setLedMiconControl(BT_LED_ITEM _item) => server.setLedMiconControl(_item);
+        public bool setLedOnOff(BT_LED_ITEM _item) => server.setLedOnOff(_item);
+        public bool setLedBlinkOnOff(BT_LED_ITEM _item) => server.setLedBlinkOnOff(_item);
+        public bool setLedLuminance(int _luminance) => server.setLedLuminance(_luminance);
+        public bool setHddLedOnOff(BT_HDD_LED_ITEM _power, BT_HDD_LED_ITEM _error) => server.setHddLedOnOff(_power, _error);
+        public bool setLcdBuffer(BT_LCD_ITEM _item, string _content) => server.setLcdBuffer(_item, _content);
+        public bool setLcdDisplayItem(BT_LCD_ITEM _item) => server.setLcdDisplayItem(_item);
+        public bool setLcdDisplayBuffer(BT_LCD_ITEM _item) => server.setLcdDisplayBuffer(_item);
+        public bool setLcdLuminance(int _luminance) => server.setLcdLuminance(_luminance);
+        public bool setLcdChangeMode(BT_LCD_CHANGE_MODE _mode) => server.setLcdChangeMode(_mode);
+        public bool setHddPower(BT_HDD_LOCATION _loc, bool _on) => server.setHddPower(_loc, _on);
+        public bool buzzerOn(BT_BUZZER_SOUND _sound) => server.buzzerOn(_sound);
+        public bool imHereStart() => server.imHereStart();
+        public bool imHereStop() => server.imHereStop();
+        public bool execMiconaplEx(string _arg, out int _exitcode, out string _standardoutput) => server.execMiconaplEx(_arg, out _exitcode, out _standardoutput);
+        public bool changePdUnconfiguredGood(BT_HDD_LOCATION _loc) => server.changePdUnconfiguredGood(_loc);
+        public bool rescanDisk() => server.rescanDisk();
+        public bool getVolumeStatus(out string _standardoutput) => server.getVolumeStatus(out _standardoutput);
+        public bool getListDisk(out string _standardoutput) => server.getListDisk(out _standardoutput);
+        public bool getDetailDisk(uint _diskNo, out string _standardoutput) => server.getDetailDisk(_diskNo, out _standardoutput);
+        public bool getRaidVolumeSize(out int size) => server.getRaidVolumeSize(out size);
+        public bool getRaidMode(ref BT_RAID_MODE Rinfo) => server.getRaidMode(ref Rinfo);
+        public bool createRaid(uint raidType, uint sizeType, uint sectorsizeType) => server.createRaid(raidType, sizeType, sectorsizeType);
+        public bool formatRaidVolume() => server.formatRaidVolume();
+        public bool cleanRaidVolume() => server.cleanRaidVolume();
+        public bool createRaidUseRaidBuilder() => server.createRaidUseRaidBuilder();
+        public bool getSmartInfomation(int hddNo, out string _strSmti) => server.getSmartInfomation(hddNo, out _strSmti);
+        public bool setInitialize() => server.setInitialize();
+    }
+}
