@@ -241,7 +241,7 @@ namespace BufController
             {
                 using (var bt = new PriteTorWrapper())
                 {
-                    var buttonstatus = BT_BUTTON_STATUS.BT_BUTTON_STATUS_OFF;
+                    var buttonstatus = BT_BUTTON_STATUS.BN_NOT_PRESSED;
                     var powerbuttonpushed = false;
                     var powerButtonCount = 0;
                     while (doMonitoring)
@@ -260,11 +260,11 @@ namespace BufController
                                 break;
                             }
                         }
-                        var newstatus = BT_BUTTON_STATUS.BT_BUTTON_STATUS_OFF;
+                        var newstatus = BT_BUTTON_STATUS.BN_NOT_PRESSED;
                         bt.GetPowerButtonStatus(out newstatus);
                         // Acts only on the edge from not pushed to pushed, so the buzzer sounds
                         // once per press and not on every poll.
-                        if ((newstatus == BT_BUTTON_STATUS.BT_BUTTON_STATUS_PUSHED) && (buttonstatus != newstatus))
+                        if ((newstatus == BT_BUTTON_STATUS.BN_PRESSED) && (buttonstatus != newstatus))
                         {
                             powerbuttonpushed = true;
                             AltaLin.Micon.BuzzerOnBoot(bt);
@@ -577,7 +577,7 @@ namespace BufController
                 CallBufBoot();
 
                 // （起動時に送るメールの情報ファイルを検索）
-                BufErrorStructDetail det = new BufErrorStructDetail(0, 1); // eventID : 0, level : ERROR
+                ValbetiaErrorStructDetail det = new ValbetiaErrorStructDetail(0, 1); // eventID : 0, level : ERROR
                 ErrorAction infoAction = LanbeLixActionList.GetErrorInfoAction(det);
                 if (infoAction.sendmail)
                 {
@@ -647,7 +647,7 @@ namespace BufController
                 // Clients are served one after another: the next wait starts only after Listen
                 // returns.
                 pipeServer.EndWaitForConnection(ar);
-                var namedPipeServer = new BufNamedPipeServer();
+                var namedPipeServer = new ValbetiaNamedPipeServer();
                 namedPipeServer.Listen(pipeServer);
             }
             catch (Exception e)

@@ -60,21 +60,21 @@ namespace AltaLin
                 //シリアル通信を初期化する
                 bt.InitializeSerialPort();
                 //ブザー、BOOT開始音一回
-                bt.BuzzerOn(BT_BUZZER_SOUND.BT_2);
-                BT_LED_ITEM ledItem = BT_LED_ITEM.BT_CONTIN |
-                                      BT_LED_ITEM.BT_HDD |
-                                      BT_LED_ITEM.BT_STATUS |
-                                      BT_LED_ITEM.BT_INFORMATION |
-                                      BT_LED_ITEM.BT_ERR |
-                                      BT_LED_ITEM.BT_USB |
-                                      BT_LED_ITEM.BT_LINK |
-                                      BT_LED_ITEM.BT_POWER;
+                bt.BuzzerOn(BT_BUZZER_SOUND.BUTTON);
+                BT_LED_ITEM ledItem = BT_LED_ITEM.POWER2 |
+                                      BT_LED_ITEM.HDDPOWER |
+                                      BT_LED_ITEM.LCDRED |
+                                      BT_LED_ITEM.INFO |
+                                      BT_LED_ITEM.ERROR |
+                                      BT_LED_ITEM.FUNC |
+                                      BT_LED_ITEM.LINK |
+                                      BT_LED_ITEM.POWER;
                 // These LEDs are handed to panel control for the boot sequence. Later SetLedOnOff
                 // calls choose which of them stay lit.
                 bt.SetLedMiconControl(ledItem);
                 SetLcdWelcomeMessage(bt);
                 //StaticLEDにする
-                bt.SetLedBlinkOnOff(BT_LED_ITEM.BT_NONE);
+                bt.SetLedBlinkOnOff(BT_LED_ITEM.OFF);
                 //LEDONのブザー音
                 bt.BootEnd();
                 // This keeps the welcome message on screen for 5 seconds before the display items
@@ -83,19 +83,19 @@ namespace AltaLin
 
                 string hostName =
                     ConvertMiconASCII(ValbetiaWinInfo.GetHostNameString());
-                bt.SetLcdBuffer(BT_LCD_ITEM.BT_2, hostName);
+                bt.SetLcdBuffer(BT_LCD_ITEM.HOSTNAME, hostName);
                 SetLcdBufferDateTime(bt);
                 string windowsString =
                     LanbeLixMicon.items.version.osVersion1 +
                     LanbeLixMicon.items.version.osVersion2;
-                bt.SetLcdBuffer(BT_LCD_ITEM.BT_7, windowsString);
-                bt.SetLedOnOff(BT_LED_ITEM.BT_POWER | BT_LED_ITEM.BT_CONTIN);
-                bt.SetHddLedOnOff(BT_HDD_LED_ITEM.BT_ALLHDD, BT_HDD_LED_ITEM.BT_NONE);
+                bt.SetLcdBuffer(BT_LCD_ITEM.BUFFER0, windowsString);
+                bt.SetLedOnOff(BT_LED_ITEM.POWER | BT_LED_ITEM.POWER2);
+                bt.SetHddLedOnOff(BT_HDD_LED_ITEM.All, BT_HDD_LED_ITEM.OFF);
                 SetLcdBufferSettingFile(bt);
                 SetLcdBufferNetwork(bt);
                 SetLcdBufferDriveCapacity(bt);
                 // Empty lists write no message rows. EICount is still 0 at this point, so
-                // SetLcdDispItem shows none of the BT_8 to BT_12 rows.
+                // SetLcdDispItem shows none of the BUFFER1 to BUFFER5 rows.
                 SetLcdBufferEI(bt, new List<string>(), new List<string>());
                 SetLcdDispItem(bt);
             }
@@ -107,9 +107,9 @@ namespace AltaLin
             {
                 // Blinking CONTIN and HDD signals shutdown. SetLcdLedOff sets the same blink again
                 // after its LED update.
-                bt.SetLedBlinkOnOff(BT_LED_ITEM.BT_CONTIN | BT_LED_ITEM.BT_HDD);
+                bt.SetLedBlinkOnOff(BT_LED_ITEM.POWER2 | BT_LED_ITEM.HDDPOWER);
                 //ファンスピード設定(デフォルト)
-                bt.SetFanSpeed(BT_FAN_SPEED.BT_FAN_SPEED_NORMAL);
+                bt.SetFanSpeed(BT_FAN_SPEED.FS_MIDDLE);
 
                 //Hddにエラー発生時 エラーLEDを消灯しない
                 SetLcdLedOff(bt);
@@ -176,8 +176,8 @@ namespace AltaLin
             // IndexOutOfRangeException before any LED changes.
             hddErrorLedOn[diskNumber - 1] = on;
 
-            BT_HDD_LED_ITEM offHdds = BT_HDD_LED_ITEM.BT_NONE;
-            BT_HDD_LED_ITEM onHdds = BT_HDD_LED_ITEM.BT_NONE;
+            BT_HDD_LED_ITEM offHdds = BT_HDD_LED_ITEM.OFF;
+            BT_HDD_LED_ITEM onHdds = BT_HDD_LED_ITEM.OFF;
             for (int i = 0; i < hddErrorLedOn.Length; i++)
             {
                 if (hddErrorLedOn[i])
@@ -204,8 +204,8 @@ namespace AltaLin
         /// </summary>
         public static void SetHddLedOff(PriteTorWrapper bt)
         {
-            BT_HDD_LED_ITEM offHdds = BT_HDD_LED_ITEM.BT_NONE;
-            BT_HDD_LED_ITEM onHdds = BT_HDD_LED_ITEM.BT_NONE;
+            BT_HDD_LED_ITEM offHdds = BT_HDD_LED_ITEM.OFF;
+            BT_HDD_LED_ITEM onHdds = BT_HDD_LED_ITEM.OFF;
             for (int i = 0; i < hddErrorLedOn.Length; i++)
             {
                 if (hddErrorLedOn[i])
@@ -236,9 +236,9 @@ namespace AltaLin
 
         public static void SetLcdWelcomeMessage(PriteTorWrapper bt)
         {
-            bt.SetLcdBuffer(BT_LCD_ITEM.BT_7, "Welcome to           TeraStation");
-            bt.SetLcdDisplayItem(BT_LCD_ITEM.BT_7);
-            bt.SetLcdDisplayBuffer(BT_LCD_ITEM.BT_7);
+            bt.SetLcdBuffer(BT_LCD_ITEM.BUFFER0, "Welcome to           TeraStation");
+            bt.SetLcdDisplayItem(BT_LCD_ITEM.BUFFER0);
+            bt.SetLcdDisplayBuffer(BT_LCD_ITEM.BUFFER0);
         }
 
         public static void SetLcdFreeMessage(PriteTorWrapper bt)
@@ -248,7 +248,7 @@ namespace AltaLin
 
         public static void SetLcdBufferDateTime(PriteTorWrapper bt)
         {
-            bt.SetLcdBuffer(BT_LCD_ITEM.BT_5, ValbetiaWinInfo.GetLcdDateString());
+            bt.SetLcdBuffer(BT_LCD_ITEM.DATE, ValbetiaWinInfo.GetLcdDateString());
         }
 
         public static void SetLcdBufferSettingFile(PriteTorWrapper bt)
@@ -287,7 +287,7 @@ namespace AltaLin
             {
                 address = "0.0.0.0";
             }
-            bt.SetLcdBuffer(BT_LCD_ITEM.BT_3, address);
+            bt.SetLcdBuffer(BT_LCD_ITEM.IPADDRESS, address);
 
             string speed;
             // The speed is compared against exact values: 10,000,000, 100,000,000 and
@@ -316,7 +316,7 @@ namespace AltaLin
                     }
                     break;
             }
-            bt.SetLcdBuffer(BT_LCD_ITEM.BT_1, speed);
+            bt.SetLcdBuffer(BT_LCD_ITEM.LINKSPEED, speed);
         }
 
         private static void SetLcdBufferNetwork2(PriteTorWrapper bt, WinNicInfo nicInfo)
@@ -330,7 +330,7 @@ namespace AltaLin
             {
                 address = "0.0.0.0";
             }
-            bt.SetLcdBuffer(BT_LCD_ITEM.BT_13, "NETWORK2        " + address);
+            bt.SetLcdBuffer(BT_LCD_ITEM.BUFFER6, "NETWORK2        " + address);
 
             string speed;
             switch (nicInfo.speed)
@@ -357,24 +357,24 @@ namespace AltaLin
                     }
                     break;
             }
-            bt.SetLcdBuffer(BT_LCD_ITEM.BT_14, "LINK SPEED2      " + speed);
+            bt.SetLcdBuffer(BT_LCD_ITEM.BUFFER7, "LINK SPEED2      " + speed);
         }
 
         public static void SetLcdBufferDriveCapacity(PriteTorWrapper bt)
         {
             string text = ValbetiaWinInfo.GetDriveCapaString();
-            bt.SetLcdBuffer(BT_LCD_ITEM.BT_6, text);
+            bt.SetLcdBuffer(BT_LCD_ITEM.DISKCAPACITY, text);
         }
 
         public static void SetLcdBufferEI(PriteTorWrapper bt, List<string> errMessages, List<string> infoMessages)
         {
-            // Message rows are the single-bit flags BT_8 up to BT_12, each one shift left of the
+            // Message rows are the single-bit flags BUFFER1 up to BUFFER5, each one shift left of the
             // previous. Error messages fill rows first, info messages take what is left, and
-            // anything beyond BT_12 is dropped.
-            BT_LCD_ITEM addItem = BT_LCD_ITEM.BT_8;
+            // anything beyond BUFFER5 is dropped.
+            BT_LCD_ITEM addItem = BT_LCD_ITEM.BUFFER1;
             foreach (string message in errMessages)
             {
-                if (addItem > BT_LCD_ITEM.BT_12)
+                if (addItem > BT_LCD_ITEM.BUFFER5)
                 {
                     break;
                 }
@@ -383,7 +383,7 @@ namespace AltaLin
             }
             foreach(string message in infoMessages)
             {
-                if (addItem > BT_LCD_ITEM.BT_12)
+                if (addItem > BT_LCD_ITEM.BUFFER5)
                 {
                     break;
                 }
@@ -394,44 +394,44 @@ namespace AltaLin
 
         public static void SetLcdDispItem(PriteTorWrapper bt)
         {
-            BT_LCD_ITEM item = BT_LCD_ITEM.BT_NONE;
+            BT_LCD_ITEM item = BT_LCD_ITEM.OFF;
             if (LanbeLixMicon.items.lcdled.lcdDisp_WinVer)
             {
-                item |= BT_LCD_ITEM.BT_7;
+                item |= BT_LCD_ITEM.BUFFER0;
             }
             if (LanbeLixMicon.items.lcdled.lcdDisp_HostIp)
             {
-                item |= BT_LCD_ITEM.BT_3;
+                item |= BT_LCD_ITEM.IPADDRESS;
             }
             if (LanbeLixMicon.items.lcdled.lcdDisp_HddUsed)
             {
-                item |= BT_LCD_ITEM.BT_2;
+                item |= BT_LCD_ITEM.HOSTNAME;
             }
             if (LanbeLixMicon.items.lcdled.lcdDisp_Date)
             {
-                item |= BT_LCD_ITEM.BT_5;
+                item |= BT_LCD_ITEM.DATE;
             }
             if (LanbeLixMicon.items.lcdled.lcdDisp_LinkSpeed1)
             {
-                item |= BT_LCD_ITEM.BT_1;
+                item |= BT_LCD_ITEM.LINKSPEED;
             }
             if (LanbeLixMicon.items.lcdled.lcdDisp_LinkSpeed2)
             {
-                item |= BT_LCD_ITEM.BT_14;
+                item |= BT_LCD_ITEM.BUFFER7;
             }
             if (LanbeLixMicon.items.lcdled.lcdDisp_Network2)
             {
-                item |= BT_LCD_ITEM.BT_13;
+                item |= BT_LCD_ITEM.BUFFER6;
             }
 
             // EICount is set by GetErrorInformationMessages. Calling this without a fresh fetch
-            // shows as many message rows as the last fetch found, starting at BT_8 and capped at
-            // BT_12.
+            // shows as many message rows as the last fetch found, starting at BUFFER1 and capped at
+            // BUFFER5.
             lock (EICountSyncObject)
             {
                 int count = EICount;
-                BT_LCD_ITEM cur = BT_LCD_ITEM.BT_8;
-                for (int i = 1; cur <= BT_LCD_ITEM.BT_12 && i <= count; cur = (BT_LCD_ITEM)((int)cur << 1), i++)
+                BT_LCD_ITEM cur = BT_LCD_ITEM.BUFFER1;
+                for (int i = 1; cur <= BT_LCD_ITEM.BUFFER5 && i <= count; cur = (BT_LCD_ITEM)((int)cur << 1), i++)
                 {
                     item |= cur;
                 }
@@ -464,11 +464,11 @@ namespace AltaLin
             // A true setting selects PLAIN and false selects REGULAR.
             if (LanbeLixMicon.items.lcdled.lcdChangemode)
             {
-                mode = BT_LCD_CHANGE_MODE.BT_LCD_CHANGE_MODE_PLAIN;
+                mode = BT_LCD_CHANGE_MODE.AUTO;
             }
             else
             {
-                mode = BT_LCD_CHANGE_MODE.BT_LCD_CHANGE_MODE_REGULAR;
+                mode = BT_LCD_CHANGE_MODE.BUTTON;
             }
             bt.SetLcdChangeMode(mode);
         }
@@ -484,20 +484,20 @@ namespace AltaLin
             SetLcdBufferEI(bt, errorMessages, infoMessages);
             SetLcdDispItem(bt);
 
-            BT_LED_ITEM item = BT_LED_ITEM.BT_CONTIN;
+            BT_LED_ITEM item = BT_LED_ITEM.POWER2;
             if (infoMessages.Count > 0)
             {
-                item |= BT_LED_ITEM.BT_INFORMATION;
+                item |= BT_LED_ITEM.INFO;
             }
             // When there is any error, the POWER LED is not added. Status and error LEDs are lit
             // instead.
             if (errorMessages.Count > 0)
             {
-                item |= BT_LED_ITEM.BT_STATUS | BT_LED_ITEM.BT_ERR;
+                item |= BT_LED_ITEM.LCDRED | BT_LED_ITEM.ERROR;
             }
             else
             {
-                item |= BT_LED_ITEM.BT_POWER;
+                item |= BT_LED_ITEM.POWER;
             }
             bt.SetLedOnOff(item);
         }
@@ -511,34 +511,34 @@ namespace AltaLin
             // after shutdown.
             if (errorMessages.Count == 0)
             {
-                bt.SetLcdDisplayItem(BT_LCD_ITEM.BT_NONE);
+                bt.SetLcdDisplayItem(BT_LCD_ITEM.OFF);
             }
 
             // POWER is never included here. Information is added only together with an error, so
             // with info messages alone, only CONTIN stays lit.
-            BT_LED_ITEM ledItem = BT_LED_ITEM.BT_NONE;
-            ledItem |= BT_LED_ITEM.BT_CONTIN;
+            BT_LED_ITEM ledItem = BT_LED_ITEM.OFF;
+            ledItem |= BT_LED_ITEM.POWER2;
             if (errorMessages.Count > 0)
             {
                 //エラー有の場合
-                ledItem |= BT_LED_ITEM.BT_STATUS | BT_LED_ITEM.BT_ERR;
+                ledItem |= BT_LED_ITEM.LCDRED | BT_LED_ITEM.ERROR;
                 if (infoMessages.Count > 0)
                 {
-                    ledItem |= BT_LED_ITEM.BT_INFORMATION;
+                    ledItem |= BT_LED_ITEM.INFO;
                 }
             }
             bt.SetLedOnOff(ledItem);
-            bt.SetLedBlinkOnOff(BT_LED_ITEM.BT_CONTIN | BT_LED_ITEM.BT_HDD);
+            bt.SetLedBlinkOnOff(BT_LED_ITEM.POWER2 | BT_LED_ITEM.HDDPOWER);
         }
 
         public static void BuzzerOnBoot(PriteTorWrapper bt)
         {
-            bt.BuzzerOn(BT_BUZZER_SOUND.BT_2);
+            bt.BuzzerOn(BT_BUZZER_SOUND.BUTTON);
         }
 
         public static void BuzzerOnContinue(PriteTorWrapper bt)
         {
-            bt.BuzzerOn(BT_BUZZER_SOUND.BT_4);
+            bt.BuzzerOn(BT_BUZZER_SOUND.ON3OFF3);
         }
 
         public static void BuzzerOnOff(PriteTorWrapper bt)
@@ -548,7 +548,7 @@ namespace AltaLin
             if (!isRinging)
             {
                 isRinging = true;
-                bt.BuzzerOn(BT_BUZZER_SOUND.BT_4);
+                bt.BuzzerOn(BT_BUZZER_SOUND.ON3OFF3);
                 Action openThread = BuzzerStop;
                 // BuzzerStop runs on a thread-pool thread so the caller is not held for the
                 // 3-second ring.
@@ -558,12 +558,12 @@ namespace AltaLin
         
         private static void BuzzerStop()
         {
-            // After 3 seconds, BT_0 stops the sound on a new wrapper instance, and isRinging is
+            // After 3 seconds, STOP stops the sound on a new wrapper instance, and isRinging is
             // cleared only after that.
             Thread.Sleep(3 * 1000);
             using (var bt = new PriteTorWrapper())
             {
-                bt.BuzzerOn(BT_BUZZER_SOUND.BT_0);
+                bt.BuzzerOn(BT_BUZZER_SOUND.STOP);
             }
             isRinging = false;
         }

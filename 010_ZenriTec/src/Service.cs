@@ -16,7 +16,7 @@ using QuaviMex;
 using LanbeLixLibrary;
 using LorreRio;
 using SelreNex;
-using BufWinInfoLibrary;
+using ValbetiaWinInfoLibrary;
 using MiriNex;
 
 namespace ZenriTec
@@ -176,7 +176,7 @@ namespace ZenriTec
         private NasInfo previousNasInfo = new NasInfo();
 
 
-        private System.Collections.Generic.List<BufErrorStructDetail> errorInformation = new System.Collections.Generic.List<BufErrorStructDetail>();
+        private System.Collections.Generic.List<ValbetiaErrorStructDetail> errorInformation = new System.Collections.Generic.List<ValbetiaErrorStructDetail>();
 
         // ------------------------------------
         private List<RebuildVolumeInfo> rebuildVolumeList = new List<RebuildVolumeInfo>();
@@ -724,7 +724,7 @@ namespace ZenriTec
 
                 lock (this.nasInfo)
                 {                   
-                    nicInfoList = BufWinInfo.GetNicInfo();
+                    nicInfoList = ValbetiaWinInfo.GetNicInfo();
 
                     // The network list is rebuilt from scratch under the nasInfo lock, so the port
                     // count follows the current NICs.
@@ -1034,11 +1034,11 @@ namespace ZenriTec
             if (this.nasInfo.WindowsBackupInfo.BackupStatus == SystemStatus.SS_UNKNOWN ||
                 this.nasInfo.WindowsBackupInfo.BackupStatus == SystemStatus.SS_NORMAL)
             {
-                this.errorInformation.Add(BufErrorStructDetail.CreateWindowsBackupFailureInfo().CreateRecovery());
+                this.errorInformation.Add(ValbetiaErrorStructDetail.CreateWindowsBackupFailureInfo().CreateRecovery());
             }
             else
             {
-                this.errorInformation.Add(BufErrorStructDetail.CreateWindowsBackupFailureInfo());
+                this.errorInformation.Add(ValbetiaErrorStructDetail.CreateWindowsBackupFailureInfo());
             }
         }
         private static int CompareByTime(ManagementObject a, ManagementObject b)
@@ -1150,12 +1150,12 @@ namespace ZenriTec
             this.nasInfo.OnlineUpdateInfo.OnlineUpdateNewFW = this.miconOnlineUpdateNewFW;      
             if (this.miconOnlineUpdateNewFW == true)
             {
-                this.errorInformation.Add(BufErrorStructDetail.CreateNewFirmwareInfo());
+                this.errorInformation.Add(ValbetiaErrorStructDetail.CreateNewFirmwareInfo());
                 Logger.Notice("I52 occurred!");
             }
             else
             {
-                this.errorInformation.Add(BufErrorStructDetail.CreateNewFirmwareInfo().CreateRecovery());
+                this.errorInformation.Add(ValbetiaErrorStructDetail.CreateNewFirmwareInfo().CreateRecovery());
             }
             this.nasInfo.OnlineUpdateInfo.OnlineUpdateCompletion = this.miconOnlineUpdateCompletion;
         }
@@ -1295,8 +1295,8 @@ namespace ZenriTec
                 // Maximum speed.
                 driveFanSpeed = BT_FAN_SPEED.FS_5;
                 // Cannot operate the device continuously.
-                this.errorInformation.Add(BufErrorStructDetail.CreateCoolingFailureError());   // E12
-                this.errorInformation.Add(BufErrorStructDetail.CreateTooHotInfo());            // I10
+                this.errorInformation.Add(ValbetiaErrorStructDetail.CreateCoolingFailureError());   // E12
+                this.errorInformation.Add(ValbetiaErrorStructDetail.CreateTooHotInfo());            // I10
 
                 nasInfo.TemperatureInfo.SystemTemperatureStatus = TemperatureStatus.TS_TOO_HOT;
 
@@ -1309,8 +1309,8 @@ namespace ZenriTec
             {
                 // Maximum speed.
                 driveFanSpeed = BT_FAN_SPEED.FS_5;              
-                this.errorInformation.Add(BufErrorStructDetail.CreateCoolingFailureError().CreateRecovery());
-                this.errorInformation.Add(BufErrorStructDetail.CreateTooHotInfo());            // I10
+                this.errorInformation.Add(ValbetiaErrorStructDetail.CreateCoolingFailureError().CreateRecovery());
+                this.errorInformation.Add(ValbetiaErrorStructDetail.CreateTooHotInfo());            // I10
 
                 nasInfo.TemperatureInfo.SystemTemperatureStatus = TemperatureStatus.TS_WARN;
                 
@@ -1321,7 +1321,7 @@ namespace ZenriTec
                 // Maximum speed.
                 driveFanSpeed = BT_FAN_SPEED.FS_5;
 
-                this.errorInformation.Add(BufErrorStructDetail.CreateTooHotInfo().CreateRecovery());
+                this.errorInformation.Add(ValbetiaErrorStructDetail.CreateTooHotInfo().CreateRecovery());
 
                 nasInfo.TemperatureInfo.SystemTemperatureStatus = TemperatureStatus.TS_NORMAL;
 
@@ -1376,8 +1376,8 @@ namespace ZenriTec
             if (driveFanSpeed < BT_FAN_SPEED.FS_5)
             {               
                 // The alarm was also canceled in case of returning for the appropriate temperature.
-                this.errorInformation.Add(BufErrorStructDetail.CreateCoolingFailureError().CreateRecovery());
-                this.errorInformation.Add(BufErrorStructDetail.CreateTooHotInfo().CreateRecovery());
+                this.errorInformation.Add(ValbetiaErrorStructDetail.CreateCoolingFailureError().CreateRecovery());
+                this.errorInformation.Add(ValbetiaErrorStructDetail.CreateTooHotInfo().CreateRecovery());
 
                 nasInfo.TemperatureInfo.SystemTemperatureStatus = TemperatureStatus.TS_NORMAL;
             }
@@ -1501,7 +1501,7 @@ namespace ZenriTec
                     {
                         this.fanSpeedError = true;
                         // occur error information.
-                        this.errorInformation.Add(BufErrorStructDetail.CreateFanFailureError());
+                        this.errorInformation.Add(ValbetiaErrorStructDetail.CreateFanFailureError());
                         for (int i = 0; i < this.nasInfo.FanInfoCollection.Count; i++)
                         {
                             this.nasInfo.FanInfoCollection[i].FanStatus 
@@ -1514,7 +1514,7 @@ namespace ZenriTec
                     else
                     {
                         // no error.
-                        this.errorInformation.Add(BufErrorStructDetail.CreateFanFailureError().CreateRecovery());
+                        this.errorInformation.Add(ValbetiaErrorStructDetail.CreateFanFailureError().CreateRecovery());
                         foreach (FanInfo fanInfo in this.nasInfo.FanInfoCollection.Items)
                         {
                             fanInfo.FanStatus = SystemStatus.SS_NORMAL;
@@ -1530,7 +1530,7 @@ namespace ZenriTec
                     this.fanSpeedRetryCount = this.miconFanSpeedRetry;
                     this.fanSpeedError = false;
 
-                    this.errorInformation.Add(BufErrorStructDetail.CreateFanFailureError().CreateRecovery());
+                    this.errorInformation.Add(ValbetiaErrorStructDetail.CreateFanFailureError().CreateRecovery());
                     foreach (FanInfo fanInfo in this.nasInfo.FanInfoCollection.Items)
                     {
                         fanInfo.FanStatus = SystemStatus.SS_NORMAL;
@@ -1635,13 +1635,13 @@ namespace ZenriTec
                 {
                     if (psuInfo == BT_PSU_STATUS.BT_PSU_STATUS_FAIL)
                     {
-                        this.errorInformation.Add(BufErrorStructDetail.CreatePsuFailureError());
+                        this.errorInformation.Add(ValbetiaErrorStructDetail.CreatePsuFailureError());
 
                         this.nasInfo.PsuInfo.PsuStatus = SystemStatus.SS_ERROR;
                     }
                     else
                     {                       
-                        this.errorInformation.Add(BufErrorStructDetail.CreatePsuFailureError().CreateRecovery());
+                        this.errorInformation.Add(ValbetiaErrorStructDetail.CreatePsuFailureError().CreateRecovery());
    
                         this.nasInfo.PsuInfo.PsuStatus = SystemStatus.SS_NORMAL;
                     }
@@ -1695,8 +1695,8 @@ namespace ZenriTec
                             hddStatus[i].E30Occurred = false;
                             hddStatus[i].E90Occurred = false;
 
-                            this.errorInformation.Add(BufErrorStructDetail.CreateHddBrokenError(i + 1).CreateRecovery());
-                            this.errorInformation.Add(BufErrorStructDetail.CreateHddSmartError(i + 1).CreateRecovery());
+                            this.errorInformation.Add(ValbetiaErrorStructDetail.CreateHddBrokenError(i + 1).CreateRecovery());
+                            this.errorInformation.Add(ValbetiaErrorStructDetail.CreateHddSmartError(i + 1).CreateRecovery());
                         }   
 
 
@@ -1708,8 +1708,8 @@ namespace ZenriTec
                         if ((hddStatus[i].PowerOn == false)
                             && (isHddPower == true))
                         {                           
-                                LorreRio.BufNamedPipeClient pipe 
-                                    = new LorreRio.BufNamedPipeClient();
+                                LorreRio.ValbetiaNamedPipeClient pipe 
+                                    = new LorreRio.ValbetiaNamedPipeClient();
                                 pipe.HddErrorLedOnOff(
                                     (Int32)(i + 1),
                                     false,
@@ -1718,8 +1718,8 @@ namespace ZenriTec
                         else if ((hddStatus[i].PowerOn == true)
                             && (isHddPower == false))
                         {
-                            LorreRio.BufNamedPipeClient pipe 
-                                = new LorreRio.BufNamedPipeClient();
+                            LorreRio.ValbetiaNamedPipeClient pipe 
+                                = new LorreRio.ValbetiaNamedPipeClient();
                             pipe.HddErrorLedOnOff(
                                 i + 1,
                                 true,
@@ -1738,12 +1738,12 @@ namespace ZenriTec
                         // reported as not found.
                         if ((isHddConnected == false) && (hdOffExists == false))
                         {
-                            errorInformation.Add(BufErrorStructDetail.CreateHddNotFoundError(i + 1));
+                            errorInformation.Add(ValbetiaErrorStructDetail.CreateHddNotFoundError(i + 1));
                             hddStatus[i].ConnectionError = true;
                         }
                         else
                         {
-                            errorInformation.Add(BufErrorStructDetail.CreateHddNotFoundError(i + 1).CreateRecovery());
+                            errorInformation.Add(ValbetiaErrorStructDetail.CreateHddNotFoundError(i + 1).CreateRecovery());
                             hddStatus[i].ConnectionError = false;
 
                         }
@@ -1907,7 +1907,7 @@ namespace ZenriTec
 
                     // Get SMART information.
                     List<WinSmartInfo> smartInfoList = new List<WinSmartInfo>();
-                    smartInfoList = BufWinInfo.GetSmartInfo(this.maxHdd);
+                    smartInfoList = ValbetiaWinInfo.GetSmartInfo(this.maxHdd);
                     int smartCount = smartInfoList.Count;
 
                     // Fewer SMART entries than bays may mean Windows has not finished enumerating.
@@ -1939,7 +1939,7 @@ namespace ZenriTec
                                 }
 
                                 System.Threading.Thread.Sleep(miconHddStatusSleep);
-                                smartInfoList = BufWinInfo.GetSmartInfo(this.maxHdd);
+                                smartInfoList = ValbetiaWinInfo.GetSmartInfo(this.maxHdd);
                                 smartCount = smartInfoList.Count;
                                 if (smartCount >= hddConnectedCount)
                                 {
@@ -2215,11 +2215,11 @@ namespace ZenriTec
                             Logger.Debug("E30/E90 check");
                             if (hddStatus[i].E30Occurred == true)
                             {
-                                this.errorInformation.Add(BufErrorStructDetail.CreateHddBrokenError(i + 1));
+                                this.errorInformation.Add(ValbetiaErrorStructDetail.CreateHddBrokenError(i + 1));
                             }
                             if (hddStatus[i].E90Occurred == true)
                             {
-                                this.errorInformation.Add(BufErrorStructDetail.CreateHddSmartError(i + 1));
+                                this.errorInformation.Add(ValbetiaErrorStructDetail.CreateHddSmartError(i + 1));
                             }
                         }
 
@@ -2232,7 +2232,7 @@ namespace ZenriTec
                         {
                             Logger.Notice("*** HDD" + i.ToString() + " has 'hdfail#' file ***");
 
-                            this.errorInformation.Add(BufErrorStructDetail.CreateHddBrokenError(i + 1));
+                            this.errorInformation.Add(ValbetiaErrorStructDetail.CreateHddBrokenError(i + 1));
 
                             hddStatus[i].StatusError = true;
                             hddStatus[i].E30Occurred = true;
@@ -2272,7 +2272,7 @@ namespace ZenriTec
                         {
                             Logger.Notice("*** HDD" + i.ToString() + " is broken (recorded in the registry) ***");
 
-                            this.errorInformation.Add(BufErrorStructDetail.CreateHddBrokenError(i + 1));
+                            this.errorInformation.Add(ValbetiaErrorStructDetail.CreateHddBrokenError(i + 1));
                             hddStatus[i].StatusError = true;
                             hddStatus[i].E30Occurred = true;
 
@@ -2346,7 +2346,7 @@ namespace ZenriTec
                                                 hddStatus[i].ProductName,
                                                 hddStatus[i].Signature);
 
-                                            this.errorInformation.Add(BufErrorStructDetail.CreateHddBrokenError(i + 1));
+                                            this.errorInformation.Add(ValbetiaErrorStructDetail.CreateHddBrokenError(i + 1));
 
                                             hddStatus[i].StatusError = true;
                                             hddStatus[i].E30Occurred = true;
@@ -2377,7 +2377,7 @@ namespace ZenriTec
                                     }
                                     else
                                     {                                        
-                                        this.errorInformation.Add(BufErrorStructDetail.CreateHddBrokenError(i + 1).CreateRecovery());
+                                        this.errorInformation.Add(ValbetiaErrorStructDetail.CreateHddBrokenError(i + 1).CreateRecovery());
                                         Logger.Debug("E30 recovered");
                                         break;
                                     }
@@ -2392,7 +2392,7 @@ namespace ZenriTec
 
                         if (hddStatus[i].E30Occurred == false)
                         {                          
-                            this.errorInformation.Add(BufErrorStructDetail.CreateHddBrokenError(i + 1).CreateRecovery());
+                            this.errorInformation.Add(ValbetiaErrorStructDetail.CreateHddBrokenError(i + 1).CreateRecovery());
                             Logger.Debug("E30 recovered");
                         }
 
@@ -2428,7 +2428,7 @@ namespace ZenriTec
                                             hddStatus[i].ProductName,
                                             hddStatus[i].Signature);
 
-                                        this.errorInformation.Add(BufErrorStructDetail.CreateHddSmartError(i + 1));
+                                        this.errorInformation.Add(ValbetiaErrorStructDetail.CreateHddSmartError(i + 1));
 
                                         hddStatus[i].StatusError = true;
                                         hddStatus[i].E90Occurred = true;
@@ -2462,7 +2462,7 @@ namespace ZenriTec
                                 }
                                 else
                                 {
-                                    this.errorInformation.Add(BufErrorStructDetail.CreateHddSmartError(i + 1).CreateRecovery());
+                                    this.errorInformation.Add(ValbetiaErrorStructDetail.CreateHddSmartError(i + 1).CreateRecovery());
                                     Logger.Debug("E90 recovered");
                                     break;
                                 }
@@ -2474,12 +2474,12 @@ namespace ZenriTec
                         // error cancellation of the HDD (<- SMART information)
                         if (hddStatus[i].E90Occurred == false)
                         {
-                            this.errorInformation.Add(BufErrorStructDetail.CreateHddSmartError(i + 1).CreateRecovery());
+                            this.errorInformation.Add(ValbetiaErrorStructDetail.CreateHddSmartError(i + 1).CreateRecovery());
                             Logger.Debug("E90 recovered");
                         }
 
                         // Information of the bad sector
-                        this.errorInformation.Add(BufErrorStructDetail.CreateHddBadSectorsInfo(i + 1).CreateRecovery());
+                        this.errorInformation.Add(ValbetiaErrorStructDetail.CreateHddBadSectorsInfo(i + 1).CreateRecovery());
                         Logger.Debug("I11 recovered");
                     }
                 } // if (pdInfo.Length > 0)
@@ -2515,25 +2515,25 @@ namespace ZenriTec
 
                         if (ldIsDegraded == true)
                         {
-                            this.errorInformation.Add(BufErrorStructDetail.CreateDegradeModeInfo(i + 1));
+                            this.errorInformation.Add(ValbetiaErrorStructDetail.CreateDegradeModeInfo(i + 1));
                         
                             Logger.Notice("I12 occurred!");
                         }
                         else
                         {                            
-                            this.errorInformation.Add(BufErrorStructDetail.CreateDegradeModeInfo(i + 1).CreateRecovery());
+                            this.errorInformation.Add(ValbetiaErrorStructDetail.CreateDegradeModeInfo(i + 1).CreateRecovery());
                             Logger.Debug("I12 recovered");
                         }
 
                         if (ldIsCheckingArray == true)
                         {
-                            this.errorInformation.Add(BufErrorStructDetail.CreateArrayCheckingInfo(i + 1));
+                            this.errorInformation.Add(ValbetiaErrorStructDetail.CreateArrayCheckingInfo(i + 1));
                                                         
                             Logger.Notice("I14 occurred!");
                         }
                         else
                         {                           
-                            this.errorInformation.Add(BufErrorStructDetail.CreateArrayCheckingInfo(i + 1).CreateRecovery());
+                            this.errorInformation.Add(ValbetiaErrorStructDetail.CreateArrayCheckingInfo(i + 1).CreateRecovery());
                             Logger.Debug("I14 recovered");
                         }
 
@@ -2541,27 +2541,27 @@ namespace ZenriTec
                         {
                             if (isRebuildTarget == true)
                             {
-                                this.errorInformation.Add(BufErrorStructDetail.CreateArrayRebuildingInfo(i + 1));
+                                this.errorInformation.Add(ValbetiaErrorStructDetail.CreateArrayRebuildingInfo(i + 1));
 
                                 Logger.Notice("I18 occurred!");
                             }
                             else
                             {                             
-                                this.errorInformation.Add(BufErrorStructDetail.CreateArrayRebuildingInfo(i + 1).CreateRecovery());
+                                this.errorInformation.Add(ValbetiaErrorStructDetail.CreateArrayRebuildingInfo(i + 1).CreateRecovery());
                                 Logger.Debug("I18 recovered");
                             }
                         }
 
                         if (ldIsMigrating == true)
                         {
-                            this.errorInformation.Add(BufErrorStructDetail.CreateRmmProcessingInfo(i + 1));
-                            this.errorInformation.Add(BufErrorStructDetail.CreateDontPowerOffInfo(i + 1));
+                            this.errorInformation.Add(ValbetiaErrorStructDetail.CreateRmmProcessingInfo(i + 1));
+                            this.errorInformation.Add(ValbetiaErrorStructDetail.CreateDontPowerOffInfo(i + 1));
                             Logger.Notice("I46/47 occurred!");
                         }
                         else
                         {
-                            this.errorInformation.Add(BufErrorStructDetail.CreateRmmProcessingInfo(i + 1).CreateRecovery());
-                            this.errorInformation.Add(BufErrorStructDetail.CreateDontPowerOffInfo(i + 1).CreateRecovery());
+                            this.errorInformation.Add(ValbetiaErrorStructDetail.CreateRmmProcessingInfo(i + 1).CreateRecovery());
+                            this.errorInformation.Add(ValbetiaErrorStructDetail.CreateDontPowerOffInfo(i + 1).CreateRecovery());
                             Logger.Debug("I146/47 recovered");
                         }
                     }
@@ -2597,7 +2597,7 @@ namespace ZenriTec
                                 target = (int)this.nasInfo.VolumeInfoCollection.Items[i].VolumeNo;
                             }
 
-                            this.errorInformation.Add(BufErrorStructDetail.CreateArrayRebuildingInfoSR(type, target));
+                            this.errorInformation.Add(ValbetiaErrorStructDetail.CreateArrayRebuildingInfoSR(type, target));
                             Logger.Notice("I18 occurred!");
 
                             RebuildVolumeInfo newRebuildVol = new RebuildVolumeInfo();
@@ -2632,7 +2632,7 @@ namespace ZenriTec
                         // number and target type in the current list.
                         if (!(hasVolumeNo && hasTargetType))
                         {
-                            this.errorInformation.Add(BufErrorStructDetail.CreateArrayRebuildingInfoSR(
+                            this.errorInformation.Add(ValbetiaErrorStructDetail.CreateArrayRebuildingInfoSR(
                                 rebuildVolInfo[i].targetType,
                                 rebuildVolInfo[i].targetVolume).CreateRecovery());
                             Logger.Debug("I18 recovered");
@@ -2822,9 +2822,9 @@ namespace ZenriTec
             if (!hasRAIDCard)
             {
                 List<DriveLetterInfo> driveLetterInfo = new List<DriveLetterInfo>();
-                driveLetterInfo = BufWinInfo.GetDriveLetterInfo(this.maxHdd);
+                driveLetterInfo = ValbetiaWinInfo.GetDriveLetterInfo(this.maxHdd);
 
-                string systemDriveLetter = BufWinInfo.GetSystemDriveLetter();
+                string systemDriveLetter = ValbetiaWinInfo.GetSystemDriveLetter();
                 for (int i = 0; i < maxHdd; i++)
                 {
                     foreach (DriveLetterInfo info in driveLetterInfo)
@@ -2899,7 +2899,7 @@ namespace ZenriTec
             string instanceName = "";
 
             // Math the HDD.
-            List<WinSmartInfo> smtList = BufWinInfo.GetSmartInfo(this.maxHdd);
+            List<WinSmartInfo> smtList = ValbetiaWinInfo.GetSmartInfo(this.maxHdd);
             foreach (WinSmartInfo s in smtList)
             {
                 Logger.Notice("SCSIBus=" + s.SCSIBus.ToString() + ", Drive=" + s.Index.ToString());
@@ -2945,13 +2945,13 @@ namespace ZenriTec
                 // If it's a known error, do nothing.
                 if (this.hddStatus[index].E30Occurred == true)
                 {
-                    this.errorInformation.Add(BufErrorStructDetail.CreateHddBrokenError(index + 1));
+                    this.errorInformation.Add(ValbetiaErrorStructDetail.CreateHddBrokenError(index + 1));
                     Logger.Notice("Drive" + driveNumber.ToString() + " is already error state");
                 }
 
                 if (this.hddStatus[index].E90Occurred == true)
                 {
-                    this.errorInformation.Add(BufErrorStructDetail.CreateHddSmartError(index + 1));
+                    this.errorInformation.Add(ValbetiaErrorStructDetail.CreateHddSmartError(index + 1));
                     Logger.Notice("Drive" + driveNumber.ToString() + " is already error state");
                 }
 
@@ -2975,7 +2975,7 @@ namespace ZenriTec
             using (PriteTorWrapper bt = new PriteTorWrapper())
             {   
                 // The error list.
-                this.errorInformation.Add(BufErrorStructDetail.CreateHddBrokenError(index + 1));
+                this.errorInformation.Add(ValbetiaErrorStructDetail.CreateHddBrokenError(index + 1));
 
                 // There may be information that has not been written in yet at the time when this 
                 // event occurred, so set a state error.
@@ -2998,7 +2998,7 @@ namespace ZenriTec
                 }                
 
                 // Turn on the ABN LED (on Controller).
-                LorreRio.BufNamedPipeClient pipe = new LorreRio.BufNamedPipeClient();
+                LorreRio.ValbetiaNamedPipeClient pipe = new LorreRio.ValbetiaNamedPipeClient();
                 pipe.HddErrorLedOnOff(
                     (Int32)(index + 1),
                     true,
@@ -3137,13 +3137,13 @@ namespace ZenriTec
                 return;
             }
 
-            LorreRio.BufNamedPipeClient pipe =
-                new LorreRio.BufNamedPipeClient();          
+            LorreRio.ValbetiaNamedPipeClient pipe =
+                new LorreRio.ValbetiaNamedPipeClient();          
          
             foreach(var info in this.errorInformation)
             {             
                 pipe.EINotification(
-                    new BufErrorStructDetailSerializable(info),
+                    new ValbetiaErrorStructDetailSerializable(info),
                     ControllerPipeName);            
             }
         }

@@ -176,7 +176,7 @@ namespace LorreRio
                             PipeOptions.Asynchronous, //ブロック オプション
                             256, // 入力ストリームのバッファ サイズ
                             256, // 出力ストリームのバッファ サイズ
-                            pipeSecurity); // vista以降のみ有効
+                            Environment.OSVersion.Platform == PlatformID.Win32NT ? pipeSecurity : null); // vista以降のみ有効
 
         }
 
@@ -216,7 +216,7 @@ namespace LorreRio
                     }
 
                     // バッファフラッシュまたは、クライアントから応答待ち
-                    pipeServer.WaitForPipeDrain();
+                    if (Environment.OSVersion.Platform == PlatformID.Win32NT) pipeServer.WaitForPipeDrain();
 
                 }
                 catch (Exception ex)

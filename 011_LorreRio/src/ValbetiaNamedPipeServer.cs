@@ -39,7 +39,7 @@ namespace LorreRio
             ps.AddAccessRule(par);
 
             // パイプサーバのインスタンスを初期化し、戻り値として返します。
-            return new NamedPipeServerStream(strPipeName, PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 256, 256, ps);
+            return new NamedPipeServerStream(strPipeName, PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 256, 256, Environment.OSVersion.Platform == PlatformID.Win32NT ? ps : null);
         }
         /// <summary>
         /// クライアントから接続されたパイプのメッセージを処理します。
@@ -66,7 +66,7 @@ namespace LorreRio
                         case "ACP_REQUEST":
                             // ACP_REQUEST通知を受信
                             this.ACP_Response(ss);
-                            pipeServer.WaitForPipeDrain();
+                            if (Environment.OSVersion.Platform == PlatformID.Win32NT) pipeServer.WaitForPipeDrain();
                             break;
 
                         case "HDD_ERRORLED_ONOFF":
@@ -107,8 +107,8 @@ namespace LorreRio
                     int checkFirstTimeError = memPastErr.CheckFirstTimeError();
                     switch (checkFirstTimeError)
                     {
-                        case (int)MemoryPastError.FirstTimeEror.FIRSTTIME:
-                        case (int)MemoryPastError.FirstTimeEror.FIRST_RECOVERY:
+                        case MemoryPastError.ERROR_OCCRRED_FIRST:
+                        case MemoryPastError.ERROR_RECOVERY:
                             Logger.Debug("今回発生したエラーは初めて または エラー回復通知");
                             memPastErr.RunErrorEvent();
                             break;
@@ -473,7 +473,7 @@ namespace LorreRio
 
             // パイプサーバのインスタンスを初期化し、戻り値として返します。
             return new NamedPipeServerStream(PipeName, PipeDirection.InOut, 1,
-                PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 256, 256, pipeSecurity);
+                PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 256, 256, Environment.OSVersion.Platform == PlatformID.Win32NT ? pipeSecurity : null);
         }
         /// <summary>
         /// <para>現在のNASINFO情報の送信コマンドが、送信側から送られてくるのを待ち受けます。</para>
@@ -513,7 +513,7 @@ namespace LorreRio
                     // 取得後、処理が完了したことをレスポンスする
                     ss.WriteString(ReceiveIdentifier);
 
-                    pipeServer.WaitForPipeDrain();
+                    if (Environment.OSVersion.Platform == PlatformID.Win32NT) pipeServer.WaitForPipeDrain();
                 }
                 catch (Exception exception)
                 {

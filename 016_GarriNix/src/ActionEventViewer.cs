@@ -23,18 +23,18 @@ namespace GarriNix
                 }
 
                 string description;
-                // Daisy targets are stored as a character code, so 65 formats as "A"; other
+                // Drive targets are stored as a character code, so 65 formats as "A"; other
                 // targets format as their number.
                 if (valbetiaErrorStructDetail.TargetType ==
-                    MiriNex.TargetType.Daisy)
+                    MiriNex.TargetType.Drive)
                 {
                     description = string.Format(errorAction.eventViewerDetail.description,
                                                 ((char)valbetiaErrorStructDetail.Target).ToString());
                 }
                 else if (valbetiaErrorStructDetail.TargetType ==
-                         MiriNex.TargetType.All)
+                         MiriNex.TargetType.DriveNoLetter)
                 {
-                    // All-target events fill the placeholder with an empty string.
+                    // DriveNoLetter events fill the placeholder with an empty string.
                     description = string.Format(errorAction.eventViewerDetail.description, "");
                 }
                 else

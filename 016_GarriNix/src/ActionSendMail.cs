@@ -5,8 +5,8 @@ namespace GarriNix
     public class ActionSendMail
     {
         /// <summary>
-        /// Starts the mail script; an empty resolved path means no script is run, and start
-        /// failures are only logged.
+        /// Starts the mail script through the script host; an empty resolved path means no script
+        /// is run, and start failures are only logged.
         /// </summary>
         public void DoAction(string sctiptFile)
         {
@@ -16,7 +16,7 @@ namespace GarriNix
 
                 if( sctiptFileFullPath != "" )
                 {
-                    System.Diagnostics.Process.Start(sctiptFileFullPath);
+                    System.Diagnostics.Process.Start("wscript", "\"" + sctiptFileFullPath + "\"");
                 }
             }
             catch (Exception ex)

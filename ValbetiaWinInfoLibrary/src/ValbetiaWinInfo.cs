@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+
+namespace ValbetiaWinInfoLibrary
+{
+    /// <summary>
+    /// One network adapter as Windows sees it; a new instance is an adapter with no address and no
+    /// link.
+    /// </summary>
+    public class WinNicInfo
+    {
+        public int index;
+        public bool isTeaming;
+        public OperationalStatus operationalStatus = OperationalStatus.Down;
+        public string name = "";
+        public string ipv4Address;
+        public string ipv4Mask;
+        public string gateway;
+        public long speed;
+    }
+
+    /// <summary>
+    /// One physical disk as Windows sees it (Win32_DiskDrive): SCSIBus is the bay, Index the
+    /// Windows drive number.
+    /// </summary>
+    public class WinSmartInfo
+    {
+        public int SCSIBus;
+        public int Index;
+        public string SerialNumber = "";
+        public string Model = "";
+        public string Signature = "";
+        public double Size;
+    }
+
+    /// <summary>
+    /// A drive letter and the bay of the disk that holds it.
+    /// </summary>
+    public class DriveLetterInfo
+    {
+        public int SCSIBus;
+        public string letter = "";
+    }
+
+    /// <summary>
+    /// What Windows knows of this machine: host name, clock, system drive, network adapters and
+    /// disks, in the forms the front panel and the monitor use.
+    /// </summary>
+    public static class ValbetiaWinInfo
+    {
+        public static string GetHostNameString()
+        {
+            return Dns.GetHostName();
+        }
+
+        /// <summary>
+        /// The date and time for the LCD clock row, 16 characters.
+        /// </summary>
+        public static string GetLcdDateString()
+        {
+            return DateTime.Now.ToString("yyyy/MM/dd HH:mm");
+        }
+
+        /// <summary>
+        /// The use of the system drive for the LCD capacity rows: a title row and a value row of
+        /// 16 characters each.
+        /// </summary>
+        public static string GetDriveCapaString()
+        {
+            DriveInfo drive = new DriveInfo(SystemDrivePath());
+            long used = drive.TotalSize - drive.TotalFreeSpace;
+            int percent = drive.TotalSize > 0 ? (int)(used * 100 / drive.TotalSize) : 0;
+            return string.Format("{0,-16}{1,3}% {2,6:F1}GB", "DRIVE " + GetSystemDriveLetter() + ":", percent, drive.TotalSize / 1e9);
+        }
+
+        /// <summary>
+        /// The system drive's letter, without the colon.
+        /// </summary>
+        public static string GetSystemDriveLetter()
+        {
+            string systemDrive = Environment.GetEnvironmentVariable("SystemDrive") ?? "C:";
+            return (systemDrive.Length == 2 && systemDrive[1] == ':') ? systemDrive.Substring(0, 1) : "C";
+        }
+
+        /// <summary>
+        /// Ethernet adapters with their IPv4 address, mask, gateway and link speed (bit/s), in
+        /// the order Windows lists them; loopback and tunnels are left out.
+        /// </summary>
+        public static List<WinNicInfo> GetNicInfo()
+        {
+            List<WinNicInfo> nics = new List<WinNicInfo>();
+            foreach (NetworkInterface adapter in NetworkInterface.GetAllNetworkInterfaces())
+            {
+                if (adapter.NetworkInterfaceType == NetworkInterfaceType.Loopback ||
+                    adapter.NetworkInterfaceType == NetworkInterfaceType.Tunnel)
+                {
+                    continue;
+                }
+                WinNicInfo nic = new WinNicInfo();
+                nic.index = nics.Count;
+                nic.name = adapter.Name;
+                // Windows teams adapters through the multiplexor driver.
+                nic.isTeaming = adapter.Description.Contains("Multiplexor");
+                nic.operationalStatus = adapter.OperationalStatus;
+                try
+                {
+                    nic.speed = adapter.Speed;
+                }
+                catch (Exception)
+                {
+                    nic.speed = 0;
+                }
+                IPInterfaceProperties properties = adapter.GetIPProperties();
+                UnicastIPAddressInformation address = properties.UnicastAddresses.FirstOrDefault(a => a.Address.AddressFamily == AddressFamily.InterNetwork);
+                if (address != null)
+                {
+                    nic.ipv4Address = address.Address.ToString();
+                    nic.ipv4Mask = address.IPv4Mask != null ? address.IPv4Mask.ToString() : null;
+                }
+                GatewayIPAddressInformation gateway = properties.GatewayAddresses.FirstOrDefault(g => g.Address.AddressFamily == AddressFamily.InterNetwork);
+                if (gateway != null)
+                {
+                    nic.gateway = gateway.Address.ToString();
+                }
+                nics.Add(nic);
+            }
+            return nics;
+        }
+
+        private static string SystemDrivePath()
+        {
+            string systemDrive = Environment.GetEnvironmentVariable("SystemDrive") ?? "C:";
+            return systemDrive.EndsWith(":") ? systemDrive + "\\" : systemDrive;
+        }
+    }
+}
