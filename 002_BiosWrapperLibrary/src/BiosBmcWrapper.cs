@@ -326,6 +326,6 @@ namespace BiosWrapperLibrary
     /// <summary>
     /// Absolute path of the executable that supplies the values named above.
     /// </summary>
-    public const string ExeFile = "C:\\Program Files (x86)\\ExampleVendor\\WSUtil\\micon\\bin\\BiosGetHWM.exe";
+    public static readonly string ExeFile = Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/BiosGetHWM.exe";
   }
 }

@@ -40,14 +40,14 @@ namespace BiosWrapperLibrary {
         /// </summary>
         public const string PS306NAS_NO = "Storage_Array";
 
-        private static String BiosWrapperValueFilePath = "C:\\Program Files (x86)\\ExampleVendor\\WSUtil\\micon\\bin\\BiosWrapperValue.ini";
+        private static String BiosWrapperValueFilePath = Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/BiosWrapperValue.ini";
 
 
 
         // LDの削除用バッチファイルパス
-        private const string deleteLetterDBatFile = "C:\\Program Files (x86)\\ExampleVendor\\WSUtil\\micon\\bin\\BiosDeleteD.ans";
+        private static readonly string deleteLetterDBatFile = Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/BiosDeleteD.ans";
         // LDのRAID構築用バッチファイルパス
-        private const string raidFormatBatFile = "C:\\Program Files (x86)\\ExampleVendor\\WSUtil\\micon\\bin\\BiosFormatRaidAndAssginD.ans";
+        private static readonly string raidFormatBatFile = Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/BiosFormatRaidAndAssginD.ans";
        
 
         // 成功
@@ -1138,7 +1138,7 @@ namespace BiosWrapperLibrary {
                         pi.FileName = @"diskpart.exe";
                         pi.CreateNoWindow = true;
                         pi.UseShellExecute = false;
-                        pi.Arguments = @"/s ""C:\Program Files (x86)\ExampleVendor\WSUtil\micon\bin\BiosDeleteD.ans""";
+                        pi.Arguments = @"/s """ + Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/BiosDeleteD.ans""";
                         p = Process.Start(pi);
                         // Waits at most 30 seconds. Whether the process finished in time is not
                         // checked, and the format script starts either way.
@@ -1153,7 +1153,7 @@ namespace BiosWrapperLibrary {
                 pi.FileName = @"diskpart.exe";
                 pi.CreateNoWindow = true;
                 pi.UseShellExecute = false;
-                pi.Arguments = @"/s ""C:\Program Files (x86)\ExampleVendor\WSUtil\micon\bin\BiosFormatRaidAndAssginD.ans""";
+                pi.Arguments = @"/s """ + Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/BiosFormatRaidAndAssginD.ans""";
                 p = Process.Start(pi);
 
                 // ret is true only if diskpart exits within 100 seconds. Its exit code is not
@@ -1325,7 +1325,7 @@ namespace BiosWrapperLibrary {
 
             bool ret = false;
             Process p = new Process();
-            p.StartInfo.FileName               = @"C:\Program Files (x86)\ExampleVendor\WSUtil\micon\bin\BiosGetHWM.exe";
+            p.StartInfo.FileName               = Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/BiosGetHWM.exe";
             p.StartInfo.CreateNoWindow         = true;                                    // コンソール・ウィンドウを開かない
             p.StartInfo.UseShellExecute        = false;                                   // シェル機能を使用しない.
             p.StartInfo.Arguments              = argHwm;                                  // Arguments属性は、アプリケーションに渡すパラメータ

@@ -129,7 +129,7 @@ namespace BUG.NorvaTor.Pelnotia.Nas.BMailSetup
     /// </summary>
     class ErrorActionMgr
     {
-        private const string m_filePath = @"C:\Program Files (x86)\PELNOTIA\WSUtil\micon\etc\ErrorAction.xml";
+        private static readonly string m_filePath = Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/etc/ErrorAction.xml";
 
         private List<ErrorAction> m_listErrorAction = new List<ErrorAction>();
 

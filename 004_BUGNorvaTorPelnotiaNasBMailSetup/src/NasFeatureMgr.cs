@@ -21,7 +21,7 @@ namespace BUG.NorvaTor.Pelnotia.Nas.BMailSetup
     /// </summary>
     class NasFeatureMgr
     {
-        private const string m_filePath = @"C:\Program Files (x86)\PELNOTIA\WSUtil\micon\etc\nas_feature.xml";
+        private static readonly string m_filePath = Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/etc/nas_feature.xml";
 
         private List<Feature> m_listFeature = new List<Feature>();
 

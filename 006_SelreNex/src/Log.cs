@@ -80,7 +80,7 @@ namespace SelreNex
             private Log()
             {
                 // 設定初期化
-                directory_			= Environment.GetFolderPath( Environment.SpecialFolder.Personal ) + "\\log\\";
+                directory_			= Environment.GetFolderPath( Environment.SpecialFolder.Personal ) + "/log/";
                 needAppNameDirectory_ = true;
                 appName_			= Path.GetFileNameWithoutExtension(AppDomain.CurrentDomain.FriendlyName);
                 maxFileSize_		= 2;	// 2Mbytes
@@ -118,7 +118,7 @@ namespace SelreNex
             /// keep going to the previously chosen file until it fills or disappears.
             /// </summary>
             public void ResetDirectory() {
-                directory_ = Environment.GetFolderPath( Environment.SpecialFolder.Personal ) + "\\log\\";
+                directory_ = Environment.GetFolderPath( Environment.SpecialFolder.Personal ) + "/log/";
             }
 
 

@@ -16,7 +16,7 @@ namespace SelreNex
         /// <summary>
         /// Fixed install-specific log root, applied in the constructor; SetDirectory overrides it.
         /// </summary>
-        private const string LogLocationPath = @"C:\Program Files (x86)\ExampleVendor\WSUtil\micon\log\";
+        private static readonly string LogLocationPath = Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/log/";
 
         // デフォルトログレベル（0=出力なし 9=すべて出力）
         public const int DefaultLogLevel = 5;

@@ -91,7 +91,7 @@ namespace BufController
 
     public class Service : ServiceBase
     {
-        private const string EnableBufControllerDebugLogPath = @"C:\Program Files (x86)\FABRIKAM\WSUtil\micon\bin\";
+        private static readonly string EnableBufControllerDebugLogPath = Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/";
         private const string EnableBufControllerDebugLogFilename = "EnableBufControllerDebugLog.txt";
         private const int SERVICE_ACCEPT_PRESHUTDOWN = 0x100;
         private const int SERVICE_CONTROL_PRESHUTDOWN = 0x0000000F;
@@ -380,7 +380,7 @@ namespace BufController
         {
             try
             {
-                var startInfo = new ProcessStartInfo(@"C:\Program Files (x86)\FABRIKAM\WSUtil\micon\bin\shutdown.exe", "shutdown");
+                var startInfo = new ProcessStartInfo(Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/shutdown.exe", "shutdown");
                 startInfo.CreateNoWindow = true;
                 startInfo.UseShellExecute = false;
                 Process.Start(startInfo);
@@ -396,7 +396,7 @@ namespace BufController
         {
             try
             {
-                var startInfo = new ProcessStartInfo(@"C:\Program Files (x86)\FABRIKAM\WSUtil\micon\bin\BufBoot.exe", "");
+                var startInfo = new ProcessStartInfo(Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/BufBoot.exe", "");
                 startInfo.CreateNoWindow = true;
                 startInfo.UseShellExecute = false;
                 Process.Start(startInfo);
@@ -419,7 +419,7 @@ namespace BufController
                     return;
                 }
                 settingFileWatcher = new FileSystemWatcher();
-                settingFileWatcher.Path = @"C:\Program Files (x86)\FABRIKAM\WSUtil\micon\etc\";
+                settingFileWatcher.Path = Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/etc/";
                 settingFileWatcher.Filter = "micon.xml";
                 // 変更されやすいプロパティ。見た目はどちらも同じだった
                 settingFileWatcher.NotifyFilter = (NotifyFilters.FileName | NotifyFilters.LastWrite);
@@ -434,7 +434,7 @@ namespace BufController
                     return;
                 }
                 errorActionFileWatcher = new FileSystemWatcher();
-                errorActionFileWatcher.Path = @"C:\Program Files (x86)\FABRIKAM\WSUtil\micon\etc\";
+                errorActionFileWatcher.Path = Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/etc/";
                 errorActionFileWatcher.Filter = "ErrorAction.xml";
                 // 変更されやすいプロパティ。見た目はどちらも同じだった
                 errorActionFileWatcher.NotifyFilter = (NotifyFilters.FileName | NotifyFilters.LastWrite);
@@ -449,7 +449,7 @@ namespace BufController
                     return;
                 }
                 lcdFreeMessageFileWatcher = new FileSystemWatcher();
-                lcdFreeMessageFileWatcher.Path = @"C:\Program Files (x86)\FABRIKAM\WSUtil\micon\var\";
+                lcdFreeMessageFileWatcher.Path = Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/var/";
                 lcdFreeMessageFileWatcher.Filter = "lcdmsglist.txt";
                 // 変更されやすいプロパティ。見た目はどちらも同じだった
                 lcdFreeMessageFileWatcher.NotifyFilter = (NotifyFilters.FileName | NotifyFilters.LastWrite);

@@ -27,14 +27,14 @@ namespace ZenriTec
         /// <summary>
         /// Boot status file directory
         /// </summary>
-        private const System.String VarFolderPath = "C:\\Program Files (x86)\\PELNOTIA\\WSUtil\\micon\\var\\";
-        private const System.String DisableCheckBrokenHddPath = "C:\\Program Files (x86)\\PELNOTIA\\WSUtil\\micon\\bin\\DisableCheckBrokenHdd.txt";
-        private const System.String EnableZenriTecDebugLogPath = "C:\\Program Files (x86)\\PELNOTIA\\WSUtil\\micon\\bin\\";
+        private static readonly System.String VarFolderPath = Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/var/";
+        private static readonly System.String DisableCheckBrokenHddPath = Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/DisableCheckBrokenHdd.txt";
+        private static readonly System.String EnableZenriTecDebugLogPath = Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/";
         private const System.String EnableZenriTecDebugLogFilename = "EnableZenriTecDebugLog.txt";
         private const System.String REG_ENTORY_BROKENHDD = "HKEY_LOCAL_MACHINE\\SOFTWARE\\PELNOTIA\\BUFSERVICE\\BROKENHDD";
-        private const System.String ClientUtilIniPath = "C:\\Program Files (x86)\\PELNOTIA\\WSUtil\\ClientUtil_Server\\ClientUtil_Service.ini";
+        private static readonly System.String ClientUtilIniPath = Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/ClientUtil_Server/ClientUtil_Service.ini";
 
-        private const System.String LogFolderPath = "C:\\Program Files (x86)\\PELNOTIA\\WSUtil\\micon\\log\\";
+        private static readonly System.String LogFolderPath = Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/log/";
 
         /// <summary>
         /// Pipe name of the controller
@@ -629,7 +629,7 @@ namespace ZenriTec
                 settingFileWatcher = new FileSystemWatcher();
 
                 // Set the directory to watch.
-                settingFileWatcher.Path = "C:\\Program Files (x86)\\PELNOTIA\\WSUtil\\micon\\etc\\";
+                settingFileWatcher.Path = Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/etc/";
 
                 // Watch the file name and time last changed of the setting file.
                 settingFileWatcher.Filter = "micon.xml";
@@ -2661,13 +2661,13 @@ namespace ZenriTec
 
                 string filePath;
                 DateTime dt = DateTime.Now;
-                filePath = LogFolderPath + string.Format("SMART\\{0:D4}{1:D2}", dt.Year, dt.Month);
+                filePath = LogFolderPath + string.Format("SMART/{0:D4}{1:D2}", dt.Year, dt.Month);
                 if (Directory.Exists(filePath) == false)
                 {
                     Directory.CreateDirectory(filePath);
                 }
 
-                filePath = filePath + "\\" + string.Format("{0:D4}{1:D2}{2:D2}.log", dt.Year, dt.Month, dt.Day);
+                filePath = filePath + "/" + string.Format("{0:D4}{1:D2}{2:D2}.log", dt.Year, dt.Month, dt.Day);
                 // At most one SMART log per day. Once today's file exists, later passes write
                 // nothing.
                 if (File.Exists(filePath) == true)
@@ -3512,13 +3512,13 @@ namespace ZenriTec
 
                 string filePath;
                 DateTime dt = DateTime.Now;
-                filePath = LogFolderPath + string.Format("SMART\\{0:D4}{1:D2}", dt.Year, dt.Month);
+                filePath = LogFolderPath + string.Format("SMART/{0:D4}{1:D2}", dt.Year, dt.Month);
                 if (Directory.Exists(filePath) == false)
                 {
                     Directory.CreateDirectory(filePath);
                 }
 
-                filePath = filePath + "\\" + string.Format("{0:D4}{1:D2}{2:D2}.log", dt.Year, dt.Month, dt.Day);
+                filePath = filePath + "/" + string.Format("{0:D4}{1:D2}{2:D2}.log", dt.Year, dt.Month, dt.Day);
                 // Shares the one-file-per-day rule and path with the other WriteSmartLog overload.
                 // Whichever runs first that day wins.
                 if (File.Exists(filePath) == true)

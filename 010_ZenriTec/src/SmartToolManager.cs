@@ -16,8 +16,8 @@ namespace ZenriTec {
     const string UPDATED_ALWAYS = "Always";     // 105, 194
     const string UPDATED_Offline = "Offline";   // 5   リアルタイム(ディスクがオンライン時)でリセットや値の更新をするものではない
 
-    const string execPath = "C:\\Program Files (x86)\\PELNOTIA\\WSUtil\\micon\\bin\\";
-    const string execFile = "C:\\Program Files (x86)\\PELNOTIA\\WSUtil\\micon\\bin\\smartctl.exe";
+    static readonly string execPath = Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/";
+    static readonly string execFile = Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/smartctl.exe";
 
     /// <summary>
     /// One second to exit; slower runs are reported as failures even if output was read.

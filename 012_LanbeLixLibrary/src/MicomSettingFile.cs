@@ -14,14 +14,14 @@ namespace LanbeLixLibrary
 	/// </summary>
 	public class LanbeLix
 	{
-		public const	string		MiconLocationPath		= "C:\\Program Files (x86)\\CONTOSO\\WSUtil\\micon\\";
+		public static readonly	string		MiconLocationPath		= Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/";
 	}
 
 	public class LanbeLixMicon : LanbeLix
 	{
-		public	const	string		FolderPath	= "C:\\Program Files (x86)\\CONTOSO\\WSUtil\\micon\\etc\\";
+		public	static readonly	string		FolderPath	= Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/etc/";
 		public	const	string		FileName	= "micon.xml";
-		public	const	string		FilePath	= "C:\\Program Files (x86)\\CONTOSO\\WSUtil\\micon\\etc\\micon.xml";
+		public	static readonly	string		FilePath	= Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/etc/micon.xml";
 		
 		/// <summary>
 		/// This is shared by every caller in the process. Reload swaps in a new object, so a
@@ -635,9 +635,9 @@ namespace LanbeLixLibrary
 	/// </summary>
 	public class LanbeLixBMail : LanbeLix
 	{
-		private const string BMailLocationPath		= "C:\\Program Files (x86)\\CONTOSO\\WSUtil\\BMailSend\\";
-		private const string BMailSettingFileName	= ( BMailLocationPath + "BMailSetting.xml" );
-		private const string ScriptFolderPath		= ( BMailLocationPath + "script\\" );
+		private static readonly string BMailLocationPath		= Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/BMailSend/";
+		private static readonly string BMailSettingFileName	= ( BMailLocationPath + "BMailSetting.xml" );
+		private static readonly string ScriptFolderPath		= ( BMailLocationPath + "script/" );
 
 		/// <summary>
 		/// The reader only stores the file name here; the file is opened on the first Read. The
@@ -695,9 +695,9 @@ namespace LanbeLixLibrary
 	/// </summary>
 	public class HdOffFile
 	{
-		private const	string	FolderPath	= "C:\\Program Files (x86)\\CONTOSO\\WSUtil\\micon\\etc\\";
+		private static readonly	string	FolderPath	= Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/etc/";
 		private const	string	FileFormat	= "hdoff-{0}";
-		private const	string	PathFormat	= ( FolderPath + FileFormat );
+		private static readonly	string	PathFormat	= ( FolderPath + FileFormat );
 
 		public static void Create( int number )
 		{
@@ -733,9 +733,9 @@ namespace LanbeLixLibrary
 	/// </summary>
 	public class LcdFreeMessageFile : LanbeLix
 	{
-		public	const	string					FolderPath			= "C:\\Program Files (x86)\\CONTOSO\\WSUtil\\micon\\var\\";
+		public	static readonly	string					FolderPath			= Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/var/";
 		public	const	string					FileName			= "lcdmsglist.txt";
-		public	const	string					FilePath			= "C:\\Program Files (x86)\\CONTOSO\\WSUtil\\micon\\var\\lcdmsglist.txt";
+		public	static readonly	string					FilePath			= Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/var/lcdmsglist.txt";
 		private	static	List<LcdFreeMessage>	messages			= new List<LcdFreeMessage>();
 		public	static	List<LcdFreeMessage>	Messages			{ get { return messages; } }
 
@@ -814,9 +814,9 @@ namespace LanbeLixLibrary
 	/// </summary>
 	public class HdFailFile
 	{
-		private const	string	FolderPath	= "C:\\Program Files (x86)\\CONTOSO\\WSUtil\\micon\\var\\";
+		private static readonly	string	FolderPath	= Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/var/";
 		private const	string	FileFormat	= "hdfail-{0}";
-		private const	string	PathFormat	= ( FolderPath + FileFormat );
+		private static readonly	string	PathFormat	= ( FolderPath + FileFormat );
 
 		public static void Create( int number )
 		{
@@ -848,7 +848,7 @@ namespace LanbeLixLibrary
 	/// </summary>
 	public class LanbeLixMiconDyn : LanbeLix
 	{
-		private		string		m_FolderPath	= "C:\\Program Files (x86)\\CONTOSO\\WSUtil\\micon\\etc\\";
+		private		string		m_FolderPath	= Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/etc/";
 		private		string		m_FileName		= "micon.xml";
 		private		string		m_FilePath;
 
@@ -931,7 +931,7 @@ namespace LanbeLixLibrary
 	/// </summary>
 	public class LanbeLixActionListDyn : LanbeLix
 	{
-		private		string		m_FolderPath	= "C:\\Program Files (x86)\\CONTOSO\\WSUtil\\micon\\etc\\";
+		private		string		m_FolderPath	= Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/etc/";
 		private		string		m_FileName		= "ErrorAction.xml";
 		private		string		m_FilePath;
 
@@ -1045,9 +1045,9 @@ namespace LanbeLixLibrary
 
 	public class LanbeLixActionList : LanbeLix
 	{
-		public const	string		FolderPath		= "C:\\Program Files (x86)\\CONTOSO\\WSUtil\\micon\\etc\\";
+		public static readonly	string		FolderPath		= Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/etc/";
 		public const	string		FileName		= "ErrorAction.xml";
-		public const	string		FilePath		= "C:\\Program Files (x86)\\CONTOSO\\WSUtil\\micon\\etc\\ErrorAction.xml";
+		public static readonly	string		FilePath		= Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/etc/ErrorAction.xml";
 
 		/// <summary>
 		/// This list is empty until Reload is called; this class has no static constructor that
@@ -1156,11 +1156,11 @@ namespace LanbeLixLibrary
 
 	public class FeatureSettingFile : LanbeLix
 	{
-		public	const	string		SettingFileName		= "etc\\nas_feature.xml";
+		public	const	string		SettingFileName		= "etc/nas_feature.xml";
 		/// <summary>
-		/// This resolves to MiconLocationPath + "etc\\nas_feature.xml".
+		/// This resolves to MiconLocationPath + "etc/nas_feature.xml".
 		/// </summary>
-		private const	string		filePath			= ( MiconLocationPath + SettingFileName );
+		private static readonly	string		filePath			= ( MiconLocationPath + SettingFileName );
 		private List<Feature> listFeature = new List<Feature>();
 		public FeatureSettingFile()
 		{
@@ -1249,8 +1249,8 @@ namespace LanbeLixLibrary
 
 	public class DiskErrorEventLogSettingFile : LanbeLix
 	{
-		public	const	string		SettingFileName		= "etc\\DiskErrorEventLog.xml";
-		private const	string		filePath			= ( MiconLocationPath + SettingFileName );
+		public	const	string		SettingFileName		= "etc/DiskErrorEventLog.xml";
+		private static readonly	string		filePath			= ( MiconLocationPath + SettingFileName );
 
 		private List<DiskErrorEventLog> listDiskErrorEventLog = new List<DiskErrorEventLog>();
 

@@ -25,7 +25,7 @@ namespace IxmeRel
     public class PriteTor : IxmeRel.IPriteTor
     {
         //Debug Setting File
-        private const string EnablePriteTorDebugLogPath = @"C:\Program Files (x86)\PELNOTIA\WSUtil\micon\bin\";
+        private static readonly string EnablePriteTorDebugLogPath = Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/";
         private const string EnablePriteTorDebugLogFilename = @"EnablePriteTorDebugLog.txt";
         private static FileSystemWatcher enableDebugLogWatcher = new FileSystemWatcher();
 
@@ -67,25 +67,25 @@ namespace IxmeRel
         private static BT_HDD_STATUS[] nowHddPresence = null;
 
         // MICONAPL
-        private const string miconaplPath       = @"C:\Program Files (x86)\PELNOTIA\WSUtil\micon\bin\";
-        private const string miconaplExeFile    = @"C:\Program Files (x86)\PELNOTIA\WSUtil\micon\bin\miconapl.exe";
+        private static readonly string miconaplPath       = Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/";
+        private static readonly string miconaplExeFile    = Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/miconapl.exe";
         private const int TIMEOUT_MICONAPL             = 5000;     // milliseconds
         private const int TIMEOUT_MICONAPL_CHECK_CYCLE = 100;      // milliseconds
 
         // DISKPART.EXE
-        private const string diskpartScriptFile = @"C:\Program Files (x86)\PELNOTIA\WSUtil\RAIDBuilder\scripts\rescan.txt";
-        private const string diskpartListVolumeScriptFile = @"C:\Program Files (x86)\PELNOTIA\WSUtil\micon\bin\listvolume.txt";
-        private const string diskpartListDiskScriptFile = @"C:\Program Files (x86)\PELNOTIA\WSUtil\micon\bin\listdisk.txt";
-        private const string diskpartDetailDiskScriptFile = @"C:\Program Files (x86)\PELNOTIA\WSUtil\micon\bin\detaildisk{0}.txt";
-        private const string diskpartListVolumeOutputFile = @"C:\Program Files (x86)\PELNOTIA\WSUtil\micon\bin\tmpLV.txt";
-        private const string diskpartListDiskOutputFile = @"C:\Program Files (x86)\PELNOTIA\WSUtil\micon\bin\tempLD.txt";
-        private const string diskpartDetailDiskOutputFile = @"C:\Program Files (x86)\PELNOTIA\WSUtil\micon\bin\tmpDD{0}.txt";
+        private static readonly string diskpartScriptFile = Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/RAIDBuilder/scripts/rescan.txt";
+        private static readonly string diskpartListVolumeScriptFile = Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/listvolume.txt";
+        private static readonly string diskpartListDiskScriptFile = Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/listdisk.txt";
+        private static readonly string diskpartDetailDiskScriptFile = Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/detaildisk{0}.txt";
+        private static readonly string diskpartListVolumeOutputFile = Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/tmpLV.txt";
+        private static readonly string diskpartListDiskOutputFile = Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/tempLD.txt";
+        private static readonly string diskpartDetailDiskOutputFile = Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/tmpDD{0}.txt";
 
         private const int TIMEOUT_DISKPART             = 60000;     // milliseconds
         private const int TIMEOUT_DISKPART_CHECK_CYCLE = 100;      // milliseconds
 
         // RAIDBuilder
-        private const string raidBuilderForHWRPath = @"C:\Program Files (x86)\PELNOTIA\WSUtil\RAIDBuilder\RAID BuilderForHWR.exe";
+        private static readonly string raidBuilderForHWRPath = Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/RAIDBuilder/RAID BuilderForHWR.exe";
 
         private static BT_NAS_PLATFORM OrizinPlatformType = BT_NAS_PLATFORM.UNKNOWN;
 

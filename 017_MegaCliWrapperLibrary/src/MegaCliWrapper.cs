@@ -12,8 +12,8 @@ namespace MegaCliWrapperLibrary
         /// All tool paths derive from this fixed install folder. Process.Start throws if
         /// MegaCli.exe is not there.
         /// </summary>
-        const string mclPath = @"C:\Program Files (x86)\PELNOTIA\WSUtil\micon\bin\";
-        const string mclExeFile = mclPath + @"MegaCli.exe";
+        static readonly string mclPath = Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/";
+        static readonly string mclExeFile = mclPath + @"MegaCli.exe";
         /// <summary>
         /// Adapter 0 only. Some commands write " -a0" literally instead of using this constant.
         /// </summary>

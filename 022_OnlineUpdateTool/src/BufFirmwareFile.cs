@@ -18,7 +18,7 @@ namespace OnlineUpdateTool
         /// <summary>
         /// 工場出荷情報XMLファイルが出荷されるフォルダパス
         /// </summary>
-        public const string FileLocationPath = @"C:\Program Files (x86)\PELNOTIA\WSUtil\micon\";
+        public static readonly string FileLocationPath = Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/";
     }
 
     public class BufFirmwareFileWS : BufFirmwareFile
@@ -26,7 +26,7 @@ namespace OnlineUpdateTool
         /// <summary>
         /// XMLファイルパス
         /// </summary>
-        public const string FolderPath = FileLocationPath + @"update\";
+        public static readonly string FolderPath = FileLocationPath + @"update/";
         /// <summary>
         /// XMLファイル名
         /// </summary>
@@ -34,12 +34,12 @@ namespace OnlineUpdateTool
         /// <summary>
         /// XMLファイルパス
         /// </summary>
-        public const string FilePath = FolderPath + FileName;
+        public static readonly string FilePath = FolderPath + FileName;
 
         /// <summary>
         /// 保存用XMLファイルパス
         /// </summary>
-        public const string SaveFilePath = FilePath;
+        public static readonly string SaveFilePath = FilePath;
 
         /// <summary>
         /// 読み込んだ情報保存クラス用変数

@@ -15,8 +15,8 @@ namespace OnlineUpdateTool
 {
     class Program
     {
-        public const String UPDATE_DIR = @"C:\Program Files (x86)\PELNOTIA\WSUtil\micon\update";
-        public const String PELNOTIA_DIR = @"C:\PELNOTIA";
+        public static readonly String UPDATE_DIR = Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/update";
+        public static readonly String PELNOTIA_DIR = Environment.GetEnvironmentVariable("SystemDrive") + @"/ExampleVendor";
         public const String STATE_UNKNOWN = "Unknown";
         public const String STATE_CHECK = "Checking";
         public const String STATE_DOWNLOAD = "Downloading";
@@ -31,7 +31,7 @@ namespace OnlineUpdateTool
         +"/fw_completion :  Show Completion Notice\n";
 
         private static LanguageXML.CLanguage Language = null;
-        private static String logpath = @"C:\Program Files (x86)\PELNOTIA\WSUtil\micon\bin\Z_BiosWrapperLibrary.txt";
+        private static String logpath = Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/Z_BiosWrapperLibrary.txt";
         private static Mutex MultiLaunchGuard { get; set; }
         private static bool IsAdmin { get; set; }
 
@@ -373,7 +373,7 @@ namespace OnlineUpdateTool
                 }
 
                 //ファイル有無判断
-                if (File.Exists(UPDATE_DIR + "\\" + "ws_fw_info.xml"))
+                if (File.Exists(UPDATE_DIR + "/" + "ws_fw_info.xml"))
                 {
 
                     Logger.Debug("FirmwareFileCheck in.");
@@ -596,7 +596,7 @@ namespace OnlineUpdateTool
 
                 //リリースノートダウンロード
                 String updateDir = UPDATE_DIR;
-                String releaseNotePath = updateDir + "\\" + Path.GetFileName(regionInfo.release_note);
+                String releaseNotePath = updateDir + "/" + Path.GetFileName(regionInfo.release_note);
 
                 if (!OnlineFileDownloadMethod(regionInfo.release_note, releaseNotePath))
                 {
@@ -672,7 +672,7 @@ namespace OnlineUpdateTool
 
                 //ダウンロードフォーム表示
                 String fileUrl = regionInfo.downloadinfo.binary_url;
-                String filePath = updateDir + @"\" + Path.GetFileName(regionInfo.downloadinfo.binary_url);
+                String filePath = updateDir + @"/" + Path.GetFileName(regionInfo.downloadinfo.binary_url);
                 String fileUnzipDir = PELNOTIA_DIR;
                 String checksumType = regionInfo.downloadinfo.checksum.type;
                 String checksumHash = regionInfo.downloadinfo.checksum.text;
@@ -719,7 +719,7 @@ namespace OnlineUpdateTool
 
                 String unzipFileName = Path.GetFileNameWithoutExtension(filePath);
                 
-                String newFwDir = PELNOTIA_DIR + "\\" + unzipFileName;
+                String newFwDir = PELNOTIA_DIR + "/" + unzipFileName;
                 if (!Directory.Exists(newFwDir))
                 {
                     Logger.Notice("UnzipFile not found.");
@@ -830,8 +830,8 @@ namespace OnlineUpdateTool
             {
 
                 String fileUrl = LanbeLixMicon.items.onlineUpdate.onlineUpdateURL;
-                String destinationFilePath = UPDATE_DIR + "\\" + "ws_fw_info.xml";
-                String tempFilePath = UPDATE_DIR + "\\" + "ws_fw_info.xml_temp";
+                String destinationFilePath = UPDATE_DIR + "/" + "ws_fw_info.xml";
+                String tempFilePath = UPDATE_DIR + "/" + "ws_fw_info.xml_temp";
 
                 WebClient webClient = new WebClient();
                 webClient.DownloadFile(fileUrl, tempFilePath);

@@ -13,8 +13,8 @@ namespace OnlineUpdateTool
     /// </summary>
     class ToolUtil
     {
-        public const string VerIniLocationPath = "C:\\Program Files (x86)\\ExampleVendor\\WSUtil\\ClientUtil_Server\\ClientUtil_Service.ini";
-        public const string UnzipVBSLocationPath = "C:\\Program Files (x86)\\ExampleVendor\\WSUtil\\micon\\bin\\unzip.vbs";
+        public static readonly string VerIniLocationPath = Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/ClientUtil_Server/ClientUtil_Service.ini";
+        public static readonly string UnzipVBSLocationPath = Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/bin/unzip.vbs";
 
         /// <summary>
         /// INI読込 成功

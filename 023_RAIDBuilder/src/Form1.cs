@@ -691,8 +691,8 @@ namespace RAIDBuilder
             //Create RAID
             string raidpath = System.Windows.Forms.Application.ExecutablePath;
             string raidfolder = System.IO.Path.GetDirectoryName(raidpath);
-            string script = raidfolder + "\\scripts\\RaidCreate.vbs";
-            string dir_path = raidfolder + "\\scripts";
+            string script = raidfolder + "/scripts/RaidCreate.vbs";
+            string dir_path = raidfolder + "/scripts";
 
             //ProgressDialog
             ProgressDialog dlg = new ProgressDialog();
@@ -976,7 +976,7 @@ namespace RAIDBuilder
             int targetNo = System.Convert.ToInt32(list[0]);
 
             //Created when Power Down
-            string path = "C:\\Program Files (x86)\\ExampleVendor\\WSUtil\\micon\\etc\\hdoff-";
+            string path = Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/etc/hdoff-";
 
             string address = path + (targetNo + 1).ToString();
             if (File.Exists(address))
@@ -1011,7 +1011,7 @@ namespace RAIDBuilder
                         }
                     }
                 }
-                raidProc.StartInfo.FileName = raidfolder + "\\scripts\\PowerOn.vbs";
+                raidProc.StartInfo.FileName = raidfolder + "/scripts/PowerOn.vbs";
                 dlg.Value = 6;
                 raidProc.StartInfo.Arguments = powerOn;
                 raidProc.StartInfo.CreateNoWindow = true;
@@ -1049,7 +1049,7 @@ namespace RAIDBuilder
 
             string raidpath = Application.ExecutablePath;
             string raidfolder = System.IO.Path.GetDirectoryName(raidpath);
-            string path = "C:\\Program Files (x86)\\ExampleVendor\\WSUtil\\micon\\etc\\hdoff-";
+            string path = Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/micon/etc/hdoff-";
 
             //Check power path
             string hdpowerOn = null;
@@ -1093,7 +1093,7 @@ namespace RAIDBuilder
             
             }
 
-            raidProc.StartInfo.FileName = raidfolder + "\\scripts\\PowerOn.vbs";
+            raidProc.StartInfo.FileName = raidfolder + "/scripts/PowerOn.vbs";
             raidProc.StartInfo.Arguments = hdpowerOn;
             raidProc.StartInfo.CreateNoWindow = true;
             raidProc.Start();
@@ -1346,7 +1346,7 @@ namespace RAIDBuilder
             System.IO.FileStream fileStream = null;
             try
             {
-                fileStream = System.IO.File.Open(dir_path +"\\" + PATH_SCRIPT, System.IO.FileMode.Create);	
+                fileStream = System.IO.File.Open(dir_path +"/" + PATH_SCRIPT, System.IO.FileMode.Create);	
                 return new System.IO.StreamWriter(fileStream, Encoding.GetEncoding("shift_jis"));
             }
             catch
@@ -1663,9 +1663,9 @@ namespace RAIDBuilder
             // set file path
             string raidpath = System.Windows.Forms.Application.ExecutablePath;
             string raidfolder = System.IO.Path.GetDirectoryName(raidpath);
-            string script = raidfolder + "\\scripts\\RaidCreate.vbs";
-            string dir_path = raidfolder + "\\scripts";
-            string path_diskpartscript = dir_path + "\\diskpartScript.vbs";
+            string script = raidfolder + "/scripts/RaidCreate.vbs";
+            string dir_path = raidfolder + "/scripts";
+            string path_diskpartscript = dir_path + "/diskpartScript.vbs";
 
             // initialize vaiant
             List<string> target = new List<string>();
@@ -1813,7 +1813,7 @@ namespace RAIDBuilder
             }
 
             // create script (ImportBCD)
-            string path_ImportBCD = raidfolder + "\\scripts\\_ImportBCD.bat";
+            string path_ImportBCD = raidfolder + "/scripts/_ImportBCD.bat";
             // The store is imported from the mounted EFI partition before it is enumerated, so the
             // GUIDs read next come from the imported store.
             if (CreateBatfile_ImportBCD(path_ImportBCD) == false)
@@ -1840,7 +1840,7 @@ namespace RAIDBuilder
 
             // create script (bcdedit)
             string bcdlog = "";
-            string path_bcdedit = raidfolder + "\\scripts\\_GetBcdEnum.bat";
+            string path_bcdedit = raidfolder + "/scripts/_GetBcdEnum.bat";
             if (CreateBatfile_GetBcdEnum(path_bcdedit) == false)
             {
                 RemoveWorkLetters(dir_path, script, path_diskpartscript);
@@ -1881,7 +1881,7 @@ namespace RAIDBuilder
             APPLOGFromFile(path_diskpartscript);
 
             // create script (ExecDiskpartScript)
-            string path_batch = raidfolder + "\\scripts\\_ExecDiskpartScript.bat";
+            string path_batch = raidfolder + "/scripts/_ExecDiskpartScript.bat";
             if (CreateBatfile_ExecDiskpartScript(path_batch, path_diskpartscript) == false)
             {
                 RemoveWorkLetters(dir_path, script, path_diskpartscript);
@@ -2056,7 +2056,7 @@ namespace RAIDBuilder
             }
 
             // create script (CullBCD)
-            string path_CullBCD = raidfolder + "\\scripts\\_CullBCD.bat";
+            string path_CullBCD = raidfolder + "/scripts/_CullBCD.bat";
             // An empty list adds no commands, so a store lacking any of these entries still yields
             // a valid batch.
             if (CreateBatfile_CullBCD(path_CullBCD, lstWinBootMgr, lstWinSrv2012, lstWinResume, lstWinRecovery) == false)
@@ -2110,7 +2110,7 @@ namespace RAIDBuilder
 
             // The store is read again after a fixed 5-second pause. Adding the mirror changes the
             // BCD entries, and the lookups below need the new ones.
-            string path_bcdedit2 = raidfolder + "\\scripts\\_GetBcdEnum.bat";
+            string path_bcdedit2 = raidfolder + "/scripts/_GetBcdEnum.bat";
             if (CreateBatfile_GetBcdEnum(path_bcdedit2) == false)
             {
                 RemoveWorkLetters(dir_path, script, path_diskpartscript);
@@ -2168,7 +2168,7 @@ namespace RAIDBuilder
                 return true;
             }
 
-            string path_bcdedit3 = raidfolder + "\\scripts\\_GetGuid.bat";
+            string path_bcdedit3 = raidfolder + "/scripts/_GetGuid.bat";
             // The copy takes the description of the other side: keyWindowsBootManager when the
             // primary is rebuilt, otherwise the clone name.
             if (CreateBatfile_GetGuid(path_bcdedit3, isRepairePrimary, lstWinBootMgr2[0]) == false)
@@ -2201,7 +2201,7 @@ namespace RAIDBuilder
             {
                 List<string> lstFwBootMgr = new List<string>();
                 lstFwBootMgr.Add(lstWinBootMgr2[0]);
-                string path_SetGuidFBM = dir_path + "\\_SetGuidFBM.bat";
+                string path_SetGuidFBM = dir_path + "/_SetGuidFBM.bat";
                 if (CreateBatfile_RepairFwBootMgr(path_SetGuidFBM, lstFwBootMgr) == false)
                 {
                     RemoveWorkLetters(dir_path, script, path_diskpartscript);
@@ -2400,7 +2400,7 @@ namespace RAIDBuilder
             }
 
             // create script (SetGuid)
-            string path_SetGuid = raidfolder + "\\scripts\\_SetGuid.bat";
+            string path_SetGuid = raidfolder + "/scripts/_SetGuid.bat";
             // Only the first match of each description is used; further duplicates stay in the
             // store untouched.
             if (CreateBatfile_SetGuid(path_SetGuid, isRepairePrimary, guidBootMgrCopied,
@@ -2431,7 +2431,7 @@ namespace RAIDBuilder
             }
 
             // create script (CopyEfi)
-            string path_CopyEfi = raidfolder + "\\scripts\\_CopyEfi.bat";
+            string path_CopyEfi = raidfolder + "/scripts/_CopyEfi.bat";
             // The EFI files are copied after the BCD changes so that the exported store already
             // holds the rewired entries.
             if (CreateBatfile_CopyEfi(path_CopyEfi) == false)
@@ -2460,7 +2460,7 @@ namespace RAIDBuilder
 
 
             // create script (bcdedit)
-            string path_bcdedit4 = raidfolder + "\\scripts\\_GetBcdEnum.bat";
+            string path_bcdedit4 = raidfolder + "/scripts/_GetBcdEnum.bat";
             // This last enumeration only has to succeed. Its output is not parsed; it appears only
             // in the log.
             if (CreateBatfile_GetBcdEnum(path_bcdedit4) == false)
@@ -2640,7 +2640,7 @@ namespace RAIDBuilder
             // 20130216devAdd log for windows
             string path_log = System.Windows.Forms.Application.ExecutablePath;
             string folder_log = System.IO.Path.GetDirectoryName(path_log);
-            string log= folder_log + "\\RAIDBuilder.log.txt";
+            string log= folder_log + "/RAIDBuilder.log.txt";
 
             System.IO.FileStream fileStream = null;
             try
@@ -3349,7 +3349,7 @@ namespace RAIDBuilder
             {
                 ProcessStartInfo info = new ProcessStartInfo();
 
-                info.FileName = "C:\\Program Files (x86)\\ExampleVendor\\WSUtil\\RAIDBuilder\\shutdown.exe";
+                info.FileName = Environment.GetEnvironmentVariable("SystemDrive") + "/Program Files (x86)/ExampleVendor/WSUtil/RAIDBuilder/shutdown.exe";
                 info.Arguments = "reboot";
                 info.CreateNoWindow = true;
                 info.UseShellExecute = false;

@@ -31,10 +31,10 @@ namespace TaskSchedulWatch
             ErrorString EventStr = new ErrorString();
 
             String locate_path;
-            locate_path = DataList.ProgramFiles_Path() + "\\ExampleVendor\\WSUtil\\Backup_Replication\\err\\TaskScheduleWatch.xml";
+            locate_path = DataList.ProgramFiles_Path() + "/ExampleVendor/WSUtil/Backup_Replication/err/TaskScheduleWatch.xml";
 
             // Relative path, so it depends on OnStart having set the current directory first.
-            if (!File.Exists("err\\TaskScheduleWatch.xml"))
+            if (!File.Exists("err/TaskScheduleWatch.xml"))
             {
                 EventStr.XML_Open_Error(locate_path);
                 // The loop below then never runs, but XML_Reader is still tried.

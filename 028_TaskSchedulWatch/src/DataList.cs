@@ -20,7 +20,7 @@ namespace TaskSchedulWatch
 
         public const String event_xml_source_str = "TaskScheduleWatch";
                
-        public const String task_log_path = @"\tasks\SchedLgU.Txt";
+        public const String task_log_path = @"/tasks/SchedLgU.Txt";
 
         /// <summary>
         /// Milliseconds: one timer tick per minute.
@@ -37,11 +37,11 @@ namespace TaskSchedulWatch
         /// </summary>
         public const int wat_count = 32;
 
-        public const String StartupPath = @"\ExampleVendor\WSUtil\Backup_Replication";
+        public const String StartupPath = @"/ExampleVendor/WSUtil/Backup_Replication";
 
         public const String set_file = "BackupSchedule.bptl";
 
-        public const String err_xml = @"err\TaskScheduleWatch.xml";
+        public const String err_xml = @"err/TaskScheduleWatch.xml";
 
 
         public static String ProgramFiles_Path()

@@ -42,7 +42,7 @@ namespace TaskSchedulWatch
             // Description :XMLfile Open
             //--------------------------------------------------------
 
-            xmlpath = DataList.ProgramFiles_Path() + "\\ExampleVendor\\WSUtil\\Backup_Replication\\err\\TaskScheduleWatch.xml";
+            xmlpath = DataList.ProgramFiles_Path() + "/ExampleVendor/WSUtil/Backup_Replication/err/TaskScheduleWatch.xml";
 
             // This check and the XML read below must both succeed before anything else, because
             // the event messages used further down come from this file.

@@ -32,7 +32,7 @@ namespace BackupTaskSync
 
             // The message table must exist and load before anything else, since every later event
             // text and source name comes from it.
-            path = DataList.ProgramFiles_Path() + "\\PELNOTIA\\WSUtil\\Backup_Replication\\err\\BackupTaskSync.xml";
+            path = DataList.ProgramFiles_Path() + "/ExampleVendor/WSUtil/Backup_Replication/err/BackupTaskSync.xml";
             if (System.IO.File.Exists(path) == false)
             {
                 Error_String.XML_Open_Error(path);
@@ -56,15 +56,15 @@ namespace BackupTaskSync
             }
 
             Rs.Task_name = args[0];
-            if (Directory.Exists(DataList.ProgramFiles_Path() + "\\PELNOTIA\\WSUtil\\Backup_Replication") == false)
+            if (Directory.Exists(DataList.ProgramFiles_Path() + "/ExampleVendor/WSUtil/Backup_Replication") == false)
             {
-                EventUtil.Error(Error_String.Error_Source_Names, Error_String.EventID_0000[33] + DataList.ProgramFiles_Path() + "\\PELNOTIA\\WSUtil\\Backup_Replication", 33);
+                EventUtil.Error(Error_String.Error_Source_Names, Error_String.EventID_0000[33] + DataList.ProgramFiles_Path() + "/ExampleVendor/WSUtil/Backup_Replication", 33);
                 Environment.Exit(-1);
             }
 
             // Later relative paths resolve against this folder, so this must run before the list
             // and settings are read.
-            Directory.SetCurrentDirectory(DataList.ProgramFiles_Path() + "\\PELNOTIA\\WSUtil\\Backup_Replication");
+            Directory.SetCurrentDirectory(DataList.ProgramFiles_Path() + "/ExampleVendor/WSUtil/Backup_Replication");
 
             // Each helper gets the loaded messages before it is used.
             List_File.xml_copy(Error_String);

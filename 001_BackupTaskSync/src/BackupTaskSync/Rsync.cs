@@ -59,7 +59,7 @@ namespace BackupTaskSync
             {
                 // The SSL path runs rsfwdc.exe instead of rsync.exe; each missing executable has
                 // its own event index, 14 for SSL and 13 for plain.
-                rsyncPath = "C:\\cygwin\\bin\\rsfwdc.exe";
+                rsyncPath = Environment.GetEnvironmentVariable("SystemDrive") + "/cygwin/bin/rsfwdc.exe";
                 if (File.Exists(rsyncPath) == false)
                 {
                     if (log_flag)
@@ -73,7 +73,7 @@ namespace BackupTaskSync
             }
             else
             {
-                rsyncPath = "C:\\cygwin\\bin\\rsync.exe";
+                rsyncPath = Environment.GetEnvironmentVariable("SystemDrive") + "/cygwin/bin/rsync.exe";
                 if (File.Exists(rsyncPath) == false)
                 {
                     if (log_flag)
@@ -303,7 +303,7 @@ namespace BackupTaskSync
 			string path = log_path;
 			// The file name uses dtNow rather than the current time, so Start_Log_Creat and
 			// End_Log_Creat for the same run write to one file; e.g. Task1_20240105093000.log.
-			string filename = path + "\\" + Task_name + dtNow.ToString("_yyyyMMddHHmmss") + ".log";
+			string filename = path + "/" + Task_name + dtNow.ToString("_yyyyMMddHHmmss") + ".log";
 			
 			try
 			{
@@ -343,7 +343,7 @@ namespace BackupTaskSync
 		public void End_Log_Creat(DateTime dtNow)
 		{
 			string path = log_path;
-			string filename = path + "\\" + Task_name + dtNow.ToString("_yyyyMMddHHmmss") + ".log";
+			string filename = path + "/" + Task_name + dtNow.ToString("_yyyyMMddHHmmss") + ".log";
 			
 			try
 			{

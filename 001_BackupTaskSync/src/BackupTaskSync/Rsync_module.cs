@@ -101,29 +101,29 @@ namespace BackupTaskSync
 		/// This Windows path and the Cygwin path "/etc/rsync.passwd", used for chmod and
 		/// --password-file, must name the same file; change them together.
 		/// </summary>
-		public const string password_file = "C:\\cygwin\\etc\\rsync.passwd";		//パスワードファイル
+		public static readonly string password_file = Environment.GetEnvironmentVariable("SystemDrive") + "/cygwin/etc/rsync.passwd";		//パスワードファイル
 		public const string password_change = "600 /etc/rsync.passwd";				//パスワードファイルのアクセス権
-		public const string StartupPath = "\\ExampleVendor\\WSUtil\\Backup_Replication";	//管理ファイル格納場所
+		public const string StartupPath = "/ExampleVendor/WSUtil/Backup_Replication";	//管理ファイル格納場所
 		/// <summary>
 		/// Relative names, resolved against the process's current directory.
 		/// </summary>
 		public const string set_file = "BackupSchedule.bptl";									//ini書き込みファイル
 		public const string err_list = "ErrorTaskList.bptl";						//エラーサーバー記載ファイル
 
-		public const string rsync_dir = "C:\\cygwin\\bin";		//cygwin内のrsyncの場所
-		public const string rsync_exe = "\\rsync.exe";			//cygwin内のrsync
-		public const string rsync_ssl = "\\rsfwdc.exe";			//ssl用rsync	
-		public const string chmod_exe = "\\chmod.exe";			//chmodコマンド
+		public static readonly string rsync_dir = Environment.GetEnvironmentVariable("SystemDrive") + "/cygwin/bin";		//cygwin内のrsyncの場所
+		public const string rsync_exe = "/rsync.exe";			//cygwin内のrsync
+		public const string rsync_ssl = "/rsfwdc.exe";			//ssl用rsync	
+		public const string chmod_exe = "/chmod.exe";			//chmodコマンド
 
 		public const string ls_sonar = "ls_sonar_w.exe";		//ドライブ、フォルダ探査ファイル
-		public const string backup_log = "\\log";				//バックアップ毎にログを格納するファイル名
+		public const string backup_log = "/log";				//バックアップ毎にログを格納するファイル名
 		public const string lslist = "ls_list.lsw";				//BS取得ファイル
 		public const string dstlist = "backup_dstlist.lsw";		//共有フォルダ名取得ファイル
 		public const string SearchPassword = "SearchPassword";	//BSにあるユーザ名パス取得用
 
 		public const string log_extension = ".log";				//本日付けのログの終わり
 		public const string old_extension = "_old.log";			//古いログの終わり
-		public const string err_xml = "err\\BackupTaskSync.xml";	//XML用ファイル名
+		public const string err_xml = "err/BackupTaskSync.xml";	//XML用ファイル名
 
 		public const string Mode_over_inc = "Overwrite_Inc";		//上書きモードxmlファイル記述名
 		public const string Mode_over_Dif = "Overwrite_Diff";		//差分上書きxmlファイル記述名		
@@ -134,16 +134,16 @@ namespace BackupTaskSync
 		//ログファイルの最大容量
 		public const long	log_lim =	1024 * 1024;
 		//excludeファイル
-		public const string Exclude_BackupName = "\\Backup_";			//同期を行う除外ファイル名マスク
-		public const string Exclude_ReplicationName = "\\Replication_";	//共有フォルダの除外ファイル名マスク
+		public const string Exclude_BackupName = "/Backup_";			//同期を行う除外ファイル名マスク
+		public const string Exclude_ReplicationName = "/Replication_";	//共有フォルダの除外ファイル名マスク
 		public const string Exclude_ExtensionName = ".eptn";			//excludeファイル拡張子
 		/// <summary>
 		/// Cygwin_etc plus Exclude_Backup must be the same folder that Command_Exclude names from
 		/// inside Cygwin. Rsync_command also spells that path out literally.
 		/// </summary>
-		public const string Cygwin_etc = "C:\\cygwin\\etc";				//パスワードやexcludeの格納名
-		public const string Exclude_Backup = "\\exclude\\Backup";		//excludeファイル格納名
-		public const string Exclude_Replication = "\\exclude\\Replication";	//excludeファイル格納名
+		public static readonly string Cygwin_etc = Environment.GetEnvironmentVariable("SystemDrive") + "/cygwin/etc";				//パスワードやexcludeの格納名
+		public const string Exclude_Backup = "/exclude/Backup";		//excludeファイル格納名
+		public const string Exclude_Replication = "/exclude/Replication";	//excludeファイル格納名
 		public const string Command_Exclude = "/etc/exclude/Backup/";		//コマンド発行時のパス名
 		public const string Command_Exclude_Name = "/Backup_";				//excludeファイル名
 
@@ -374,13 +374,13 @@ namespace BackupTaskSync
 			}
 
 			//excludeファイルの存在を実験
-			if (File.Exists( DataList.Cygwin_etc + DataList.Exclude_Backup + "\\" + TaskName + DataList.Exclude_BackupName + String.Format( "{0:D2}", FolderPare) + DataList.Exclude_ExtensionName) == false)
+			if (File.Exists( DataList.Cygwin_etc + DataList.Exclude_Backup + "/" + TaskName + DataList.Exclude_BackupName + String.Format( "{0:D2}", FolderPare) + DataList.Exclude_ExtensionName) == false)
 			{
 				// Each pair needs C:\cygwin\etc\exclude\Backup\<TaskName>\Backup_NN.eptn, where NN
 				// is the zero-based pair number in two digits. For example, pair 0 uses
 				// Backup_00.eptn, and pair 100 would need three digits.
-				EventUtil.Error( EventStr.Error_Source_Names,EventStr.EventID_0000[36] + "\r\n" + DataList.Cygwin_etc + DataList.Exclude_Backup + "\\" + TaskName + DataList.Exclude_BackupName + String.Format( "{0:D2}", FolderPare) + DataList.Exclude_ExtensionName, DataList.event_ptnFile_found);
-				ErrorLog = ErrorLog + EventStr.EventID_0000[36] + "\r\n" + DataList.Cygwin_etc + DataList.Exclude_Backup + "\\" + TaskName + DataList.Exclude_BackupName + String.Format( "{0:D2}", FolderPare) + DataList.Exclude_ExtensionName + '\n';
+				EventUtil.Error( EventStr.Error_Source_Names,EventStr.EventID_0000[36] + "\r\n" + DataList.Cygwin_etc + DataList.Exclude_Backup + "/" + TaskName + DataList.Exclude_BackupName + String.Format( "{0:D2}", FolderPare) + DataList.Exclude_ExtensionName, DataList.event_ptnFile_found);
+				ErrorLog = ErrorLog + EventStr.EventID_0000[36] + "\r\n" + DataList.Cygwin_etc + DataList.Exclude_Backup + "/" + TaskName + DataList.Exclude_BackupName + String.Format( "{0:D2}", FolderPare) + DataList.Exclude_ExtensionName + '\n';
 				return DataList.ErrorCode.CodeMake_err_noPtnF;
 			}
 

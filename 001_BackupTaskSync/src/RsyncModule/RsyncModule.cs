@@ -228,7 +228,7 @@ namespace RsyncModule
 
             // Only the file name under the fixed err folder is compared below; any other folder
             // leaves the full path and the source falls back to "Unknown".
-            fileName = fileName.Replace(Environment.GetEnvironmentVariable("ProgramFiles") + "\\ExampleVendor\\WSUtil\\Backup_Replication\\err\\", "");
+            fileName = fileName.Replace(Environment.GetEnvironmentVariable("ProgramFiles") + "/ExampleVendor/WSUtil/Backup_Replication/err/", "");
 			switch (fileName)
 			{
 				case	"Replication.xml":
@@ -307,7 +307,7 @@ namespace RsyncModule
         private static int maxRetry = Default_MaxRetry;
         private static int retryInterval = Default_RetryInterval;
         private static int rsyncTimeout = Default_Timeout;
-        private static string RsyncSettingFile = "\\RsyncSetting.ini";
+        private static string RsyncSettingFile = "/RsyncSetting.ini";
         private static int initCheckRetryCount = Default_InitCheckRetryCount;
         private static int initCheckRetryInterval = Default_InitCheckRetryInterval;
 

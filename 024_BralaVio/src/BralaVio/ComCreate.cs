@@ -170,7 +170,7 @@ namespace BralaVio
 
 			// The check uses the Windows path, but rsync gets the Cygwin path to the same file
 			// below, so both must stay in step. A list_count of 3 gives Replication_03.eptn.
-			string log_name  = "C:\\cygwin\\etc\\exclude\\Replication\\Replication_" + string.Format("{0:D2}", list_count) + ".eptn";
+			string log_name  = Environment.GetEnvironmentVariable("SystemDrive") + "/cygwin/etc/exclude/Replication/Replication_" + string.Format("{0:D2}", list_count) + ".eptn";
 			// 存在・存在可否チェック
 			if (File.Exists(log_name) == false)
 			{

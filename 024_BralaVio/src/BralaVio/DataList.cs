@@ -191,7 +191,7 @@ namespace BralaVio
 		/// </summary>
 		public static string ProgramFiles_Path()
 		{
-			// The result has no trailing separator; StartupPath supplies the leading backslash.
+			// The result has no trailing separator; StartupPath supplies the leading separator.
 			return Environment.GetEnvironmentVariable("ProgramFiles");
 		}
 
@@ -199,7 +199,7 @@ namespace BralaVio
         /// 共通用　Replicationのサービスのフォルダ
         //		固定値
         //----------------------------
-        public const string StartupPath = @"\ExampleVendor\WSUtil\Backup_Replication";
+        public const string StartupPath = @"/ExampleVendor/WSUtil/Backup_Replication";
 
         //--------------------------------------------
         //		複写設定ファイル
@@ -233,7 +233,7 @@ namespace BralaVio
 
         //--------------------------------------------
         //		ポーリングエラー記録用のxmlファイル
-        public const string err_xml = @"err\Replication.xml";
+        public const string err_xml = @"err/Replication.xml";
 
 		// *****************************************
 		//  排他用
@@ -323,13 +323,13 @@ public const string DS_Store = @"\.DS_Store";
 
 		//--------------------------------------------
 		//		exclude_from用のファイル
-		public const string Exclude_ReplicationName = @"\Replication_";		//ファイル名
+		public const string Exclude_ReplicationName = @"/Replication_";		//ファイル名
 		public const string Exclude_ExtensionName = @".eptn";		//拡張子
 
 		//--------------------------------------------
 		//		exclude_from用のファイルが記録される場所
-		public const string Cygwin_etc = @"C:\cygwin\etc";
-		public const string Exclude_Replication = @"\exclude\Replication";
+		public static readonly string Cygwin_etc = Environment.GetEnvironmentVariable("SystemDrive") + @"/cygwin/etc";
+		public const string Exclude_Replication = @"/exclude/Replication";
 		/// <summary>
 		/// Written as a Cygwin path because rsync runs under Cygwin.
 		/// </summary>
@@ -348,8 +348,8 @@ public const string DS_Store = @"\.DS_Store";
 		//  rsyncコマンドの引数
 		// *****************************************
 
-		public const string rsync_dir = @"C:\cygwin\bin";
-		public const string rsync_exe = @"\rsync.exe";
+		public static readonly string rsync_dir = Environment.GetEnvironmentVariable("SystemDrive") + @"/cygwin/bin";
+		public const string rsync_exe = @"/rsync.exe";
 
 
 		//複写処理のパラメタを生成
@@ -390,7 +390,7 @@ public const string DS_Store = @"\.DS_Store";
 		{
 			get
 			{
-				return string.Format(@"C:\cygwin\etc\{0}", passwordFileName);
+				return string.Format(Environment.GetEnvironmentVariable("SystemDrive") + @"/cygwin/etc/{0}", passwordFileName);
 
 			}
 		}

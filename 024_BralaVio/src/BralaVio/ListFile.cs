@@ -540,7 +540,7 @@ namespace BralaVio
 		public bool Replication_Status_Clear()
 		{
 			//ステータスファイル名
-			string Status_File_Path_Name = DataList.ProgramFiles_Path() + DataList.StartupPath + '\\' + DataList.Statu_File;
+			string Status_File_Path_Name = DataList.ProgramFiles_Path() + DataList.StartupPath + '/' + DataList.Statu_File;
 
 			//削除
 			if (File.Exists(Status_File_Path_Name))
@@ -610,7 +610,7 @@ namespace BralaVio
 		public bool Replication_Status_Add(string Add_Status, ReplicationStatus status)
 		{
 			//ステータスファイル名
-			string Status_File_Path_Name = DataList.ProgramFiles_Path() + DataList.StartupPath + '\\' + DataList.Statu_File;
+			string Status_File_Path_Name = DataList.ProgramFiles_Path() + DataList.StartupPath + '/' + DataList.Statu_File;
 
 			//組み込むメッセージの内容
 			string Comped_Data = "";
@@ -735,7 +735,7 @@ namespace BralaVio
 		public bool Replication_Status_Delete(string Add_Status, ReplicationStatus status)
 		{
 			//ステータスファイル名
-			string Status_File_Path_Name = DataList.ProgramFiles_Path() + DataList.StartupPath + '\\' + DataList.Statu_File;
+			string Status_File_Path_Name = DataList.ProgramFiles_Path() + DataList.StartupPath + '/' + DataList.Statu_File;
 
 			//組み込むメッセージの内容
 			string Comped_Data = "";

@@ -47,9 +47,9 @@ internal class RepThread
 		foreach (string str in  tmpDelete)
 		{
 			// Strips the last path segment to get the parent folder, e.g. "C:\a\b\c" gives index 4
-			// and removes 2 chars, leaving "C:\a\b". A path with no '\\' gives -1 and Remove
+			// and removes 2 chars, leaving "C:\a\b". A path with no separator gives -1 and Remove
 			// throws.
-			int index = str.LastIndexOf('\\');
+			int index = str.LastIndexOf(Path.DirectorySeparatorChar);
 			int num = str.Length - index;
 			string tmpTop = str.Remove(index, num);
 			lock (Top_Folder)
@@ -74,7 +74,7 @@ internal class RepThread
 
 		bool excluded = true;
 
-		string xmlPath = @DataList.ProgramFiles_Path() + @"\ExampleVendor\WSUtil\Backup_Replication\err\Replication.xml";
+		string xmlPath = @DataList.ProgramFiles_Path() + @"/ExampleVendor/WSUtil/Backup_Replication/err/Replication.xml";
 
 		if (!File.Exists(xmlPath))
 		{
@@ -120,7 +120,7 @@ internal class RepThread
 					{
 						// The trailing separator is normalised so "C:\data" matches "C:\data\x"
 						// but not "C:\database\x".
-						if( changedPath.StartsWith( Thre_Data.Replication_List[ix].My_Folder_Path.TrimEnd( '\\' ) + @"\" ))
+						if( changedPath.StartsWith( Thre_Data.Replication_List[ix].My_Folder_Path.TrimEnd( Path.DirectorySeparatorChar ) + Path.DirectorySeparatorChar ))
 						{//	監視ディレクトリ配下の場合
 							targetIndexes.Add(ix);
 						}
@@ -155,7 +155,7 @@ internal class RepThread
 				{
 					// Case-insensitive prefix with a separator, so only items inside the excluded
 					// folder match, not sibling names sharing a prefix.
-					if (changedPath.StartsWith(excludePath + @"\", true, null))
+					if (changedPath.StartsWith(excludePath + Path.DirectorySeparatorChar, true, null))
 					{
 						excluded = true;
 						Flag_Set();
@@ -208,18 +208,18 @@ internal class RepThread
 				// 種類別削除設定
 				if (Thre_Data.Resource_Flag)
 				{
-					int sepIndex = changedPath.LastIndexOf('\\');
+					int sepIndex = changedPath.LastIndexOf(Path.DirectorySeparatorChar);
 					int nameLength = changedPath.Length - sepIndex - 1;
-					// Substring starts at the separator, so the name keeps its leading '\\' and
+					// Substring starts at the separator, so the name keeps its leading separator and
 					// loses its last character; "\._" still matches for names of three or more
 					// characters.
 					string FolderNmae = changedPath.Substring(sepIndex, nameLength);
-					if (FolderNmae.StartsWith(@"\._"))
+					if (FolderNmae.StartsWith(Path.DirectorySeparatorChar + "._"))
 					{
 						excluded = true;
 					}
 					// Appended marker character follows "Icon" to form the name being matched.
-					string Icon = @"\Icon" + '\uF00D';
+					string Icon = Path.DirectorySeparatorChar + "Icon" + '\uF00D';
 					if (changedPath.EndsWith(Icon))
 					{
 						excluded = true;
@@ -255,7 +255,7 @@ internal class RepThread
 		err_flag = true;
 		LCD_flag = false;
 
-		string xmlPath = @DataList.ProgramFiles_Path() + @"\ExampleVendor\WSUtil\Backup_Replication\err\Replication.xml";
+		string xmlPath = @DataList.ProgramFiles_Path() + @"/ExampleVendor/WSUtil/Backup_Replication/err/Replication.xml";
 
 		if (!File.Exists(xmlPath))
 		{

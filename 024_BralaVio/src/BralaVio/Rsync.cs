@@ -39,7 +39,7 @@ namespace BralaVio
                 EventUtil.Error(EventStr.Error_Source_Names, EventStr.EventID_1000[15], 1015);
                 return false;
             }
-            if (!File.Exists("C:\\cygwin\\bin\\rsync.exe"))
+            if (!File.Exists(Environment.GetEnvironmentVariable("SystemDrive") + "/cygwin/bin/rsync.exe"))
             {
                 error_log = "not find rsync";
                 End_Log_Creat();
@@ -50,7 +50,7 @@ namespace BralaVio
             try
             {
                 Process rsync_Process = new Process();
-                rsync_Process.StartInfo.FileName = "C:\\cygwin\\bin\\rsync.exe";
+                rsync_Process.StartInfo.FileName = Environment.GetEnvironmentVariable("SystemDrive") + "/cygwin/bin/rsync.exe";
                 rsync_Process.StartInfo.CreateNoWindow = true;
                 rsync_Process.StartInfo.UseShellExecute = false;
                 rsync_Process.StartInfo.RedirectStandardInput = true;

@@ -47,7 +47,7 @@ namespace BralaVio
         {
             // Event texts are read from this file, so without it the service stops the whole
             // process with -1 instead of returning.
-            string flExe = DataList.ProgramFiles_Path() + @"\EXAMPLECORP\WSUtil\Backup_Replication\err\Replication.xml";
+            string flExe = DataList.ProgramFiles_Path() + @"/ExampleVendor/WSUtil/Backup_Replication/err/Replication.xml";
             //リソース文字列ファイルファイルチェック
             if (File.Exists(flExe) == false)
             {
@@ -62,14 +62,14 @@ namespace BralaVio
                 Environment.Exit(-1);
             }
             //フォルダーの存在チェック
-            if (Directory.Exists(DataList.ProgramFiles_Path() + @"\EXAMPLECORP\WSUtil\Backup_Replication") == false)
+            if (Directory.Exists(DataList.ProgramFiles_Path() + @"/ExampleVendor/WSUtil/Backup_Replication") == false)
             {
-                EventUtil.Error(EventStr.Error_Source_Names, EventStr.EventID_3000[4] + DataList.ProgramFiles_Path() + @"\EXAMPLECORP\WSUtil\Backup_Replication", 3004);
+                EventUtil.Error(EventStr.Error_Source_Names, EventStr.EventID_3000[4] + DataList.ProgramFiles_Path() + @"/ExampleVendor/WSUtil/Backup_Replication", 3004);
                 LCD_Display.LCD_Error_display();
                 Environment.Exit(-1);
             }
             //カレントフォルダーの設定
-            Directory.SetCurrentDirectory(DataList.ProgramFiles_Path() + @"\EXAMPLECORP\WSUtil\Backup_Replication");
+            Directory.SetCurrentDirectory(DataList.ProgramFiles_Path() + @"/ExampleVendor/WSUtil/Backup_Replication");
 
             //システムステータスファイル初期化
             if (Rep_List.Replication_Status_Clear() == false)

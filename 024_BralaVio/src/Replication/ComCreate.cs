@@ -240,7 +240,7 @@ namespace Replication
             str2 = str2 + " --bwlimit=8192";
             // The check uses the Windows path and rsync is given the Cygwin path to the same file.
             // list_count 3 gives "Replication_03.eptn".
-            string path = @"C:\cygwin\etc\exclude\Replication\Replication_" + string.Format("{0:D2}", list_count) + ".eptn";
+            string path = Environment.GetEnvironmentVariable("SystemDrive") + @"/cygwin/etc/exclude/Replication/Replication_" + string.Format("{0:D2}", list_count) + ".eptn";
             if (!File.Exists(path))
             {
                 EventUtil.Error(this.EventStr.Error_Source_Names, this.EventStr.EventID_1000[0x22] + "\r\n" + path, 0x40a);

@@ -127,7 +127,7 @@ namespace Replication
         {
           // Each early exit below ends the process with -1 rather than returning from OnStart,
           // after logging and showing the error on the device display.
-          string str = DataList.ProgramFiles_Path() + @"\Contoso\WSUtil\Backup_Replication\err\Replication.xml";
+          string str = DataList.ProgramFiles_Path() + @"/ExampleVendor/WSUtil/Backup_Replication/err/Replication.xml";
           if (!File.Exists(str))
           {
             this.EventStr.XML_Open_Error(str);
@@ -139,16 +139,16 @@ namespace Replication
             LCD_Display.LCD_Error_display();
             Environment.Exit(-1);
           }
-          if (!Directory.Exists(DataList.ProgramFiles_Path() + @"\Contoso\WSUtil\Backup_Replication"))
+          if (!Directory.Exists(DataList.ProgramFiles_Path() + @"/ExampleVendor/WSUtil/Backup_Replication"))
           {
-            EventUtil.Error(this.EventStr.Error_Source_Names, this.EventStr.EventID_3000[4] + DataList.ProgramFiles_Path() + @"\Contoso\WSUtil\Backup_Replication", 0xbbc);
+            EventUtil.Error(this.EventStr.Error_Source_Names, this.EventStr.EventID_3000[4] + DataList.ProgramFiles_Path() + @"/ExampleVendor/WSUtil/Backup_Replication", 0xbbc);
             LCD_Display.LCD_Error_display();
             Environment.Exit(-1);
           }
           // ComCreate opens ls_list.lsw, replication_dstlist.lsw and ls_sonar_w.exe by relative
           // name, so they resolve against this folder. Without this they resolve against the
           // service's default working directory.
-          Directory.SetCurrentDirectory(DataList.ProgramFiles_Path() + @"\Contoso\WSUtil\Backup_Replication");
+          Directory.SetCurrentDirectory(DataList.ProgramFiles_Path() + @"/ExampleVendor/WSUtil/Backup_Replication");
           if (!this.Rep_List.Replication_Status_Clear())
           {
             EventUtil.Error(this.EventStr.Error_Source_Names, this.EventStr.EventID_3000[8], 0xbc0);

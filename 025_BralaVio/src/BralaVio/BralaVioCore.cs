@@ -77,7 +77,7 @@ namespace BralaVio
         {
             // A task counts as existing only when its .job file is present in the Windows Tasks
             // folder.
-            string taskfile = DataList.Windows_Path() + "\\Tasks\\" + TaskName + ".job"; //指定したタスクファイルを指定
+            string taskfile = DataList.Windows_Path() + "/Tasks/" + TaskName + ".job"; //指定したタスクファイルを指定
             if (File.Exists(taskfile))
             {
                 return true;
@@ -96,7 +96,7 @@ namespace BralaVio
                 detask.DeleteTask(TaskName);
             }
             // .batファイル削除
-            string batfile = DataList.ProgramFiles_Path() + "\\ExampleVendor\\WSUtil\\Backup_Replication\\bat\\" + TaskName + ".bat";
+            string batfile = DataList.ProgramFiles_Path() + "/ExampleVendor/WSUtil/Backup_Replication/bat/" + TaskName + ".bat";
             if (File.Exists(batfile))
             {
                 File.Delete(batfile);
@@ -108,9 +108,9 @@ namespace BralaVio
             // 連絡用の構造体と連携
             m_DataObj = DataObj;
             // バッチファイル生成
-            m_DataObj.batFile = DataList.ProgramFiles_Path() + "\\ExampleVendor\\WSUtil\\Backup_Replication\\bat\\" + m_DataObj.TaskName + ".bat";
+            m_DataObj.batFile = DataList.ProgramFiles_Path() + "/ExampleVendor/WSUtil/Backup_Replication/bat/" + m_DataObj.TaskName + ".bat";
             //一つ下の階層のbatファイルを呼び出す
-            String StrBat = "\"" + DataList.ProgramFiles_Path() + "\\ExampleVendor\\WSUtil\\Backup_Replication\\BackupTaskSync.exe\"" + " " + "\"" + m_DataObj.TaskName + "\"";
+            String StrBat = "\"" + DataList.ProgramFiles_Path() + "/ExampleVendor/WSUtil/Backup_Replication/BackupTaskSync.exe\"" + " " + "\"" + m_DataObj.TaskName + "\"";
             //ShiftJISにコードを変更
             byte[] strByteData = System.Text.Encoding.Default.GetBytes(StrBat);
             int strByteCount = strByteData.Length;
@@ -139,7 +139,7 @@ namespace BralaVio
             TaskScheduler schedule = new TaskScheduler();
 
             // バッチファイルのパス取得
-            m_DataObj.batFile = DataList.ProgramFiles_Path() + "\\ExampleVendor\\WSUtil\\Backup_Replication\\bat\\" + m_DataObj.TaskName + ".bat";
+            m_DataObj.batFile = DataList.ProgramFiles_Path() + "/ExampleVendor/WSUtil/Backup_Replication/bat/" + m_DataObj.TaskName + ".bat";
 
             // Any scheduled task with the same name is removed first, so that registering the new
             // schedule replaces it instead of colliding with it.

@@ -249,7 +249,7 @@ namespace BralaVio
             rsync_hidden = null;
             return_len_text = DataList.rsync_command;
             //除外ファイルの指定
-            String replpath = @"C:\cygwin\etc\exclude\Replication\Replication_" + string.Format("{0:D2}", list_count) + ".eptn";
+            String replpath = Environment.GetEnvironmentVariable("SystemDrive") + @"/cygwin/etc/exclude/Replication/Replication_" + string.Format("{0:D2}", list_count) + ".eptn";
             FileInfo replFile = new FileInfo(replpath);
             if (replFile.Exists == false)
             {

@@ -15,11 +15,11 @@ namespace BralaVio
 {
     public class DataList
     {
-        public const string rsync_dir = @"C:\cygwin\bin";
-        public const string rsync_exe = @"\rsync.exe";
+        public static readonly string rsync_dir = Environment.GetEnvironmentVariable("SystemDrive") + @"/cygwin/bin";
+        public const string rsync_exe = @"/rsync.exe";
         private const string passwordFileName = "rsync.passwd";
         public static string ModuleName { get { return Path.GetFileNameWithoutExtension(Process.GetCurrentProcess().MainModule.ModuleName); } }
-        public static string password_file { get { return string.Format(@"C:\cygwin\etc\{0}", passwordFileName); } }
+        public static string password_file { get { return string.Format(Environment.GetEnvironmentVariable("SystemDrive") + @"/cygwin/etc/{0}", passwordFileName); } }
         /// <summary>
         /// The timeout comes from RsyncSetting at the moment of the call. --bwlimit is in KiB per
         /// second in rsync, so 8192 here is 8 MiB/s.
@@ -148,9 +148,9 @@ namespace BralaVio
         public const int week_max = 7;
         public const int month_max = 12;
 
-        public const string rsync_ssl = @"\rsfwdc.exe";
+        public const string rsync_ssl = @"/rsfwdc.exe";
 
-        public const string StartupPath = @"\EXAMPLEVENDOR\WSUtil\Backup_Replication";
+        public const string StartupPath = @"/ExampleVendor/WSUtil/Backup_Replication";
 
         public const string ErrorTask = "ErrorTaskList.bptl";
         public const string IpAddressList = "OverIpAddress.lsw";
@@ -162,8 +162,8 @@ namespace BralaVio
         public const string BackupBatFolder = "bat";
         public const string bat_extension = ".bat";
         public const string job_extension = ".job";
-        public const string TaskFolder = @"\Tasks\";
-        public const string err_xml = "err\\BralaVio.xml";
+        public const string TaskFolder = @"/Tasks/";
+        public const string err_xml = "err/BralaVio.xml";
 
         public const string lslist = "ls_list.lsw";
         public const string Backup_dstlist = "backup_dstlist.lsw";
@@ -188,18 +188,18 @@ namespace BralaVio
         public const string INI_EXCLUDE_MAC_DsStore = "EXCLUDE_DsStore";
         public const string INI_EXCLUDE_MAC_FILE = "EXCLUDE_FILE{0}";
         public const string INI_EXCLUDE_MAC_Resource = "EXCLUDE_ResourceFork";
-        public const string ExcludeFile = @"\\ExcludeFile.ini";
+        public const string ExcludeFile = @"/ExcludeFile.ini";
 
         //Rsync filter ファイル関連
         public const string ReplicationExclude = "ReplicationExclude.eptn";
         public const string DS_Store = ".DS_Store";
         public const string Resource = "._*";
-        public const string Exclude_BackupName = @"\Backup_";
-        public const string Exclude_ReplicationName = @"\Replication_";
+        public const string Exclude_BackupName = @"/Backup_";
+        public const string Exclude_ReplicationName = @"/Replication_";
         public const string Exclude_ExtensionName = ".eptn";
-        public const string Cygwin_etc = @"C:\cygwin\etc";
-        public const string Exclude_Backup = @"\exclude\Backup";
-        public const string Exclude_Replication = @"\exclude\Replication";
+        public static readonly string Cygwin_etc = Environment.GetEnvironmentVariable("SystemDrive") + @"/cygwin/etc";
+        public const string Exclude_Backup = @"/exclude/Backup";
+        public const string Exclude_Replication = @"/exclude/Replication";
         public const string Command_Exclude = @"/etc/exclude/Replication/Replication_";
 
 
@@ -1243,13 +1243,13 @@ namespace BralaVio
             createerrlist.Clear();
             foreach (BackupFolderPare pare in list)
             {
-                // A backslash is appended to both paths before comparing. This way C:\Data does
+                // A separator is appended to both paths before comparing. This way C:\Data does
                 // not match C:\Database, while a folder equal to an excluded path still matches.
                 // The comparison ignores case.
-                string foldername = pare.m_StrMyFolderPath + @"\";
+                string foldername = pare.m_StrMyFolderPath + Path.DirectorySeparatorChar;
                 foreach (string exfilename in Exclude.EX_PATH)
                 {
-                    string filename = exfilename + @"\";
+                    string filename = exfilename + Path.DirectorySeparatorChar;
                     if ((foldername.StartsWith(filename, true, null))
                         && (!createerrlist.Contains(pare.m_StrMyFolderPath)))
                     {
@@ -1292,7 +1292,7 @@ namespace BralaVio
             // Warns about excluded paths that lie under one of the chosen source folders.
             foreach (BackupFolderPare pare in list)
             {
-                string foldername = pare.m_StrMyFolderPath + @"\";
+                string foldername = pare.m_StrMyFolderPath + Path.DirectorySeparatorChar;
                 foreach (string exfilename in Exclude.EX_PATH)
                 {
                     if ((exfilename.StartsWith(foldername, true, null))
@@ -1696,7 +1696,7 @@ namespace BralaVio
             // Uses an absolute path, unlike the other lists. This read does not depend on the
             // current directory.
             string readfile = DataList.ProgramFiles_Path()
-                       + @"\EXAMPLEVENDOR\WSUtil\Backup_Replication\" + DataList.Statu_File;
+                       + @"/ExampleVendor/WSUtil/Backup_Replication/" + DataList.Statu_File;
             string searchWork = "";
             // The prefix decides which status line is read. The default "Nothing:" prefix is only
             // reached for a value outside the enum.

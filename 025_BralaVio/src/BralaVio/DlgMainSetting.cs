@@ -22,7 +22,7 @@ namespace BralaVio
         // 定数・定義
         //-------------------------------------------------------------------
         // バックアップフォルダ切替ツールのパス
-        private const string PATH_SETBACKUPFOLDER = @"C:\Program Files (x86)\ExampleVendor\WSUtil\Backup_Replication\SetBackupFolder.exe";
+        private static readonly string PATH_SETBACKUPFOLDER = Environment.GetEnvironmentVariable("SystemDrive") + @"/Program Files (x86)/ExampleVendor/WSUtil/Backup_Replication/SetBackupFolder.exe";
 
         // リストのカラムインデックス   2017-07-05
         private const int COLIDX_CHK = 0;   // チェックボックス
@@ -205,7 +205,7 @@ namespace BralaVio
 
             // エラーに関する処理
             //2016-08-09
-            String ErrorXmlfilePath = DataList.ProgramFiles_Path() + @"\ExampleVendor\WSUtil\Backup_Replication\err\BralaVio.xml";
+            String ErrorXmlfilePath = DataList.ProgramFiles_Path() + @"/ExampleVendor/WSUtil/Backup_Replication/err/BralaVio.xml";
             // A missing or unreadable error text file is reported, but the dialog still opens.
             if (!File.Exists(ErrorXmlfilePath))
             {
@@ -411,7 +411,7 @@ namespace BralaVio
 
                         //2017-02
                         Process process = new Process();
-                        process.StartInfo.FileName = @"C:\cygwin\bin\rsync.exe";
+                        process.StartInfo.FileName = Environment.GetEnvironmentVariable("SystemDrive") + @"/cygwin/bin/rsync.exe";
                         process.StartInfo.CreateNoWindow = true;
                         process.StartInfo.UseShellExecute = false;
                         // stdin is redirected only to pass the password. stdout is not captured,

@@ -51,11 +51,11 @@ namespace BralaVio
                 // resolves to the Backup folder itself.
                 if (FolderName == @"\exclude\Replication")
                 {
-                    PtnFolderName = @"C:\cygwin\etc\exclude\Replication";
+                    PtnFolderName = Environment.GetEnvironmentVariable("SystemDrive") + @"/cygwin/etc/exclude/Replication";
                 }
                 else 
                 {
-                    PtnFolderName = @"C:\cygwin\etc\exclude\Backup\" + FolderName;
+                    PtnFolderName = Environment.GetEnvironmentVariable("SystemDrive") + @"/cygwin/etc/exclude/Backup/" + FolderName;
                 }
                 if (Directory.Exists(PtnFolderName))
                 {
@@ -93,11 +93,11 @@ namespace BralaVio
             {
                 if (FolderName == @"\exclude\Replication")
                 {
-                    PtnFolderName = @"C:\cygwin\etc\exclude\Replication";
+                    PtnFolderName = Environment.GetEnvironmentVariable("SystemDrive") + @"/cygwin/etc/exclude/Replication";
                 }
                 else
                 {
-                    PtnFolderName = @"C:\cygwin\etc\exclude\Backup\" + FolderName;
+                    PtnFolderName = Environment.GetEnvironmentVariable("SystemDrive") + @"/cygwin/etc/exclude/Backup/" + FolderName;
                 }
                 // w肳ꂽfBNgɓ̖ق̃fBNgȂ̂ݍ邙
                 if (!Directory.Exists(PtnFolderName))
@@ -202,13 +202,13 @@ namespace BralaVio
             {
                 // Two-digit index: ListNum 5 gives Replication_05.eptn, while 100 and up give
                 // three digits.
-                filePath = @"C:\cygwin\etc\exclude\Replication\Replication_" + 
+                filePath = Environment.GetEnvironmentVariable("SystemDrive") + @"/cygwin/etc/exclude/Replication/Replication_" + 
                     String.Format("{0:D2}", ListNum) + ".eptn";
             }
             else
             {
-                filePath = @"C:\cygwin\etc\exclude\Backup\" + FolderName +
-                    @"\Backup_" + String.Format("{0:D2}", ListNum) + ".eptn";
+                filePath = Environment.GetEnvironmentVariable("SystemDrive") + @"/cygwin/etc/exclude/Backup/" + FolderName +
+                    @"/Backup_" + String.Format("{0:D2}", ListNum) + ".eptn";
             }
 
             // t@C񂪂ǂC܂ސꏊpX݂̂𗘗p
@@ -247,7 +247,7 @@ namespace BralaVio
             {
                 // The trailing separator keeps "C:\public\img2\..." from matching the folder
                 // "C:\public\img".
-                removePath = FolderPath + @"\";
+                removePath = FolderPath + Path.DirectorySeparatorChar;
             }
 
             foreach (string addPath in Exclude.EX_PATH)

@@ -69,7 +69,7 @@ namespace BralaVio
 			
             // The file is looked up in the process's current directory, not the executable's
             // folder.
-            if (!System.IO.File.Exists(System.IO.Directory.GetCurrentDirectory() + "\\\\" + "ExcludeFile.ini"))
+            if (!System.IO.File.Exists(System.IO.Directory.GetCurrentDirectory() + "/" + "ExcludeFile.ini"))
             {
 				MessageBox.Show(cLanguage.GetLangText("Msg_Error_30"), cLanguage.GetLangText("Msg_Title_Error"),MessageBoxButtons.OK, MessageBoxIcon.Error);
                 
@@ -143,8 +143,8 @@ namespace BralaVio
             {
                 for (int ii = 0; ii < ExcludePath.Count; ++ii)
                 {
-					// Strips one trailing backslash, so "C:\data\" becomes "C:\data".
-					if (ExcludePath[ii].EndsWith("\\"))
+					// Strips one trailing separator, so "C:\data\" becomes "C:\data".
+					if (ExcludePath[ii].EndsWith(Path.DirectorySeparatorChar.ToString()))
 					{
 						ExcludePath[ii] = ExcludePath[ii].Remove(ExcludePath[ii].Length - 1, 1);
 					}
@@ -175,7 +175,7 @@ namespace BralaVio
                     String.Empty,
                     sb,
                     (uint)sb.Capacity,
-                    System.IO.Directory.GetCurrentDirectory() + "\\\\" + "ExcludeFile.ini");
+                    System.IO.Directory.GetCurrentDirectory() + "/" + "ExcludeFile.ini");
 
                 if (sb.ToString().Length > 0 && !(val.Contains(sb.ToString())))
                 {
@@ -198,7 +198,7 @@ namespace BralaVio
                 String.Empty,
                 sb,
                 (uint)sb.Capacity,
-                System.IO.Directory.GetCurrentDirectory() + "\\\\" + "ExcludeFile.ini");
+                System.IO.Directory.GetCurrentDirectory() + "/" + "ExcludeFile.ini");
 
             if (sb.ToString().Length > 0 && !(val.Contains(sb.ToString())))
             {

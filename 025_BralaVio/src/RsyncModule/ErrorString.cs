@@ -239,7 +239,7 @@ namespace RsyncModule
         private string GetSourceName(string fileName)
         {
             string ds = System.Environment.GetEnvironmentVariable("ProgramFiles") +
-                Path.DirectorySeparatorChar + @"ExampleVendor\WSUtil\Backup_Replication\err\";
+                @"/ExampleVendor/WSUtil/Backup_Replication/err/";
             fileName = fileName.Replace(ds, "");
 
             string Source_names = "Unknown";

@@ -16,10 +16,10 @@ namespace SetBackupFolder
 		public const int list_max = 32;
 		public int list_num = 0;
 		public const string local_xml_file = "SetBackupFolder.xml";
-		public const string configu_file = @"C:\cygwin\etc\rsyncd.conf";
-		public const string security_file = @"C:\cygwin\etc\rsyncd.secret";
+		public static readonly string configu_file = Environment.GetEnvironmentVariable("SystemDrive") + @"/cygwin/etc/rsyncd.conf";
+		public static readonly string security_file = Environment.GetEnvironmentVariable("SystemDrive") + @"/cygwin/etc/rsyncd.secret";
 		public const string password_change = @"chmod 600 /etc/rsyncd.secret";
-		public const string StartupPath = @"\ExampleVendor\WSUtil\Backup_Replication";
+		public const string StartupPath = @"/ExampleVendor/WSUtil/Backup_Replication";
 		public const string SetBackupFolder = @"SetBackupFolder.bpfl";
 		public const string SetBackupDrive = @"WinBuf";
 

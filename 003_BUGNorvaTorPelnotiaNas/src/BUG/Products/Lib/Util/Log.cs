@@ -96,7 +96,7 @@ namespace BUG.Products.Lib.Util
 			limitLevel_       = LogLevel.Trace;
 			// The default is a "log" folder under the user's Personal folder; ResetDirectory
 			// rebuilds the same path.
-			directory_        = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\log\\";
+			directory_        = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/log/";
 			needAppNameDirectory_ = true;
 			appName_          = Path.GetFileNameWithoutExtension( AppDomain.CurrentDomain.FriendlyName );
 			// The size is in MB, so 2 means a file rolls over after 2*1024*1024 bytes.
@@ -175,7 +175,7 @@ namespace BUG.Products.Lib.Util
 		{
 			// This does not clear fileName_, so writing continues to the current file until it
 			// rolls over.
-			this.directory_        = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\log\\";
+			this.directory_        = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/log/";
 		}
 		
 		/// <summary> アプリケーション名ディレクトリを掘るか </summary>
