@@ -6,6 +6,7 @@ using System.Threading;
 using System.Diagnostics;
 using SelreNex;
 using BiosSATAAccessor;
+using OnlineUpdateTool;
 using System.Runtime.ConstrainedExecution;
 using System.IO;
 

@@ -16,13 +16,14 @@ using MegaCliWrapperLibrary;
 using SugiWrapperLibrary;
 using BiosWrapperLibrary;
 using DebugWrapperLibrary;
+using QuaviMex;
 
 namespace IxmeRel
 {
     [Guid("089B6FF8-D7F0-4af5-9E8F-D5E697795588"),
     ComVisible(true),
     System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.None)]
-    public class PriteTor : IxmeRel.IPriteTor
+    public class PriteTor : MarshalByRefObject, QuaviMex.IPriteTor
     {
         //Debug Setting File
         private const string EnablePriteTorDebugLogPath = @"C:\Program Files (x86)\PELNOTIA\WSUtil\micon\bin\";
@@ -506,13 +507,13 @@ namespace IxmeRel
                         tempInfo[loop].temp = wrapperTempInfo[loop].temp;
                         switch (wrapperTempInfo[loop].location)
                         {
-                            case MatsuWrapperLibrary.TEMP_LOCATION.TLOC_CPU1:
+                            case MatsuWrapperLibrary.TEMP_LOCATION.TL_CPU1:
                                 tempInfo[loop].location = BT_TEMP_LOCATION.TL_CPU1;
                                 break;
-                            case MatsuWrapperLibrary.TEMP_LOCATION.TLOC_CPU2:
+                            case MatsuWrapperLibrary.TEMP_LOCATION.TL_CPU2:
                                 tempInfo[loop].location = BT_TEMP_LOCATION.TL_CPU2;
                                 break;
-                            case MatsuWrapperLibrary.TEMP_LOCATION.TLOC_SYSTEM:
+                            case MatsuWrapperLibrary.TEMP_LOCATION.TL_SYSTEM:
                                 tempInfo[loop].location = BT_TEMP_LOCATION.TL_SYSTEM;
                                 break;
                         }
@@ -593,13 +594,13 @@ namespace IxmeRel
                         tempInfo[loop].temp = wrapperTempInfo[loop].temp;
                         switch (wrapperTempInfo[loop].location)
                         {
-                            case SugiWrapperLibrary.SUGI_TEMP_LOCATION.SUGI_TLOC_CPU1:
+                            case SugiWrapperLibrary.SUGI_TEMP_LOCATION.TEMP_CPU_CORE1:
                                 tempInfo[loop].location = BT_TEMP_LOCATION.TL_CPU1;
                                 break;
-                            case SugiWrapperLibrary.SUGI_TEMP_LOCATION.SUGI_TLOC_CPU2:
+                            case SugiWrapperLibrary.SUGI_TEMP_LOCATION.TEMP_CPU_CORE2:
                                 tempInfo[loop].location = BT_TEMP_LOCATION.TL_CPU2;
                                 break;
-                            case SugiWrapperLibrary.SUGI_TEMP_LOCATION.SUGI_TLOC_SYSTEM:
+                            case SugiWrapperLibrary.SUGI_TEMP_LOCATION.TEMP_SYSTEM:
                                 tempInfo[loop].location = BT_TEMP_LOCATION.TL_SYSTEM;
                                 break;
                         }
@@ -628,13 +629,13 @@ namespace IxmeRel
                         tempInfo[loop].temp = wrapperTempInfo[loop].temp;
                         switch (wrapperTempInfo[loop].location)
                         {
-                            case BiosWrapperLibrary.BIOS_TEMP_LOCATION.BIOS_TLOC_CPU1:
+                            case BiosWrapperLibrary.BIOS_TEMP_LOCATION.TL_CPU1:
                                 tempInfo[loop].location = BT_TEMP_LOCATION.TL_CPU1;
                                 break;
-                            case BiosWrapperLibrary.BIOS_TEMP_LOCATION.BIOS_TLOC_CPU2:
+                            case BiosWrapperLibrary.BIOS_TEMP_LOCATION.TL_CPU2:
                                 tempInfo[loop].location = BT_TEMP_LOCATION.TL_CPU2;
                                 break;
-                            case BiosWrapperLibrary.BIOS_TEMP_LOCATION.BIOS_TLOC_SYSTEM:
+                            case BiosWrapperLibrary.BIOS_TEMP_LOCATION.TL_SYSTEM:
                                 tempInfo[loop].location = BT_TEMP_LOCATION.TL_SYSTEM;
                                 break;
                         }
@@ -668,13 +669,13 @@ namespace IxmeRel
                         tempInfo[loop].temp = wrapperTempInfo[loop].temp;
                         switch (wrapperTempInfo[loop].location)
                         {
-                            case DebugWrapperLibrary.DEBUG_TEMP_LOCATION.DEBUG_TLOC_CPU1:
+                            case DebugWrapperLibrary.DEBUG_TEMP_LOCATION.TL_CPU1:
                                 tempInfo[loop].location = BT_TEMP_LOCATION.TL_CPU1;
                                 break;
-                            case DebugWrapperLibrary.DEBUG_TEMP_LOCATION.DEBUG_TLOC_CPU2:
+                            case DebugWrapperLibrary.DEBUG_TEMP_LOCATION.TL_CPU2:
                                 tempInfo[loop].location = BT_TEMP_LOCATION.TL_CPU2;
                                 break;
-                            case DebugWrapperLibrary.DEBUG_TEMP_LOCATION.DEBUG_TLOC_SYSTEM:
+                            case DebugWrapperLibrary.DEBUG_TEMP_LOCATION.TL_SYSTEM:
                                 tempInfo[loop].location = BT_TEMP_LOCATION.TL_SYSTEM;
                                 break;
                         }
@@ -839,16 +840,16 @@ namespace IxmeRel
                         fanInfo[loop].speed = wrapperFanInfo[loop].speed;
                         switch (wrapperFanInfo[loop].location)
                         {
-                            case MatsuWrapperLibrary.FAN_LOCATION.FLOC_LEFT_REAR:
+                            case MatsuWrapperLibrary.FAN_LOCATION.FL_LEFT_REAR:
                                 fanInfo[loop].location = BT_FAN_LOCATION.FL_LEFT_REAR;
                                 break;
-                            case MatsuWrapperLibrary.FAN_LOCATION.FLOC_RIGHT_REAR:
+                            case MatsuWrapperLibrary.FAN_LOCATION.FL_RIGHT_REAR:
                                 fanInfo[loop].location = BT_FAN_LOCATION.FL_RIGHT_REAR;
                                 break;
-                            case MatsuWrapperLibrary.FAN_LOCATION.FLOC_BAY1:
+                            case MatsuWrapperLibrary.FAN_LOCATION.FL_BAY1:
                                 fanInfo[loop].location = BT_FAN_LOCATION.FL_BAY1;
                                 break;
-                            case MatsuWrapperLibrary.FAN_LOCATION.FLOC_BAY2:
+                            case MatsuWrapperLibrary.FAN_LOCATION.FL_BAY2:
                                 fanInfo[loop].location = BT_FAN_LOCATION.FL_BAY2;
                                 break;
                         }
@@ -922,10 +923,10 @@ namespace IxmeRel
                         fanInfo[loop].speed = wrapperFanInfo[loop].speed;
                         switch (wrapperFanInfo[loop].location)
                         {
-                            case SugiWrapperLibrary.SUGI_FAN_LOCATION.SUGI_FLOC_LEFT:
+                            case SugiWrapperLibrary.SUGI_FAN_LOCATION.FAN_SYSTEM1:
                                 fanInfo[loop].location = BT_FAN_LOCATION.FL_SYSTEM1;
                                 break;
-                            case SugiWrapperLibrary.SUGI_FAN_LOCATION.SUGI_FLOC_RIGHT:
+                            case SugiWrapperLibrary.SUGI_FAN_LOCATION.FAN_SYSTEM2:
                                 fanInfo[loop].location = BT_FAN_LOCATION.FL_SYSTEM2;
                                 break;
                         }
@@ -964,11 +965,11 @@ namespace IxmeRel
                         fanInfo[loop].speed = wrapperFanInfo[loop].speed;
                         switch (wrapperFanInfo[loop].location)
                         {
-                            case BiosWrapperLibrary.BIOS_FAN_LOCATION.BIOS_FLOC_SYSTEM1:
+                            case BiosWrapperLibrary.BIOS_FAN_LOCATION.FL_SYSTEM1:
                                 fanInfo[loop].location = BT_FAN_LOCATION.FL_SYSTEM1;
                                 Logger.Debug("DCOMServer::FL_SYSTEM1");
                                 break;//6
-                            case BiosWrapperLibrary.BIOS_FAN_LOCATION.BIOS_FLOC_SYSTEM2:
+                            case BiosWrapperLibrary.BIOS_FAN_LOCATION.FL_SYSTEM2:
                                 fanInfo[loop].location = BT_FAN_LOCATION.FL_SYSTEM2;
                                 Logger.Debug("DCOMServer::FL_SYSTEM2");
                                 break;//7
@@ -1003,10 +1004,10 @@ namespace IxmeRel
                         fanInfo[loop].speed = wrapperFanInfo[loop].speed;
                         switch (wrapperFanInfo[loop].location)
                         {
-                            case DebugWrapperLibrary.DEBUG_FAN_LOCATION.DEBUG_FLOC_SYSTEM1:
+                            case DebugWrapperLibrary.DEBUG_FAN_LOCATION.FL_SYSTEM1:
                                 fanInfo[loop].location = BT_FAN_LOCATION.FL_SYSTEM1;
                                 break;
-                            case DebugWrapperLibrary.DEBUG_FAN_LOCATION.DEBUG_FLOC_SYSTEM2:
+                            case DebugWrapperLibrary.DEBUG_FAN_LOCATION.FL_SYSTEM2:
                                 fanInfo[loop].location = BT_FAN_LOCATION.FL_SYSTEM2;
                                 break;
                         }
@@ -1160,27 +1161,27 @@ namespace IxmeRel
             bool result = false;
             if (platformType == BT_NAS_PLATFORM.MATSU)
             {
-                MatsuWrapperLibrary.FAN_SPEED fspeed = MatsuWrapperLibrary.FAN_SPEED.FSPD_LOW;
+                MatsuWrapperLibrary.FAN_SPEED fspeed = MatsuWrapperLibrary.FAN_SPEED.FS_SLOW;
                 fanSetStop = false;
                 switch (_fan_speed)
                 {
                     case BT_FAN_SPEED.FS_FULL:
-                        fspeed = MatsuWrapperLibrary.FAN_SPEED.FSPD_FULL;
+                        fspeed = MatsuWrapperLibrary.FAN_SPEED.FS_FULL;
                         break;
                     case BT_FAN_SPEED.FS_HIGH:
-                        fspeed = MatsuWrapperLibrary.FAN_SPEED.FSPD_HIGH;
+                        fspeed = MatsuWrapperLibrary.FAN_SPEED.FS_HIGH;
                         break;
                     case BT_FAN_SPEED.FS_MIDDLE:
-                        fspeed = MatsuWrapperLibrary.FAN_SPEED.FSPD_LOW;
+                        fspeed = MatsuWrapperLibrary.FAN_SPEED.FS_SLOW;
                         break;
                     case BT_FAN_SPEED.FS_SLOW:
-                        fspeed = MatsuWrapperLibrary.FAN_SPEED.FSPD_LOW;
+                        fspeed = MatsuWrapperLibrary.FAN_SPEED.FS_SLOW;
                         break;
                     case BT_FAN_SPEED.FS_LOWEST:
-                        fspeed = MatsuWrapperLibrary.FAN_SPEED.FSPD_LOW;
+                        fspeed = MatsuWrapperLibrary.FAN_SPEED.FS_SLOW;
                         break;
                     case BT_FAN_SPEED.FS_STOP:
-                        fspeed = MatsuWrapperLibrary.FAN_SPEED.FSPD_STOP;
+                        fspeed = MatsuWrapperLibrary.FAN_SPEED.FS_STOP;
                         fanSetStop = true;
                         break;
                     default:
@@ -1249,27 +1250,27 @@ namespace IxmeRel
             }
             else if (platformType == BT_NAS_PLATFORM.SUGI)
             {
-                SugiWrapperLibrary.SUGI_FAN_SPEED fspeed = SugiWrapperLibrary.SUGI_FAN_SPEED.SUGI_FSPD_LOW;
+                SugiWrapperLibrary.SUGI_FAN_SPEED fspeed = SugiWrapperLibrary.SUGI_FAN_SPEED.FS_SLOW;
                 fanSetStop = false;
                 switch (_fan_speed)
                 {
                     case BT_FAN_SPEED.FS_FULL:
-                        fspeed = SugiWrapperLibrary.SUGI_FAN_SPEED.SUGI_FSPD_FULL;
+                        fspeed = SugiWrapperLibrary.SUGI_FAN_SPEED.FS_FULL;
                         break;
                     case BT_FAN_SPEED.FS_HIGH:
-                        fspeed = SugiWrapperLibrary.SUGI_FAN_SPEED.SUGI_FSPD_HIGH;
+                        fspeed = SugiWrapperLibrary.SUGI_FAN_SPEED.FS_HIGH;
                         break;
                     case BT_FAN_SPEED.FS_MIDDLE:
-                        fspeed = SugiWrapperLibrary.SUGI_FAN_SPEED.SUGI_FSPD_LOW;
+                        fspeed = SugiWrapperLibrary.SUGI_FAN_SPEED.FS_SLOW;
                         break;
                     case BT_FAN_SPEED.FS_SLOW:
-                        fspeed = SugiWrapperLibrary.SUGI_FAN_SPEED.SUGI_FSPD_LOW;
+                        fspeed = SugiWrapperLibrary.SUGI_FAN_SPEED.FS_SLOW;
                         break;
                     case BT_FAN_SPEED.FS_LOWEST:
-                        fspeed = SugiWrapperLibrary.SUGI_FAN_SPEED.SUGI_FSPD_LOW;
+                        fspeed = SugiWrapperLibrary.SUGI_FAN_SPEED.FS_SLOW;
                         break;
                     case BT_FAN_SPEED.FS_STOP:
-                        fspeed = SugiWrapperLibrary.SUGI_FAN_SPEED.SUGI_FSPD_STOP;
+                        fspeed = SugiWrapperLibrary.SUGI_FAN_SPEED.FS_STOP;
                         fanSetStop = true;
                         break;
                     default:
@@ -1294,27 +1295,27 @@ namespace IxmeRel
             }
             else if (platformType == BT_NAS_PLATFORM.BIOS)
             {
-                BiosWrapperLibrary.BIOS_FAN_SPEED fspeed = BiosWrapperLibrary.BIOS_FAN_SPEED.BIOS_FSPD_LOW;
+                BiosWrapperLibrary.BIOS_FAN_SPEED fspeed = BiosWrapperLibrary.BIOS_FAN_SPEED.FS_SLOW;
                 fanSetStop = false;
                 switch (_fan_speed)
                 {
                     case BT_FAN_SPEED.FS_FULL:
-                        fspeed = BiosWrapperLibrary.BIOS_FAN_SPEED.BIOS_FSPD_FULL;
+                        fspeed = BiosWrapperLibrary.BIOS_FAN_SPEED.FS_FULL;
                         break;
                     case BT_FAN_SPEED.FS_HIGH:
-                        fspeed = BiosWrapperLibrary.BIOS_FAN_SPEED.BIOS_FSPD_HIGH;
+                        fspeed = BiosWrapperLibrary.BIOS_FAN_SPEED.FS_HIGH;
                         break;
                     case BT_FAN_SPEED.FS_MIDDLE:
-                        fspeed = BiosWrapperLibrary.BIOS_FAN_SPEED.BIOS_FSPD_MEDIUM;
+                        fspeed = BiosWrapperLibrary.BIOS_FAN_SPEED.FS_MIDDLE;
                         break;
                     case BT_FAN_SPEED.FS_SLOW:
-                        fspeed = BiosWrapperLibrary.BIOS_FAN_SPEED.BIOS_FSPD_LOW;
+                        fspeed = BiosWrapperLibrary.BIOS_FAN_SPEED.FS_SLOW;
                         break;
                     case BT_FAN_SPEED.FS_LOWEST:
-                        fspeed = BiosWrapperLibrary.BIOS_FAN_SPEED.BIOS_FSPD_SLOW;
+                        fspeed = BiosWrapperLibrary.BIOS_FAN_SPEED.FS_LOWEST;
                         break;
                     case BT_FAN_SPEED.FS_STOP:
-                        fspeed = BiosWrapperLibrary.BIOS_FAN_SPEED.BIOS_FSPD_STOP;
+                        fspeed = BiosWrapperLibrary.BIOS_FAN_SPEED.FS_STOP;
                         fanSetStop = true;
                         break;
                     default:
@@ -1339,27 +1340,27 @@ namespace IxmeRel
             }
             else if (platformType == BT_NAS_PLATFORM.DEBUG)
             {
-                DebugWrapperLibrary.DEBUG_FAN_SPEED fspeed = DebugWrapperLibrary.DEBUG_FAN_SPEED.DEBUG_FSPD_LOW;
+                DebugWrapperLibrary.DEBUG_FAN_SPEED fspeed = DebugWrapperLibrary.DEBUG_FAN_SPEED.FS_SLOW;
                 fanSetStop = false;
                 switch (_fan_speed)
                 {
                     case BT_FAN_SPEED.FS_FULL:
-                        fspeed = DebugWrapperLibrary.DEBUG_FAN_SPEED.DEBUG_FSPD_FULL;
+                        fspeed = DebugWrapperLibrary.DEBUG_FAN_SPEED.FS_FULL;
                         break;
                     case BT_FAN_SPEED.FS_HIGH:
-                        fspeed = DebugWrapperLibrary.DEBUG_FAN_SPEED.DEBUG_FSPD_HIGH;
+                        fspeed = DebugWrapperLibrary.DEBUG_FAN_SPEED.FS_HIGH;
                         break;
                     case BT_FAN_SPEED.FS_MIDDLE:
-                        fspeed = DebugWrapperLibrary.DEBUG_FAN_SPEED.DEBUG_FSPD_MEDIUM;
+                        fspeed = DebugWrapperLibrary.DEBUG_FAN_SPEED.FS_MIDDLE;
                         break;
                     case BT_FAN_SPEED.FS_SLOW:
-                        fspeed = DebugWrapperLibrary.DEBUG_FAN_SPEED.DEBUG_FSPD_LOW;
+                        fspeed = DebugWrapperLibrary.DEBUG_FAN_SPEED.FS_SLOW;
                         break;
                     case BT_FAN_SPEED.FS_LOWEST:
-                        fspeed = DebugWrapperLibrary.DEBUG_FAN_SPEED.DEBUG_FSPD_SLOW;
+                        fspeed = DebugWrapperLibrary.DEBUG_FAN_SPEED.FS_LOWEST;
                         break;
                     case BT_FAN_SPEED.FS_STOP:
-                        fspeed = DebugWrapperLibrary.DEBUG_FAN_SPEED.DEBUG_FSPD_STOP;
+                        fspeed = DebugWrapperLibrary.DEBUG_FAN_SPEED.FS_STOP;
                         fanSetStop = true;
                         break;
                     default:
@@ -1468,7 +1469,7 @@ namespace IxmeRel
                 {
                     ret = matsuDriver.getHddInformation(ref wrapperHddInfo);
                 }
-                if (ret == MatsuWrapper.DRIVER_SUCCESS && wrapperHddInfo.Count() != 0)
+                if (ret == MatsuWrapper.OP_SUCCESS && wrapperHddInfo.Count() != 0)
                 {
                     for (int loop = 0; loop < arrayCount; loop++)
                     {
@@ -1481,48 +1482,48 @@ namespace IxmeRel
 
                         switch (wrapperHddInfo[loop].location)
                         {
-                            case MatsuWrapperLibrary.HDD_LOCATION.HLOC_HDD1:
+                            case MatsuWrapperLibrary.HDD_LOCATION.HL_HDD1:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD1;
                                 break;
-                            case MatsuWrapperLibrary.HDD_LOCATION.HLOC_HDD2:
+                            case MatsuWrapperLibrary.HDD_LOCATION.HL_HDD2:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD2;
                                 break;
-                            case MatsuWrapperLibrary.HDD_LOCATION.HLOC_HDD3:
+                            case MatsuWrapperLibrary.HDD_LOCATION.HL_HDD3:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD3;
                                 break;
-                            case MatsuWrapperLibrary.HDD_LOCATION.HLOC_HDD4:
+                            case MatsuWrapperLibrary.HDD_LOCATION.HL_HDD4:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD4;
                                 break;
-                            case MatsuWrapperLibrary.HDD_LOCATION.HLOC_HDD5:
+                            case MatsuWrapperLibrary.HDD_LOCATION.HL_HDD5:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD5;
                                 break;
-                            case MatsuWrapperLibrary.HDD_LOCATION.HLOC_HDD6:
+                            case MatsuWrapperLibrary.HDD_LOCATION.HL_HDD6:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD6;
                                 break;
-                            case MatsuWrapperLibrary.HDD_LOCATION.HLOC_HDD7:
+                            case MatsuWrapperLibrary.HDD_LOCATION.HL_HDD7:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD7;
                                 break;
-                            case MatsuWrapperLibrary.HDD_LOCATION.HLOC_HDD8:
+                            case MatsuWrapperLibrary.HDD_LOCATION.HL_HDD8:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD8;
                                 break;
                         }
 
                         switch (wrapperHddInfo[loop].power)
                         {
-                            case MatsuWrapperLibrary.HDD_POWER.HPOW_ON:
+                            case MatsuWrapperLibrary.HDD_POWER.HP_POWER_ON:
                                 hddInfo[loop].power = BT_HDD_POWER.HP_POWER_ON;
                                 break;
-                            case MatsuWrapperLibrary.HDD_POWER.HPOW_OFF:
+                            case MatsuWrapperLibrary.HDD_POWER.HP_POWER_OFF:
                                 hddInfo[loop].power = BT_HDD_POWER.HP_POWER_OFF;
                                 break;
                         }
 
                         switch (wrapperHddInfo[loop].presence)
                         {
-                            case MatsuWrapperLibrary.HDD_STATUS.HSTS_PRESENCE:
+                            case MatsuWrapperLibrary.HDD_STATUS.HS_PRESENCE:
                                 hddInfo[loop].presence = BT_HDD_STATUS.HS_PRESENCE;
                                 break;
-                            case MatsuWrapperLibrary.HDD_STATUS.HSTS_ABSENCE:
+                            case MatsuWrapperLibrary.HDD_STATUS.HS_ABSENCE:
                                 hddInfo[loop].presence = BT_HDD_STATUS.HS_ABSENCE;
                                 break;
                         }
@@ -1671,48 +1672,48 @@ namespace IxmeRel
 
                         switch (wrapperHddInfo[loop].hd_LocNumber)
                         {
-                            case SugiWrapperLibrary.SUGI_HDD_LOCATION.SUGI_HDD_LOC_1:
+                            case SugiWrapperLibrary.SUGI_HDD_LOCATION.HDD1:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD1;
                                 break;
-                            case SugiWrapperLibrary.SUGI_HDD_LOCATION.SUGI_HDD_LOC_2:
+                            case SugiWrapperLibrary.SUGI_HDD_LOCATION.HDD2:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD2;
                                 break;
-                            case SugiWrapperLibrary.SUGI_HDD_LOCATION.SUGI_HDD_LOC_3:
+                            case SugiWrapperLibrary.SUGI_HDD_LOCATION.HDD3:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD3;
                                 break;
-                            case SugiWrapperLibrary.SUGI_HDD_LOCATION.SUGI_HDD_LOC_4:
+                            case SugiWrapperLibrary.SUGI_HDD_LOCATION.HDD4:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD4;
                                 break;
-                            case SugiWrapperLibrary.SUGI_HDD_LOCATION.SUGI_HDD_LOC_5:
+                            case SugiWrapperLibrary.SUGI_HDD_LOCATION.HDD5:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD5;
                                 break;
-                            case SugiWrapperLibrary.SUGI_HDD_LOCATION.SUGI_HDD_LOC_6:
+                            case SugiWrapperLibrary.SUGI_HDD_LOCATION.HDD6:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD6;
                                 break;
-                            case SugiWrapperLibrary.SUGI_HDD_LOCATION.SUGI_HDD_LOC_7:
+                            case SugiWrapperLibrary.SUGI_HDD_LOCATION.HDD7:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD7;
                                 break;
-                            case SugiWrapperLibrary.SUGI_HDD_LOCATION.SUGI_HDD_LOC_8:
+                            case SugiWrapperLibrary.SUGI_HDD_LOCATION.HDD8:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD8;
                                 break;
                         }
 
                         switch (wrapperHddInfo[loop].hd_PowerStatus)
                         {
-                            case SugiWrapperLibrary.SUGI_HDD_POWER.SUGI_HPOW_ON:/*hd_PowerStatus is Normal pow_ctrl. enable_pow is no using.driver_core too.*/
+                            case SugiWrapperLibrary.SUGI_HDD_POWER.HDD_POWER_ON:/*hd_PowerStatus is Normal pow_ctrl. enable_pow is no using.driver_core too.*/
                                 hddInfo[loop].power = BT_HDD_POWER.HP_POWER_ON;
                                 break;
-                            case SugiWrapperLibrary.SUGI_HDD_POWER.SUGI_HPOW_OFF:
+                            case SugiWrapperLibrary.SUGI_HDD_POWER.HDD_POWER_OFF:
                                 hddInfo[loop].power = BT_HDD_POWER.HP_POWER_OFF;
                                 break;
                         }
 
                         switch (wrapperHddInfo[loop].hd_PresenceStatus)
                         {
-                            case SugiWrapperLibrary.SUGI_HDD_PLUG_STTS.SUGI_HSTS_PRESENCE:
+                            case SugiWrapperLibrary.SUGI_HDD_PLUG_STTS.HDD_PRESENCE:
                                 hddInfo[loop].presence = BT_HDD_STATUS.HS_PRESENCE;
                                 break;
-                            case SugiWrapperLibrary.SUGI_HDD_PLUG_STTS.SUGI_HSTS_ABSENCE:
+                            case SugiWrapperLibrary.SUGI_HDD_PLUG_STTS.HDD_ABSENCE:
                                 hddInfo[loop].presence = BT_HDD_STATUS.HS_ABSENCE;
                                 break;
                         }
@@ -1750,42 +1751,42 @@ namespace IxmeRel
 
                         switch (wrapperHddInfo[loop].location)
                         {
-                            case BiosWrapperLibrary.BIOS_HDD_LOCATION.BIOS_HDD_LOC_1:
+                            case BiosWrapperLibrary.BIOS_HDD_LOCATION.HL_HDD1:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD1;
                                 break;
-                            case BiosWrapperLibrary.BIOS_HDD_LOCATION.BIOS_HDD_LOC_2:
+                            case BiosWrapperLibrary.BIOS_HDD_LOCATION.HL_HDD2:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD2;
                                 break;
-                            case BiosWrapperLibrary.BIOS_HDD_LOCATION.BIOS_HDD_LOC_3:
+                            case BiosWrapperLibrary.BIOS_HDD_LOCATION.HL_HDD3:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD3;
                                 break;
-                            case BiosWrapperLibrary.BIOS_HDD_LOCATION.BIOS_HDD_LOC_4:
+                            case BiosWrapperLibrary.BIOS_HDD_LOCATION.HL_HDD4:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD4;
                                 break;
-                            case BiosWrapperLibrary.BIOS_HDD_LOCATION.BIOS_HDD_LOC_5:
+                            case BiosWrapperLibrary.BIOS_HDD_LOCATION.HL_HDD5:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD5;
                                 break;
-                            case BiosWrapperLibrary.BIOS_HDD_LOCATION.BIOS_HDD_LOC_6:
+                            case BiosWrapperLibrary.BIOS_HDD_LOCATION.HL_HDD6:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD6;
                                 break;
                         }
 
                         switch (wrapperHddInfo[loop].power)
                         {
-                            case BiosWrapperLibrary.BIOS_HDD_POWER.BIOS_HDD_POWER_ON:/*hd_PowerStatus is Normal pow_ctrl. enable_pow is no using.driver_core too.*/
+                            case BiosWrapperLibrary.BIOS_HDD_POWER.HP_POWER_ON:/*hd_PowerStatus is Normal pow_ctrl. enable_pow is no using.driver_core too.*/
                                 hddInfo[loop].power = BT_HDD_POWER.HP_POWER_ON;
                                 break;
-                            case BiosWrapperLibrary.BIOS_HDD_POWER.BIOS_HDD_POWER_OFF:
+                            case BiosWrapperLibrary.BIOS_HDD_POWER.HP_POWER_OFF:
                                 hddInfo[loop].power = BT_HDD_POWER.HP_POWER_OFF;
                                 break;
                         }
 
                         switch (wrapperHddInfo[loop].presence)
                         {
-                            case BiosWrapperLibrary.BIOS_HDD_STATUS.BIOS_HDD_PRESENCE:
+                            case BiosWrapperLibrary.BIOS_HDD_STATUS.HS_PRESENCE:
                                 hddInfo[loop].presence = BT_HDD_STATUS.HS_PRESENCE;
                                 break;
-                            case BiosWrapperLibrary.BIOS_HDD_STATUS.BIOS_HDD_ABSENCE:
+                            case BiosWrapperLibrary.BIOS_HDD_STATUS.HS_ABSENCE:
                                 hddInfo[loop].presence = BT_HDD_STATUS.HS_ABSENCE;
                                 break;
                         }
@@ -1824,48 +1825,48 @@ namespace IxmeRel
 
                         switch (wrapperHddInfo[loop].location)
                         {
-                            case DebugWrapperLibrary.DEBUG_HDD_LOCATION.DEBUG_HDD_LOC_1:
+                            case DebugWrapperLibrary.DEBUG_HDD_LOCATION.HL_HDD1:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD1;
                                 break;
-                            case DebugWrapperLibrary.DEBUG_HDD_LOCATION.DEBUG_HDD_LOC_2:
+                            case DebugWrapperLibrary.DEBUG_HDD_LOCATION.HL_HDD2:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD2;
                                 break;
-                            case DebugWrapperLibrary.DEBUG_HDD_LOCATION.DEBUG_HDD_LOC_3:
+                            case DebugWrapperLibrary.DEBUG_HDD_LOCATION.HL_HDD3:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD3;
                                 break;
-                            case DebugWrapperLibrary.DEBUG_HDD_LOCATION.DEBUG_HDD_LOC_4:
+                            case DebugWrapperLibrary.DEBUG_HDD_LOCATION.HL_HDD4:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD4;
                                 break;
-                            case DebugWrapperLibrary.DEBUG_HDD_LOCATION.DEBUG_HDD_LOC_5:
+                            case DebugWrapperLibrary.DEBUG_HDD_LOCATION.HL_HDD5:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD5;
                                 break;
-                            case DebugWrapperLibrary.DEBUG_HDD_LOCATION.DEBUG_HDD_LOC_6:
+                            case DebugWrapperLibrary.DEBUG_HDD_LOCATION.HL_HDD6:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD6;
                                 break;
-                            case DebugWrapperLibrary.DEBUG_HDD_LOCATION.DEBUG_HDD_LOC_7:
+                            case DebugWrapperLibrary.DEBUG_HDD_LOCATION.HL_HDD7:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD7;
                                 break;
-                            case DebugWrapperLibrary.DEBUG_HDD_LOCATION.DEBUG_HDD_LOC_8:
+                            case DebugWrapperLibrary.DEBUG_HDD_LOCATION.HL_HDD8:
                                 hddInfo[loop].location = BT_HDD_LOCATION.HL_HDD8;
                                 break;
                         }
 
                         switch (wrapperHddInfo[loop].power)
                         {
-                            case DebugWrapperLibrary.DEBUG_HDD_POWER.DEBUG_HDD_POWER_ON:/*hd_PowerStatus is Normal pow_ctrl. enable_pow is no using.driver_core too.*/
+                            case DebugWrapperLibrary.DEBUG_HDD_POWER.HP_POWER_ON:/*hd_PowerStatus is Normal pow_ctrl. enable_pow is no using.driver_core too.*/
                                 hddInfo[loop].power = BT_HDD_POWER.HP_POWER_ON;
                                 break;
-                            case DebugWrapperLibrary.DEBUG_HDD_POWER.DEBUG_HDD_POWER_OFF:
+                            case DebugWrapperLibrary.DEBUG_HDD_POWER.HP_POWER_OFF:
                                 hddInfo[loop].power = BT_HDD_POWER.HP_POWER_OFF;
                                 break;
                         }
 
                         switch (wrapperHddInfo[loop].presence)
                         {
-                            case DebugWrapperLibrary.DEBUG_HDD_STATUS.DEBUG_HDD_PRESENCE:
+                            case DebugWrapperLibrary.DEBUG_HDD_STATUS.HS_PRESENCE:
                                 hddInfo[loop].presence = BT_HDD_STATUS.HS_PRESENCE;
                                 break;
-                            case DebugWrapperLibrary.DEBUG_HDD_STATUS.DEBUG_HDD_ABSENCE:
+                            case DebugWrapperLibrary.DEBUG_HDD_STATUS.HS_ABSENCE:
                                 hddInfo[loop].presence = BT_HDD_STATUS.HS_ABSENCE;
                                 break;
                         }
@@ -1908,7 +1909,7 @@ namespace IxmeRel
             _pdInfo = new BT_MCI_PD_INFORMATION[0];
             if (platformType == BT_NAS_PLATFORM.KIRI)
             {
-                int arrayCount = MegaCliWrapper.HDD_ARRAY_COUNT;
+                int arrayCount = maxHddCount;
                 BT_MCI_PD_INFORMATION[] pdInfo = new BT_MCI_PD_INFORMATION[arrayCount];
                 MegaCliWrapperLibrary.MCI_PD_INFORMATION[] wrapperPdInfo = new MegaCliWrapperLibrary.MCI_PD_INFORMATION[0];
                 lock (syncMegaCli)
@@ -2333,23 +2334,23 @@ namespace IxmeRel
             pwr_btn_status = BT_BUTTON_STATUS.BN_UNKNOWN;
             if (platformType == BT_NAS_PLATFORM.MATSU)
             {
-                MatsuWrapperLibrary.BUTTON_STATUS status = MatsuWrapperLibrary.BUTTON_STATUS.BTN_UNKNOWN;
+                MatsuWrapperLibrary.BUTTON_STATUS status = MatsuWrapperLibrary.BUTTON_STATUS.BN_UNKNOWN;
                 int ret;
                 lock (syncDriver)
                 {
                     ret = matsuDriver.getPowerButtonStatus(ref status);
                 }
-                if (ret == MatsuWrapper.DRIVER_SUCCESS)
+                if (ret == MatsuWrapper.OP_SUCCESS)
                 {
                     switch (status)
                     {
-                        case MatsuWrapperLibrary.BUTTON_STATUS.BTN_UNKNOWN:
+                        case MatsuWrapperLibrary.BUTTON_STATUS.BN_UNKNOWN:
                             pwr_btn_status = BT_BUTTON_STATUS.BN_UNKNOWN;
                             break;
-                        case MatsuWrapperLibrary.BUTTON_STATUS.BTN_NOT_PRESSED:
+                        case MatsuWrapperLibrary.BUTTON_STATUS.BN_NOT_PRESSED:
                             pwr_btn_status = BT_BUTTON_STATUS.BN_NOT_PRESSED;
                             break;
-                        case MatsuWrapperLibrary.BUTTON_STATUS.BTN_PRESSED:
+                        case MatsuWrapperLibrary.BUTTON_STATUS.BN_PRESSED:
                             pwr_btn_status = BT_BUTTON_STATUS.BN_PRESSED;
                             break;
                     }
@@ -2363,23 +2364,23 @@ namespace IxmeRel
             }
             else if (platformType == BT_NAS_PLATFORM.SUGI)
             {
-                SugiWrapperLibrary.SUGI_BUTTON_STATUS status = SugiWrapperLibrary.SUGI_BUTTON_STATUS.SUGI_BUTTON_STATUS_UNKNOWN;
+                SugiWrapperLibrary.SUGI_BUTTON_STATUS status = SugiWrapperLibrary.SUGI_BUTTON_STATUS.BN_UNKNOWN;
                 int ret;
                 lock (syncDriver)
                 {
                     ret = sugiDriver.getPowerButtonStatus(ref status);
                 }
-                if (ret == SugiWrapper.DRIVER_SUCCESS)
+                if (ret == SugiWrapper.OP_SUCCESS)
                 {
                     switch (status)
                     {
-                        case SugiWrapperLibrary.SUGI_BUTTON_STATUS.SUGI_BUTTON_STATUS_UNKNOWN:
+                        case SugiWrapperLibrary.SUGI_BUTTON_STATUS.BN_UNKNOWN:
                             pwr_btn_status = BT_BUTTON_STATUS.BN_UNKNOWN;
                             break;
-                        case SugiWrapperLibrary.SUGI_BUTTON_STATUS.SUGI_BUTTON_STATUS_NOT_PRESSED:
+                        case SugiWrapperLibrary.SUGI_BUTTON_STATUS.BN_NOT_PRESSED:
                             pwr_btn_status = BT_BUTTON_STATUS.BN_NOT_PRESSED;
                             break;
-                        case SugiWrapperLibrary.SUGI_BUTTON_STATUS.SUGI_BUTTON_STATUS_PRESSED:
+                        case SugiWrapperLibrary.SUGI_BUTTON_STATUS.BN_PRESSED:
                             pwr_btn_status = BT_BUTTON_STATUS.BN_PRESSED;
                             break;
                     }
@@ -2401,23 +2402,23 @@ namespace IxmeRel
             }
             else if (platformType == BT_NAS_PLATFORM.DEBUG)
             {
-                DebugWrapperLibrary.DEBUG_BUTTON_STATUS status = DebugWrapperLibrary.DEBUG_BUTTON_STATUS.BTN_UNKNOWN;
+                DebugWrapperLibrary.DEBUG_BUTTON_STATUS status = DebugWrapperLibrary.DEBUG_BUTTON_STATUS.BN_UNKNOWN;
                 int ret;
                 lock (syncDriver)
                 {
                     ret = debugDriver.getPowerButtonStatus(ref status);
                 }
-                if (ret == SugiWrapper.DRIVER_SUCCESS)
+                if (ret == DebugWrapper.DRIVER_SUCCESS)
                 {
                     switch (status)
                     {
-                        case DebugWrapperLibrary.DEBUG_BUTTON_STATUS.BTN_UNKNOWN:
+                        case DebugWrapperLibrary.DEBUG_BUTTON_STATUS.BN_UNKNOWN:
                             pwr_btn_status = BT_BUTTON_STATUS.BN_UNKNOWN;
                             break;
-                        case DebugWrapperLibrary.DEBUG_BUTTON_STATUS.BTN_NOT_PRESSED:
+                        case DebugWrapperLibrary.DEBUG_BUTTON_STATUS.BN_NOT_PRESSED:
                             pwr_btn_status = BT_BUTTON_STATUS.BN_NOT_PRESSED;
                             break;
-                        case DebugWrapperLibrary.DEBUG_BUTTON_STATUS.BTN_PRESSED:
+                        case DebugWrapperLibrary.DEBUG_BUTTON_STATUS.BN_PRESSED:
                             pwr_btn_status = BT_BUTTON_STATUS.BN_PRESSED;
                             break;
                     }
@@ -3404,23 +3405,23 @@ namespace IxmeRel
             if (platformType == BT_NAS_PLATFORM.MATSU)
             {
                 MatsuWrapperLibrary.HDD_LOCATION hddLoc = BT2MATSU_HDD_LOCATION(_loc);
-                if (hddLoc == MatsuWrapperLibrary.HDD_LOCATION.HLOC_IGNORE)
+                if (hddLoc == MatsuWrapperLibrary.HDD_LOCATION.HL_ALL)
                 {
                     string errstr = "invalid paramater! (" + _loc.ToString() + ")";
                     Logger.Error(errstr);
                     return false;
                 }
-                MatsuWrapperLibrary.HDD_POWER power = MatsuWrapperLibrary.HDD_POWER.HPOW_OFF;
+                MatsuWrapperLibrary.HDD_POWER power = MatsuWrapperLibrary.HDD_POWER.HP_POWER_OFF;
                 if (_on)
                 {
-                    power = MatsuWrapperLibrary.HDD_POWER.HPOW_ON;
+                    power = MatsuWrapperLibrary.HDD_POWER.HP_POWER_ON;
                 }
                 int ret;
                 lock (syncDriver)
                 {                    
                     ret = matsuDriver.setHddPower(hddLoc, power);
                 }
-                if (ret == MatsuWrapper.DRIVER_SUCCESS)
+                if (ret == MatsuWrapper.OP_SUCCESS)
                 {
                     result = true;
                 }
@@ -3462,23 +3463,23 @@ namespace IxmeRel
             else if (platformType == BT_NAS_PLATFORM.SUGI)
             {
                 SugiWrapperLibrary.SUGI_HDD_LOCATION hddLoc = BT2SUGI_HDD_LOCATION(_loc);
-                if (hddLoc == SugiWrapperLibrary.SUGI_HDD_LOCATION.SUGI_HLOC_IGNORE)
+                if (hddLoc == SugiWrapperLibrary.SUGI_HDD_LOCATION.HDD_ALL)
                 {
                     string errstr = "invalid paramater! (" + _loc.ToString() + ")";
                     Logger.Error(errstr);
                     return false;
                 }
-                SugiWrapperLibrary.SUGI_HDD_POWER power = SugiWrapperLibrary.SUGI_HDD_POWER.SUGI_HPOW_OFF;
+                SugiWrapperLibrary.SUGI_HDD_POWER power = SugiWrapperLibrary.SUGI_HDD_POWER.HDD_POWER_OFF;
                 if (_on)
                 {
-                    power = SugiWrapperLibrary.SUGI_HDD_POWER.SUGI_HPOW_ON;
+                    power = SugiWrapperLibrary.SUGI_HDD_POWER.HDD_POWER_ON;
                 }
                 int ret;
                 lock (syncDriver)
                 {
                     ret = sugiDriver.setHddPower(hddLoc, power);
                 }
-                if (ret == SugiWrapper.DRIVER_SUCCESS)
+                if (ret == SugiWrapper.OP_SUCCESS)
                 {
                     result = true;
                 }
@@ -3490,24 +3491,24 @@ namespace IxmeRel
             }
             else if (platformType == BT_NAS_PLATFORM.BIOS)
             {
-                BiosWrapperLibrary.BIOS_HDD_LOCATION hddLoc = BiosWrapperLibrary.BIOS_HDD_LOCATION.BIOS_HDD_LOC_1;
-                if (hddLoc == BiosWrapperLibrary.BIOS_HDD_LOCATION.BIOS_HDD_LOC_MAX)
+                BiosWrapperLibrary.BIOS_HDD_LOCATION hddLoc = BiosWrapperLibrary.BIOS_HDD_LOCATION.HL_HDD1;
+                if (hddLoc == BiosWrapperLibrary.BIOS_HDD_LOCATION.HL_IGNORE)
                 {
                     string errstr = "invalid paramater! (" + _loc.ToString() + ")";
                     Logger.Error(errstr);
                     return false;
                 }
-                BiosWrapperLibrary.BIOS_HDD_POWER power = BiosWrapperLibrary.BIOS_HDD_POWER.BIOS_HDD_POWER_OFF;
+                BiosWrapperLibrary.BIOS_HDD_POWER power = BiosWrapperLibrary.BIOS_HDD_POWER.HP_POWER_OFF;
                 if (_on)
                 {
-                    power = BiosWrapperLibrary.BIOS_HDD_POWER.BIOS_HDD_POWER_ON;
+                    power = BiosWrapperLibrary.BIOS_HDD_POWER.HP_POWER_ON;
                 }
                 int ret;
                 lock (syncDriver)
                 {
                     ret = biosDriver.setHddPower(hddLoc, power);
                 }
-                if (ret == BiosWrapper.DRIVER_SUCCESS)
+                if (ret == BiosWrapper.D_SUCCESS)
                 {
                     result = true;
                 }
@@ -3519,18 +3520,18 @@ namespace IxmeRel
             }
             else if (platformType == BT_NAS_PLATFORM.DEBUG)
             {
-                DebugWrapperLibrary.DEBUG_HDD_LOCATION hddLoc = DebugWrapperLibrary.DEBUG_HDD_LOCATION.DEBUG_HDD_LOC_1;
+                DebugWrapperLibrary.DEBUG_HDD_LOCATION hddLoc = DebugWrapperLibrary.DEBUG_HDD_LOCATION.HL_HDD1;
                 
-                if (hddLoc == DebugWrapperLibrary.DEBUG_HDD_LOCATION.DEBUG_HDD_LOC_MAX)
+                if (hddLoc == DebugWrapperLibrary.DEBUG_HDD_LOCATION.HL_IGNORE)
                 {
                     string errstr = "invalid paramater! (" + _loc.ToString() + ")";
                     Logger.Error(errstr);
                     return false;
                 }
-                DebugWrapperLibrary.DEBUG_HDD_POWER power = DebugWrapperLibrary.DEBUG_HDD_POWER.DEBUG_HDD_POWER_OFF;
+                DebugWrapperLibrary.DEBUG_HDD_POWER power = DebugWrapperLibrary.DEBUG_HDD_POWER.HP_POWER_OFF;
                 if (_on)
                 {
-                    power = DebugWrapperLibrary.DEBUG_HDD_POWER.DEBUG_HDD_POWER_ON;
+                    power = DebugWrapperLibrary.DEBUG_HDD_POWER.HP_POWER_ON;
                 }
                 int ret;
                 lock (syncDriver)
@@ -3697,16 +3698,16 @@ namespace IxmeRel
                 {
                     switch (wrapperNfo.acpower)
                     {
-                        case SugiWrapperLibrary.SUGI_CMOS_ACPOWER.SUGI_CMOS_ACPOWER_LAST_STATE:
+                        case SugiWrapperLibrary.SUGI_CMOS_ACPOWER.CA_LAST_STATE:
                             cInfo[0].acpower = BT_CMOS_ACPOWER.CA_LAST_STATE;
                             break;
-                        case SugiWrapperLibrary.SUGI_CMOS_ACPOWER.SUGI_CMOS_ACPOWER_POWER_OFF:
+                        case SugiWrapperLibrary.SUGI_CMOS_ACPOWER.CA_POWER_OFF:
                             cInfo[0].acpower = BT_CMOS_ACPOWER.CA_POWER_OFF;
                             break;
-                        case SugiWrapperLibrary.SUGI_CMOS_ACPOWER.SUGI_CMOS_ACPOWER_POWER_ON:
+                        case SugiWrapperLibrary.SUGI_CMOS_ACPOWER.CA_POWER_ON:
                             cInfo[0].acpower = BT_CMOS_ACPOWER.CA_POWER_ON;
                             break;
-                        case SugiWrapperLibrary.SUGI_CMOS_ACPOWER.SUGI_CMOS_ACPOWER_UNKNOWN:
+                        case SugiWrapperLibrary.SUGI_CMOS_ACPOWER.CA_POWER_UNKNOWN:
                             cInfo[0].acpower = BT_CMOS_ACPOWER.CA_POWER_UNKNOWN;
                             break;
                         default:
@@ -3715,13 +3716,13 @@ namespace IxmeRel
                     }
                     switch (wrapperNfo.wol)
                     {
-                        case SugiWrapperLibrary.SUGI_CMOS_WOL.SUGI_CMOS_WOL_DISABLE:
+                        case SugiWrapperLibrary.SUGI_CMOS_WOL.CW_DISABLE:
                             cInfo[0].wol = BT_CMOS_WOL.CW_DISABLE;
                             break;
-                        case SugiWrapperLibrary.SUGI_CMOS_WOL.SUGI_CMOS_WOL_ENABLE:
+                        case SugiWrapperLibrary.SUGI_CMOS_WOL.CW_ENABLE:
                             cInfo[0].wol = BT_CMOS_WOL.CW_ENABLE;
                             break;
-                        case SugiWrapperLibrary.SUGI_CMOS_WOL.SUGI_CMOS_WOL_UNKNOWN:
+                        case SugiWrapperLibrary.SUGI_CMOS_WOL.CW_UNKNOWN:
                             cInfo[0].wol = BT_CMOS_WOL.CW_UNKNOWN;
                             break;
                         default:
@@ -3730,13 +3731,13 @@ namespace IxmeRel
                     }
                     switch (wrapperNfo.Gbe_lan_boot)
                     {
-                        case SugiWrapperLibrary.SUGI_CMOS_GBE_LAN_BOOT.SUGI_CMOS_GBE_LAN_BOOT_DISABLE:
+                        case SugiWrapperLibrary.SUGI_CMOS_GBE_LAN_BOOT.CG_DISABLE:
                             cInfo[0].Gbe_lan_boot = BT_CMOS_GBE_LAN_BOOT.CG_DISABLE;
                             break;
-                        case SugiWrapperLibrary.SUGI_CMOS_GBE_LAN_BOOT.SUGI_CMOS_GBE_LAN_BOOT_ENABLE:
+                        case SugiWrapperLibrary.SUGI_CMOS_GBE_LAN_BOOT.CG_ENABLE:
                             cInfo[0].Gbe_lan_boot = BT_CMOS_GBE_LAN_BOOT.CG_ENABLE;
                             break;
-                        case SugiWrapperLibrary.SUGI_CMOS_GBE_LAN_BOOT.SUGI_CMOS_GBE_LAN_BOOT_UNKNOWN:
+                        case SugiWrapperLibrary.SUGI_CMOS_GBE_LAN_BOOT.CG_UNKNOWN:
                             cInfo[0].Gbe_lan_boot = BT_CMOS_GBE_LAN_BOOT.CG_UNKNOWN;
                             break;
                         default:
@@ -3772,16 +3773,16 @@ namespace IxmeRel
                 {
                     switch (wrapperNfo.acpower)
                     {
-                        case DebugWrapperLibrary.DEBUG_CMOS_ACPOWER.DEBUG_CMOS_ACPOWER_LAST_STATE:
+                        case DebugWrapperLibrary.DEBUG_CMOS_ACPOWER.CA_LAST_STATE:
                             cInfo[0].acpower = BT_CMOS_ACPOWER.CA_LAST_STATE;
                             break;
-                        case DebugWrapperLibrary.DEBUG_CMOS_ACPOWER.DEBUG_CMOS_ACPOWER_POWER_OFF:
+                        case DebugWrapperLibrary.DEBUG_CMOS_ACPOWER.CA_POWER_OFF:
                             cInfo[0].acpower = BT_CMOS_ACPOWER.CA_POWER_OFF;
                             break;
-                        case DebugWrapperLibrary.DEBUG_CMOS_ACPOWER.DEBUG_CMOS_ACPOWER_POWER_ON:
+                        case DebugWrapperLibrary.DEBUG_CMOS_ACPOWER.CA_POWER_ON:
                             cInfo[0].acpower = BT_CMOS_ACPOWER.CA_POWER_ON;
                             break;
-                        case DebugWrapperLibrary.DEBUG_CMOS_ACPOWER.DEBUG_CMOS_ACPOWER_UNKNOWN:
+                        case DebugWrapperLibrary.DEBUG_CMOS_ACPOWER.CA_POWER_UNKNOWN:
                             cInfo[0].acpower = BT_CMOS_ACPOWER.CA_POWER_UNKNOWN;
                             break;
                         default:
@@ -3790,13 +3791,13 @@ namespace IxmeRel
                     }
                     switch (wrapperNfo.wol)
                     {
-                        case DebugWrapperLibrary.DEBUG_CMOS_WOL.DEBUG_CMOS_WOL_DISABLE:
+                        case DebugWrapperLibrary.DEBUG_CMOS_WOL.CW_DISABLE:
                             cInfo[0].wol = BT_CMOS_WOL.CW_DISABLE;
                             break;
-                        case DebugWrapperLibrary.DEBUG_CMOS_WOL.DEBUG_CMOS_WOL_ENABLE:
+                        case DebugWrapperLibrary.DEBUG_CMOS_WOL.CW_ENABLE:
                             cInfo[0].wol = BT_CMOS_WOL.CW_ENABLE;
                             break;
-                        case DebugWrapperLibrary.DEBUG_CMOS_WOL.DEBUG_CMOS_WOL_UNKNOWN:
+                        case DebugWrapperLibrary.DEBUG_CMOS_WOL.CW_UNKNOWN:
                             cInfo[0].wol = BT_CMOS_WOL.CW_UNKNOWN;
                             break;
                         default:
@@ -3805,13 +3806,13 @@ namespace IxmeRel
                     }
                     switch (wrapperNfo.Gbe_lan_boot)
                     {
-                        case DebugWrapperLibrary.DEBUG_CMOS_GBE_LAN_BOOT.DEBUG_CMOS_GBE_LAN_BOOT_DISABLE:
+                        case DebugWrapperLibrary.DEBUG_CMOS_GBE_LAN_BOOT.CG_DISABLE:
                             cInfo[0].Gbe_lan_boot = BT_CMOS_GBE_LAN_BOOT.CG_DISABLE;
                             break;
-                        case DebugWrapperLibrary.DEBUG_CMOS_GBE_LAN_BOOT.DEBUG_CMOS_GBE_LAN_BOOT_ENABLE:
+                        case DebugWrapperLibrary.DEBUG_CMOS_GBE_LAN_BOOT.CG_ENABLE:
                             cInfo[0].Gbe_lan_boot = BT_CMOS_GBE_LAN_BOOT.CG_ENABLE;
                             break;
-                        case DebugWrapperLibrary.DEBUG_CMOS_GBE_LAN_BOOT.DEBUG_CMOS_GBE_LAN_BOOT_UNKNOWN:
+                        case DebugWrapperLibrary.DEBUG_CMOS_GBE_LAN_BOOT.CG_UNKNOWN:
                             cInfo[0].Gbe_lan_boot = BT_CMOS_GBE_LAN_BOOT.CG_UNKNOWN;
                             break;
                         default:
@@ -3853,23 +3854,23 @@ namespace IxmeRel
             }
             else if (platformType == BT_NAS_PLATFORM.SUGI)
             {
-                SugiWrapperLibrary.SUGI_CMOS_ACPOWER power = SugiWrapperLibrary.SUGI_CMOS_ACPOWER.SUGI_CMOS_ACPOWER_UNKNOWN;
+                SugiWrapperLibrary.SUGI_CMOS_ACPOWER power = SugiWrapperLibrary.SUGI_CMOS_ACPOWER.CA_POWER_UNKNOWN;
                 switch (_power)
                 {
                     case BT_CMOS_ACPOWER.CA_LAST_STATE:
-                        power = SugiWrapperLibrary.SUGI_CMOS_ACPOWER.SUGI_CMOS_ACPOWER_LAST_STATE;
+                        power = SugiWrapperLibrary.SUGI_CMOS_ACPOWER.CA_LAST_STATE;
                         break;
                     case BT_CMOS_ACPOWER.CA_POWER_OFF:
-                        power = SugiWrapperLibrary.SUGI_CMOS_ACPOWER.SUGI_CMOS_ACPOWER_POWER_OFF;
+                        power = SugiWrapperLibrary.SUGI_CMOS_ACPOWER.CA_POWER_OFF;
                         break;
                     case BT_CMOS_ACPOWER.CA_POWER_ON:
-                        power = SugiWrapperLibrary.SUGI_CMOS_ACPOWER.SUGI_CMOS_ACPOWER_POWER_ON;
+                        power = SugiWrapperLibrary.SUGI_CMOS_ACPOWER.CA_POWER_ON;
                         break;
                     case BT_CMOS_ACPOWER.CA_POWER_UNKNOWN:
-                        power = SugiWrapperLibrary.SUGI_CMOS_ACPOWER.SUGI_CMOS_ACPOWER_UNKNOWN;
+                        power = SugiWrapperLibrary.SUGI_CMOS_ACPOWER.CA_POWER_UNKNOWN;
                         break;
                     default:
-                        power = SugiWrapperLibrary.SUGI_CMOS_ACPOWER.SUGI_CMOS_ACPOWER_UNKNOWN;
+                        power = SugiWrapperLibrary.SUGI_CMOS_ACPOWER.CA_POWER_UNKNOWN;
                         break;
                 }
                 int ret2 = -1;
@@ -3887,23 +3888,23 @@ namespace IxmeRel
             }
             else if (platformType == BT_NAS_PLATFORM.DEBUG)
             {
-                DebugWrapperLibrary.DEBUG_CMOS_ACPOWER power = DebugWrapperLibrary.DEBUG_CMOS_ACPOWER.DEBUG_CMOS_ACPOWER_UNKNOWN;
+                DebugWrapperLibrary.DEBUG_CMOS_ACPOWER power = DebugWrapperLibrary.DEBUG_CMOS_ACPOWER.CA_POWER_UNKNOWN;
                 switch (_power)
                 {
                     case BT_CMOS_ACPOWER.CA_LAST_STATE:
-                        power = DebugWrapperLibrary.DEBUG_CMOS_ACPOWER.DEBUG_CMOS_ACPOWER_LAST_STATE;
+                        power = DebugWrapperLibrary.DEBUG_CMOS_ACPOWER.CA_LAST_STATE;
                         break;
                     case BT_CMOS_ACPOWER.CA_POWER_OFF:
-                        power = DebugWrapperLibrary.DEBUG_CMOS_ACPOWER.DEBUG_CMOS_ACPOWER_POWER_OFF;
+                        power = DebugWrapperLibrary.DEBUG_CMOS_ACPOWER.CA_POWER_OFF;
                         break;
                     case BT_CMOS_ACPOWER.CA_POWER_ON:
-                        power = DebugWrapperLibrary.DEBUG_CMOS_ACPOWER.DEBUG_CMOS_ACPOWER_POWER_ON;
+                        power = DebugWrapperLibrary.DEBUG_CMOS_ACPOWER.CA_POWER_ON;
                         break;
                     case BT_CMOS_ACPOWER.CA_POWER_UNKNOWN:
-                        power = DebugWrapperLibrary.DEBUG_CMOS_ACPOWER.DEBUG_CMOS_ACPOWER_UNKNOWN;
+                        power = DebugWrapperLibrary.DEBUG_CMOS_ACPOWER.CA_POWER_UNKNOWN;
                         break;
                     default:
-                        power = DebugWrapperLibrary.DEBUG_CMOS_ACPOWER.DEBUG_CMOS_ACPOWER_UNKNOWN;
+                        power = DebugWrapperLibrary.DEBUG_CMOS_ACPOWER.CA_POWER_UNKNOWN;
                         break;
                 }
                 int ret2 = 0;
@@ -3966,64 +3967,64 @@ namespace IxmeRel
         }
         private MatsuWrapperLibrary.HDD_LOCATION BT2MATSU_HDD_LOCATION(BT_HDD_LOCATION _loc)
         {
-            MatsuWrapperLibrary.HDD_LOCATION hddLoc = MatsuWrapperLibrary.HDD_LOCATION.HLOC_IGNORE;
+            MatsuWrapperLibrary.HDD_LOCATION hddLoc = MatsuWrapperLibrary.HDD_LOCATION.HL_ALL;
             switch (_loc)
             {
                 case BT_HDD_LOCATION.HL_HDD1:
-                    hddLoc = MatsuWrapperLibrary.HDD_LOCATION.HLOC_HDD1;
+                    hddLoc = MatsuWrapperLibrary.HDD_LOCATION.HL_HDD1;
                     break;
                 case BT_HDD_LOCATION.HL_HDD2:
-                    hddLoc = MatsuWrapperLibrary.HDD_LOCATION.HLOC_HDD2;
+                    hddLoc = MatsuWrapperLibrary.HDD_LOCATION.HL_HDD2;
                     break;
                 case BT_HDD_LOCATION.HL_HDD3:
-                    hddLoc = MatsuWrapperLibrary.HDD_LOCATION.HLOC_HDD3;
+                    hddLoc = MatsuWrapperLibrary.HDD_LOCATION.HL_HDD3;
                     break;
                 case BT_HDD_LOCATION.HL_HDD4:
-                    hddLoc = MatsuWrapperLibrary.HDD_LOCATION.HLOC_HDD4;
+                    hddLoc = MatsuWrapperLibrary.HDD_LOCATION.HL_HDD4;
                     break;
                 case BT_HDD_LOCATION.HL_HDD5:
-                    hddLoc = MatsuWrapperLibrary.HDD_LOCATION.HLOC_HDD5;
+                    hddLoc = MatsuWrapperLibrary.HDD_LOCATION.HL_HDD5;
                     break;
                 case BT_HDD_LOCATION.HL_HDD6:
-                    hddLoc = MatsuWrapperLibrary.HDD_LOCATION.HLOC_HDD6;
+                    hddLoc = MatsuWrapperLibrary.HDD_LOCATION.HL_HDD6;
                     break;
                 case BT_HDD_LOCATION.HL_HDD7:
-                    hddLoc = MatsuWrapperLibrary.HDD_LOCATION.HLOC_HDD7;
+                    hddLoc = MatsuWrapperLibrary.HDD_LOCATION.HL_HDD7;
                     break;
                 case BT_HDD_LOCATION.HL_HDD8:
-                    hddLoc = MatsuWrapperLibrary.HDD_LOCATION.HLOC_HDD8;
+                    hddLoc = MatsuWrapperLibrary.HDD_LOCATION.HL_HDD8;
                     break;
             }
             return hddLoc;
         }
         private SugiWrapperLibrary.SUGI_HDD_LOCATION BT2SUGI_HDD_LOCATION(BT_HDD_LOCATION _loc)
         {
-            SugiWrapperLibrary.SUGI_HDD_LOCATION hddLoc = SugiWrapperLibrary.SUGI_HDD_LOCATION.SUGI_HLOC_IGNORE;
+            SugiWrapperLibrary.SUGI_HDD_LOCATION hddLoc = SugiWrapperLibrary.SUGI_HDD_LOCATION.HDD_ALL;
             switch (_loc)
             {
                 case BT_HDD_LOCATION.HL_HDD1:
-                    hddLoc = SugiWrapperLibrary.SUGI_HDD_LOCATION.SUGI_HDD_LOC_1;
+                    hddLoc = SugiWrapperLibrary.SUGI_HDD_LOCATION.HDD1;
                     break;
                 case BT_HDD_LOCATION.HL_HDD2:
-                    hddLoc = SugiWrapperLibrary.SUGI_HDD_LOCATION.SUGI_HDD_LOC_2;
+                    hddLoc = SugiWrapperLibrary.SUGI_HDD_LOCATION.HDD2;
                     break;
                 case BT_HDD_LOCATION.HL_HDD3:
-                    hddLoc = SugiWrapperLibrary.SUGI_HDD_LOCATION.SUGI_HDD_LOC_3;
+                    hddLoc = SugiWrapperLibrary.SUGI_HDD_LOCATION.HDD3;
                     break;
                 case BT_HDD_LOCATION.HL_HDD4:
-                    hddLoc = SugiWrapperLibrary.SUGI_HDD_LOCATION.SUGI_HDD_LOC_4;
+                    hddLoc = SugiWrapperLibrary.SUGI_HDD_LOCATION.HDD4;
                     break;
                 case BT_HDD_LOCATION.HL_HDD5:
-                    hddLoc = SugiWrapperLibrary.SUGI_HDD_LOCATION.SUGI_HDD_LOC_5;
+                    hddLoc = SugiWrapperLibrary.SUGI_HDD_LOCATION.HDD5;
                     break;
                 case BT_HDD_LOCATION.HL_HDD6:
-                    hddLoc = SugiWrapperLibrary.SUGI_HDD_LOCATION.SUGI_HDD_LOC_6;
+                    hddLoc = SugiWrapperLibrary.SUGI_HDD_LOCATION.HDD6;
                     break;
                 case BT_HDD_LOCATION.HL_HDD7:
-                    hddLoc = SugiWrapperLibrary.SUGI_HDD_LOCATION.SUGI_HDD_LOC_7;
+                    hddLoc = SugiWrapperLibrary.SUGI_HDD_LOCATION.HDD7;
                     break;
                 case BT_HDD_LOCATION.HL_HDD8:
-                    hddLoc = SugiWrapperLibrary.SUGI_HDD_LOCATION.SUGI_HDD_LOC_8;
+                    hddLoc = SugiWrapperLibrary.SUGI_HDD_LOCATION.HDD8;
                     break;
             }
             return hddLoc;
@@ -4295,7 +4296,7 @@ namespace IxmeRel
                     OrizinPlatformType = BT_NAS_PLATFORM.SUGI;
                     lock (syncDriver)
                     {
-                        sugiDriver.setFanSpeed(SugiWrapperLibrary.SUGI_FAN_SPEED.SUGI_FSPD_FULL);
+                        sugiDriver.setFanSpeed(SugiWrapperLibrary.SUGI_FAN_SPEED.FS_FULL);
                     }
                     platformType = BT_NAS_PLATFORM.DEBUG;
                     if (debugDriver == null)
@@ -4385,7 +4386,7 @@ namespace IxmeRel
         {
             Logger.Debug("PriteTor::getRaidMode()");
             Logger.Notice("PriteTor::getRaidMode()");
-            BiosWrapperLibrary.BIOS_RAID_MODE mode = BiosWrapperLibrary.BIOS_RAID_MODE.BIOS_RAID_MODE_NOT_EXSIT;
+            BiosWrapperLibrary.BIOS_RAID_MODE mode = BiosWrapperLibrary.BIOS_RAID_MODE.RAID_UNKNOWN;
             bool ret = false;
             if (platformType == BT_NAS_PLATFORM.MATSU || platformType == BT_NAS_PLATFORM.SUGI || platformType == BT_NAS_PLATFORM.KIRI)
             {
@@ -4397,29 +4398,29 @@ namespace IxmeRel
             }
             else if (platformType == BT_NAS_PLATFORM.DEBUG)
             {
-                DebugWrapperLibrary.DEBUG_RAID_MODE debug_raid_mode = DebugWrapperLibrary.DEBUG_RAID_MODE.DEBUG_RAID_MODE_NOT_EXSIT;
+                DebugWrapperLibrary.DEBUG_RAID_MODE debug_raid_mode = DebugWrapperLibrary.DEBUG_RAID_MODE.RAID_UNKNOWN;
                 ret = debugDriver.getRaidMode(ref debug_raid_mode);
                 if (ret)
                 {
                     Rinfo = BT_RAID_MODE.RAID_UNKNOWN;
                     switch (debug_raid_mode)
                     {
-                        case DebugWrapperLibrary.DEBUG_RAID_MODE.DEBUG_RAID_MODE_0:
+                        case DebugWrapperLibrary.DEBUG_RAID_MODE.RAID_0:
                             Rinfo = BT_RAID_MODE.RAID_0;
                             break;
-                        case DebugWrapperLibrary.DEBUG_RAID_MODE.DEBUG_RAID_MODE_1:
+                        case DebugWrapperLibrary.DEBUG_RAID_MODE.RAID_1:
                             Rinfo = BT_RAID_MODE.RAID_1;
                             break;
-                        case DebugWrapperLibrary.DEBUG_RAID_MODE.DEBUG_RAID_MODE_3:
+                        case DebugWrapperLibrary.DEBUG_RAID_MODE.RAID_3:
                             Rinfo = BT_RAID_MODE.RAID_3;
                             break;
-                        case DebugWrapperLibrary.DEBUG_RAID_MODE.DEBUG_RAID_MODE_5:
+                        case DebugWrapperLibrary.DEBUG_RAID_MODE.RAID_5:
                             Rinfo = BT_RAID_MODE.RAID_5;
                             break;
-                        case DebugWrapperLibrary.DEBUG_RAID_MODE.DEBUG_RAID_MODE_6:
+                        case DebugWrapperLibrary.DEBUG_RAID_MODE.RAID_6:
                             Rinfo = BT_RAID_MODE.RAID_6;
                             break;
-                        case DebugWrapperLibrary.DEBUG_RAID_MODE.DEBUG_RAID_MODE_10:
+                        case DebugWrapperLibrary.DEBUG_RAID_MODE.RAID_10:
                             Rinfo = BT_RAID_MODE.RAID_10;
                             break;
                     }
@@ -4435,22 +4436,22 @@ namespace IxmeRel
                 Rinfo = BT_RAID_MODE.RAID_UNKNOWN;
                 switch(mode)
                 {
-                    case BiosWrapperLibrary.BIOS_RAID_MODE.BIOS_RAID_MODE_0:
+                    case BiosWrapperLibrary.BIOS_RAID_MODE.RAID_0:
                         Rinfo = BT_RAID_MODE.RAID_0;
                         break;
-                    case BiosWrapperLibrary.BIOS_RAID_MODE.BIOS_RAID_MODE_1:
+                    case BiosWrapperLibrary.BIOS_RAID_MODE.RAID_1:
                         Rinfo = BT_RAID_MODE.RAID_1;
                         break;
-                    case BiosWrapperLibrary.BIOS_RAID_MODE.BIOS_RAID_MODE_3:
+                    case BiosWrapperLibrary.BIOS_RAID_MODE.RAID_3:
                         Rinfo = BT_RAID_MODE.RAID_3;
                         break;
-                    case BiosWrapperLibrary.BIOS_RAID_MODE.BIOS_RAID_MODE_5:
+                    case BiosWrapperLibrary.BIOS_RAID_MODE.RAID_5:
                         Rinfo = BT_RAID_MODE.RAID_5;
                         break;
-                    case BiosWrapperLibrary.BIOS_RAID_MODE.BIOS_RAID_MODE_6:
+                    case BiosWrapperLibrary.BIOS_RAID_MODE.RAID_6:
                         Rinfo = BT_RAID_MODE.RAID_6;
                         break;
-                    case BiosWrapperLibrary.BIOS_RAID_MODE.BIOS_RAID_MODE_10:
+                    case BiosWrapperLibrary.BIOS_RAID_MODE.RAID_10:
                         Rinfo = BT_RAID_MODE.RAID_10;
                         break;
                 }
@@ -4683,6 +4684,12 @@ namespace IxmeRel
                 Logger.Error("Unsupport platform!");
             }
             return ret;
+        }
+
+        // One server object for every client, published by Service: it lives as long as the service.
+        public override object InitializeLifetimeService()
+        {
+            return null;
         }
     }
 }
