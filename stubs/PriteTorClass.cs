@@ -12,17 +12,18 @@ namespace QuaviMex
     {
         /// <summary>Where IxmeRel.Service publishes the server: ipc://&lt;service name&gt;/&lt;class name&gt;.</summary>
         public const string ServerUrl = "ipc://IxmeRel/PriteTor";
-        private const string ChannelName = "PriteTorClass";
         private static readonly object sync = new object();
+        private static IpcClientChannel channel = null;
         private readonly IPriteTor server;
 
         public PriteTorClass()
         {
             lock (sync)
             {
-                if (ChannelServices.GetChannel(ChannelName) == null)
+                if (channel == null)
                 {
-                    ChannelServices.RegisterChannel(new IpcClientChannel(ChannelName, null), false);
+                    channel = new IpcClientChannel();
+                    ChannelServices.RegisterChannel(channel, false);
                 }
             }
             server = (IPriteTor)Activator.GetObject(typeof(IPriteTor), ServerUrl);

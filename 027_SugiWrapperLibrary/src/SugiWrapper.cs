@@ -348,7 +348,7 @@ namespace SugiWrapperLibrary
                         // Each struct is copied out before the pointer moves on by one struct
                         // size. For example, entry 2 starts at offset 2 × 8 = 16.
                         tiBuf[index] = (SUGI_TEMP_INFORMATION)Marshal.PtrToStructure( pBuff, typeof(SUGI_TEMP_INFORMATION)  );
-                        pBuff = (IntPtr)( (Int32) pBuff + sizeofSUGI_TEMP_INFORMATION );
+                        pBuff = IntPtr.Add( pBuff, sizeofSUGI_TEMP_INFORMATION );
 
                         Logger.Information("Temp = " + tiBuf[index].location + ", " + tiBuf[index].temp);
                     }
@@ -421,7 +421,7 @@ namespace SugiWrapperLibrary
               {
                 tiBuf[index] = new SUGI_FAN_SPD_INFORMATION();
                 tiBuf[index] = (SUGI_FAN_SPD_INFORMATION)Marshal.PtrToStructure( pBuff, typeof( SUGI_FAN_SPD_INFORMATION )  );
-                pBuff = (IntPtr)( (Int32) pBuff + sizeofSUGI_FAN_INFORMATION );
+                pBuff = IntPtr.Add( pBuff, sizeofSUGI_FAN_INFORMATION );
 
                 Logger.Information("Fan = " + tiBuf[index].location + ", " + tiBuf[index].speed);
               }
@@ -577,7 +577,7 @@ namespace SugiWrapperLibrary
               {
                 fiBufResult[index] = new SUGI_HDD_INFORMATION();
                 fiBufResult[index] = (SUGI_HDD_INFORMATION)Marshal.PtrToStructure( pBuff, typeof( SUGI_HDD_INFORMATION )  );
-                pBuff = (IntPtr)((Int32) pBuff + sizeofSUGI_HDD_INFORMATION );
+                pBuff = IntPtr.Add( pBuff, sizeofSUGI_HDD_INFORMATION );
 
                 Logger.Information("GetHDDInformation " + fiBufResult[index].hd_LocNumber + ", " + fiBufResult[index].hd_PowerStatus + ", " + fiBufResult[index].hd_PresenceStatus);
               }
