@@ -132,6 +132,78 @@ namespace ValbetiaWinInfoLibrary
             return nics;
         }
 
+        /// <summary>
+        /// The disks Windows sees (Win32_DiskDrive), at most maxHdd: every disk present and powered
+        /// in a bay of the device, numbered by Windows in bay order.
+        /// </summary>
+        public static List<WinSmartInfo> GetSmartInfo(int maxHdd)
+        {
+            List<WinSmartInfo> disks = new List<WinSmartInfo>();
+            Dictionary<string, string> device = ReadDeviceState();
+            for (int bay = 1; bay <= maxHdd; bay++)
+            {
+                if (DeviceValue(device, "hdd" + bay + ".present") != "1" || DeviceValue(device, "hdd" + bay + ".power") != "1")
+                {
+                    continue;
+                }
+                WinSmartInfo disk = new WinSmartInfo();
+                disk.SCSIBus = bay - 1;
+                disk.Index = disks.Count;
+                disk.Model = DeviceValue(device, "hdd" + bay + ".model");
+                disk.SerialNumber = DeviceValue(device, "hdd" + bay + ".serial");
+                double size;
+                double.TryParse(DeviceValue(device, "hdd" + bay + ".capacity"), out size);
+                disk.Size = size;
+                disks.Add(disk);
+            }
+            return disks;
+        }
+
+        /// <summary>
+        /// The drive letters on the disks of the bays: the system drive, on the first disk Windows
+        /// numbers.
+        /// </summary>
+        public static List<DriveLetterInfo> GetDriveLetterInfo(int maxHdd)
+        {
+            List<DriveLetterInfo> letters = new List<DriveLetterInfo>();
+            List<WinSmartInfo> disks = GetSmartInfo(maxHdd);
+            if (disks.Count > 0)
+            {
+                DriveLetterInfo info = new DriveLetterInfo();
+                info.SCSIBus = disks[0].SCSIBus;
+                info.letter = GetSystemDriveLetter();
+                letters.Add(info);
+            }
+            return letters;
+        }
+
+        /// <summary>
+        /// The device's state file, key=value a line ('#' starts a comment); empty when there is none.
+        /// </summary>
+        private static Dictionary<string, string> ReadDeviceState()
+        {
+            Dictionary<string, string> state = new Dictionary<string, string>();
+            string path = Environment.GetEnvironmentVariable("SystemDrive") + "/device/state.txt";
+            if (File.Exists(path))
+            {
+                foreach (string line in File.ReadAllLines(path))
+                {
+                    int equal = line.IndexOf('=');
+                    if (!line.StartsWith("#") && equal > 0)
+                    {
+                        state[line.Substring(0, equal).Trim()] = line.Substring(equal + 1).Trim();
+                    }
+                }
+            }
+            return state;
+        }
+
+        private static string DeviceValue(Dictionary<string, string> state, string key)
+        {
+            string value;
+            return state.TryGetValue(key, out value) ? value : "";
+        }
+
         private static string SystemDrivePath()
         {
             string systemDrive = Environment.GetEnvironmentVariable("SystemDrive") ?? "C:";
