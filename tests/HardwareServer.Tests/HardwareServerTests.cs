@@ -1,0 +1,104 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using IxmeRel;
+using QuaviMex;
+using Xunit;
+
+[assembly: Xunit.TestFramework("WSUtil.Tests.TestDrive", "HardwareServer.Tests")]
+
+namespace WSUtil.Tests
+{
+    public class HardwareServerTests
+    {
+        /// <summary>The IxmeRel service as the service host starts and stops it.</summary>
+        class StartedService : Service
+        {
+            public StartedService() { OnStart(new string[0]); }
+            public void Stop() { OnStop(); }
+        }
+
+        static string DeviceState { get { return TestDrive.Path + "/device/state.txt"; } }
+
+        static string Device(string key)
+        {
+            return Regex.Match(File.ReadAllText(DeviceState), "^" + Regex.Escape(key) + "=(.*)$", RegexOptions.Multiline).Groups[1].Value;
+        }
+
+        static void SetDevice(string key, string value)
+        {
+            File.WriteAllText(DeviceState, Regex.Replace(File.ReadAllText(DeviceState), "^" + Regex.Escape(key) + "=.*$", key + "=" + value, RegexOptions.Multiline));
+        }
+
+        [Fact]
+        public void ServicePublishesTheSugiDeviceToPriteTorWrapperClients()
+        {
+            var service = new StartedService();
+            try
+            {
+                using (var bt = new PriteTorWrapper())
+                {
+                    BT_NAS_PLATFORM platform;
+                    string model, product;
+                    uint[] speeds;
+                    BT_TEMP_INFORMATION[] temps;
+                    BT_HDD_INFORMATION[] hdds;
+                    bt.GetPlatform(out platform);
+                    Assert.Equal(BT_NAS_PLATFORM.SUGI, platform);
+                    Assert.True(bt.GetModelName(out model));
+                    Assert.True(bt.GetProductID(out product));
+                    Assert.Equal("WS-SUGI-6BAY", model);        // board 3 of the device, keys Sugi3* of nas_feature.xml
+                    Assert.Equal("0x00003003", product);
+
+                    SetDevice("fan1.rpm", "0");
+                    Assert.True(bt.GetFanSpeed(out speeds));
+                    Assert.Equal(new uint[] { 0, 3000 }, speeds);
+                    Assert.True(bt.GetTemperatureInformation(out temps));
+                    Assert.Contains(temps, t => t.location == BT_TEMP_LOCATION.TL_SYSTEM && t.temp == 38);
+                    Assert.True(bt.GetHddInformation(out hdds));
+                    Assert.Equal(new[] { true, true, true, true, false, false, false, false }, hdds.Select(h => h.presence == BT_HDD_STATUS.HS_PRESENCE));
+
+                    // Sugi has no middle speed: the server asks the board for its slow one
+                    Assert.True(bt.SetFanSpeed(BT_FAN_SPEED.FS_MIDDLE));
+                    Assert.Equal("2", Device("fan2.speed"));
+                    Assert.Equal("1400", Device("fan2.rpm"));
+                    Assert.True(bt.SetLedOnOff(BT_LED_ITEM.POWER | BT_LED_ITEM.INFO));
+                    Assert.Equal("on", Device("led.info"));
+                    Assert.Equal("off", Device("led.diag"));
+                }
+            }
+            finally
+            {
+                service.Stop();
+            }
+            Assert.ThrowsAny<Exception>(() => new PriteTorWrapper());
+        }
+
+        [Fact]
+        public void WhatTheServerEncodesTheClientDecodes()
+        {
+            var hdd = new[] {
+                new BT_HDD_INFORMATION { location = BT_HDD_LOCATION.HL_HDD1, power = BT_HDD_POWER.HP_POWER_ON, presence = BT_HDD_STATUS.HS_PRESENCE,
+                                         hd_Capacity = 2000398934016, hd_ModelName = "SIM HDD", errstatus = BT_HDD_ERR_STTS.HES_NORMAL },
+                new BT_HDD_INFORMATION { location = BT_HDD_LOCATION.HL_HDD2, power = BT_HDD_POWER.HP_POWER_OFF, presence = BT_HDD_STATUS.HS_ABSENCE,
+                                         hd_ModelName = "", errstatus = BT_HDD_ERR_STTS.HES_IGNORE } };
+            BT_HDD_INFORMATION[] hddBack;
+            PriteTorDecode.Decode_HddInformation(PriteTorEncode.Encode_HddInformation(hdd), out hddBack);
+            Assert.Equal(hdd, hddBack);
+
+            var item = new BT_SMART_ITEM { id = 5, name = "Reallocated_Sector_Ct", flag = "0x0033", value = 100, worst = 100, thresh = 10,
+                                           type = "Pre-fail", updated = "Always", whenfailed = "-", rawvalue = "0" };
+            var smart = new[] {
+                new BT_SMART_DRIVE_DATA { hddNo = 1, isGood = true, eventLogMessage = "", testResult = "PASSED", itemList = new[] { item, item } },
+                new BT_SMART_DRIVE_DATA { hddNo = 2, isGood = false, eventLogMessage = "failing", testResult = "FAILED", itemList = new BT_SMART_ITEM[0] } };
+            BT_SMART_DRIVE_DATA[] smartBack;
+            PriteTorDecode.Decode_SmartInformation(PriteTorEncode.Encode_SmartInfomation(smart), out smartBack);
+            Assert.Equal(2, smartBack.Length);
+            Assert.Equal(new[] { item, item }, smartBack[0].itemList);
+            Assert.Empty(smartBack[1].itemList);
+            Assert.Equal(new object[] { 2, false, "failing", "FAILED" },
+                         new object[] { smartBack[1].hddNo, smartBack[1].isGood, smartBack[1].eventLogMessage, smartBack[1].testResult });
+        }
+    }
+}
