@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using LanguageXML = BUG.Products.Lib.Util.LanguageXMLUtil;
 using System.Text.RegularExpressions;
 
 namespace BUG.NorvaTor.Pelnotia.Nas.BMailLib  // NameSpace
@@ -125,7 +124,7 @@ namespace BUG.NorvaTor.Pelnotia.Nas.BMailLib  // NameSpace
 
             if (!string.IsNullOrEmpty(failedMessage))    messages += failedMessage + Environment.NewLine;
             if (!string.IsNullOrEmpty(m_StandardError))  messages += m_StandardError + Environment.NewLine;
-            messages += LanguageXML.GetText(@"RES_String_ExitCode") + "=" + m_ExitCode.ToString();
+            messages += LanguageXMLUtil.GetText(@"RES_String_ExitCode") + "=" + m_ExitCode.ToString();
 
             Logger.Error("Error during command execution" + Environment.NewLine + messages);
 

@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Text.RegularExpressions;
 using Microsoft.VisualBasic.FileIO;
-using LanguageXML = BUG.Products.Lib.Util.LanguageXMLUtil;
 
 namespace BUG.NorvaTor.Pelnotia.Nas.BMailLib
 {
@@ -63,7 +62,7 @@ namespace BUG.NorvaTor.Pelnotia.Nas.BMailLib
         }
         protected override string GetCommandFailedMessage()
         {
-            return LanguageXML.GetText(@"RES_Error_FailedEventTriggers");
+            return LanguageXMLUtil.GetText(@"RES_Error_FailedEventTriggers");
         }
 
         #region Trigger information

@@ -359,7 +359,7 @@ namespace BUG.NorvaTor.Pelnotia.Nas.BMailLib {
       Logger.Notice("      CipherAlgorithm = " + sslTlsStream.CipherAlgorithm.ToString());
       Logger.Notice("       CipherStrength = " + sslTlsStream.CipherStrength.ToString());
       Logger.Notice("        HashAlgorithm = " + sslTlsStream.HashAlgorithm.ToString());
-      Logger.Notice("         HashStrength = " + sslTlsStream.HashStrength.ToString());
+      Logger.Notice("         HashStrength = " + (sslTlsStream.HashAlgorithm == HashAlgorithmType.None ? "0" : sslTlsStream.HashStrength.ToString()));
       Logger.Notice(" KeyExchangeAlgorithm = " + sslTlsStream.KeyExchangeAlgorithm.ToString());
       Logger.Notice("  KeyExchangeStrength = " + sslTlsStream.KeyExchangeStrength.ToString());
 

@@ -198,7 +198,7 @@ namespace BUG.NorvaTor.Pelnotia.Nas.BMailLib {
 				};
 				if (Array.Exists<string>(macros, delegate(string s) { return body.Contains(s); })) {
 					// マクロ文字列がひとつでも存在すれば呼び出す
-					string eventLogType = (m_EventLogType != Types.EventLogType.Undefined) ? m_EventLogType.ToString() : string.Empty;
+					string eventLogType = (m_EventLogType != Types.EventLogType.None) ? m_EventLogType.ToString() : string.Empty;
 					EventLogEntry entry = (!string.IsNullOrEmpty(eventLogType) || !string.IsNullOrEmpty(m_Source) || m_EventId >= 0) ? EventLogUtils.GetRecentEventLogEntry(ref eventLogType, m_Source, m_EventId) : null;
 
 					string source = (entry != null) ? entry.Source : m_Source;
