@@ -310,10 +310,9 @@ namespace MatsuWrapperLibrary
 					{
 						fiBuf[i] = new TEMP_INFORMATION();
 						fiBuf[i] = (TEMP_INFORMATION)Marshal.PtrToStructure(tiBufPointer, typeof(TEMP_INFORMATION));
-						// The pointer is advanced through an int cast, so addresses are taken as
-						// 32-bit; ret_p keeps the start address so the finally block frees the
-						// block that was allocated, not the advanced pointer.
-						tiBufPointer = (IntPtr)((int)tiBufPointer + structSize);
+						// ret_p keeps the start address so the finally block frees the block that
+						// was allocated, not the advanced pointer.
+						tiBufPointer = IntPtr.Add(tiBufPointer, structSize);
 						Logger.Information("Temp = " + fiBuf[i].location + ", " + fiBuf[i].temp);
 					}
 
@@ -376,7 +375,7 @@ namespace MatsuWrapperLibrary
 					{
 						tiBuf[i] = new FAN_INFORMATION();
 						tiBuf[i] = (FAN_INFORMATION)Marshal.PtrToStructure(fiBufPointer, typeof(FAN_INFORMATION));
-						fiBufPointer = (IntPtr)((int)fiBufPointer + structSize);
+						fiBufPointer = IntPtr.Add(fiBufPointer, structSize);
 						Logger.Information("Fan = " + tiBuf[i].location + ", " + tiBuf[i].speed);
 					}
 
@@ -515,7 +514,7 @@ namespace MatsuWrapperLibrary
 						{
 							presence[i] = new HDD_INFORMATION();    // 念のため初期化しておく
 							presence[i] = (HDD_INFORMATION)Marshal.PtrToStructure(pPresenceBuffer, typeof(HDD_INFORMATION));    // PtrからHDD_INFORMATION構造体へ変換
-							pPresenceBuffer = (IntPtr)((int)pPresenceBuffer + structSize);     // 次のアドレスへ
+							pPresenceBuffer = IntPtr.Add(pPresenceBuffer, structSize);     // 次のアドレスへ
 							Logger.Information("Hdd = " + presence[i].location + ", " + presence[i].presence);
 						}
                     }
@@ -538,7 +537,7 @@ namespace MatsuWrapperLibrary
 						{
 							power[i] = new HDD_INFORMATION();   // 念のため初期化しておく
 							power[i] = (HDD_INFORMATION)Marshal.PtrToStructure(pPowerBuffer, typeof(HDD_INFORMATION));   // PtrからHDD_INFORMATION構造体へ変換
-							pPowerBuffer = (IntPtr)((int)pPowerBuffer + structSize);    // 次のアドレスへ
+							pPowerBuffer = IntPtr.Add(pPowerBuffer, structSize);    // 次のアドレスへ
 							Logger.Information("Pow = " + power[i].location + ", " + power[i].power);
 						}
 					}

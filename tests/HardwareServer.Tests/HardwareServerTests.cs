@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -29,6 +30,74 @@ namespace WSUtil.Tests
         static void SetDevice(string key, string value)
         {
             File.WriteAllText(DeviceState, Regex.Replace(File.ReadAllText(DeviceState), "^" + Regex.Escape(key) + "=.*$", key + "=" + value, RegexOptions.Multiline));
+        }
+
+        /// <summary>
+        /// `./wsutil start IxmeRel` on the test drive with nas_feature.xml's PLATFORM_TYPE set to platform (PriteTor picks its
+        /// platform once per process), a client once the server answers; Dispose stops the service and puts back that file
+        /// and the device state.
+        /// </summary>
+        class PlatformService : IDisposable
+        {
+            static readonly string feature = TestDrive.WSUtil + "/micon/etc/nas_feature.xml";
+            readonly string shipped = File.ReadAllText(feature), device = File.ReadAllText(DeviceState);
+            public PriteTorWrapper Client;
+
+            public PlatformService(string platform)
+            {
+                File.WriteAllText(feature, Regex.Replace(shipped, "(<Key>PLATFORM_TYPE</Key><Value>)\\w+", "${1}" + platform));
+                Wsutil("start IxmeRel");
+                for (int wait = 0; Client == null; wait += 200)
+                {
+                    try { Client = new PriteTorWrapper(); }
+                    catch (Exception) when (wait < 30000) { System.Threading.Thread.Sleep(200); }
+                }
+            }
+
+            public void Dispose()
+            {
+                Wsutil("stop IxmeRel");
+                for (int wait = 0; File.Exists(TestDrive.Path + "/run/IxmeRel.lock") && wait < 10000; wait += 100) System.Threading.Thread.Sleep(100);
+                File.WriteAllText(feature, shipped);
+                File.WriteAllText(DeviceState, device);
+            }
+
+            static void Wsutil(string args)
+            {
+                var info = new ProcessStartInfo("bash", "\"" + TestDrive.Repo + "/wsutil\" " + args) { UseShellExecute = false, RedirectStandardOutput = true };
+                info.EnvironmentVariables["WSUTIL_DRIVE"] = TestDrive.Path;
+                using (var p = Process.Start(info)) { p.StandardOutput.ReadToEnd(); p.WaitForExit(); }
+            }
+        }
+
+        /// <summary>What a client reads of the device: model, fan speeds, temperatures, and each bay (1 disk on, 0 disk off, - empty).</summary>
+        static string Answer(PriteTorWrapper bt)
+        {
+            string model;
+            uint[] speeds;
+            BT_TEMP_INFORMATION[] temps;
+            BT_HDD_INFORMATION[] hdds;
+            Assert.True(bt.GetModelName(out model) & bt.GetFanSpeed(out speeds) & bt.GetTemperatureInformation(out temps) & bt.GetHddInformation(out hdds));
+            return model + " fans " + string.Join(",", speeds) + " temps " + string.Join(",", temps.Select(t => t.temp)) + " hdds " +
+                   string.Concat(hdds.Select(h => h.presence != BT_HDD_STATUS.HS_PRESENCE ? "-" : h.power == BT_HDD_POWER.HP_POWER_ON ? "1" : "0"));
+        }
+
+        [Fact]
+        public void MatsuBoardAnswersFromTheDevice()
+        {
+            using (var matsu = new PlatformService("Matsu"))
+            {
+                SetDevice("fan1.rpm", "3000");
+                SetDevice("fan2.rpm", "2200");
+                Assert.Equal("WS-MATSU-1U4BAY fans 3000,2200 temps 45,44,38 hdds 1111----", Answer(matsu.Client));
+                SetDevice("fan2.rpm", "0");
+                SetDevice("temp.system", "61");
+                SetDevice("hdd2.present", "0");
+                SetDevice("hdd3.power", "0");
+                Assert.Equal("WS-MATSU-1U4BAY fans 3000,0 temps 45,44,61 hdds 1-01----", Answer(matsu.Client));
+                Assert.True(matsu.Client.SetFanSpeed(BT_FAN_SPEED.FS_STOP));
+                Assert.Equal("0", Device("fan1.rpm"));
+            }
         }
 
         [Fact]
