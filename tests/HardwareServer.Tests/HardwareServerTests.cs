@@ -101,6 +101,29 @@ namespace WSUtil.Tests
         }
 
         [Fact]
+        public void KiriBoardAndItsRaidCardAnswerFromTheDevice()
+        {
+            using (var kiri = new PlatformService("Kiri"))
+            {
+                BT_PSU_STATUS psu;
+                BT_MCI_PD_INFORMATION[] pds;
+                BT_MCI_LD_INFORMATION[] lds;
+                Assert.Equal("WS-KIRI-8BAY fans 3000,3000,3000 temps 45,38,37,33,34 hdds 1111--------", Answer(kiri.Client));
+                Assert.True(kiri.Client.GetPsuStatus(out psu) & kiri.Client.GetLDInformation(out lds));
+                Assert.Equal(BT_PSU_STATUS.PS_FINE, psu);
+                Assert.Equal(BT_MCI_LD_STATE.PLS_OPTIMAL, lds.Single().state);
+
+                SetDevice("psu", "0");
+                SetDevice("hdd2.raid", "Failed");
+                Assert.True(kiri.Client.GetPsuStatus(out psu) & kiri.Client.GetPDInformation(out pds) & kiri.Client.GetLDInformation(out lds));
+                Assert.Equal(BT_PSU_STATUS.PS_BROKEN, psu);
+                Assert.Equal("PDS_ONLINE PDS_FAILED PDS_ONLINE PDS_ONLINE PDS_UNKNOWN", string.Join(" ", pds.Take(5).Select(pd => pd.state)));
+                Assert.Equal("SIM-HDD-2000", pds[1].productName);
+                Assert.Equal(BT_MCI_LD_STATE.PLS_DEGRADED, lds.Single().state);
+            }
+        }
+
+        [Fact]
         public void ServicePublishesTheSugiDeviceToPriteTorWrapperClients()
         {
             var service = new StartedService();
