@@ -124,6 +124,30 @@ namespace WSUtil.Tests
         }
 
         [Fact]
+        public void BiosRaidBoxAnswersFromTheDevice()
+        {
+            using (var bios = new PlatformService("Bios"))
+            {
+                BT_MCI_PD_INFORMATION[] pds;
+                BT_MCI_LD_INFORMATION[] lds;
+                BT_SMART_DRIVE_DATA[] smart;
+                // BiosGetHWM.exe answers through its exit code, which holds 255 at most: a turning fan reads 255
+                Assert.Equal("WS-BIOS-6BAY fans 255,255 temps 38,38,38 hdds 1111--", Answer(bios.Client));
+
+                SetDevice("fan2.rpm", "0");
+                SetDevice("temp.system", "61");
+                SetDevice("hdd2.raid", "Failed");
+                SetDevice("hdd2.temp", "52");
+                Assert.Equal("WS-BIOS-6BAY fans 255,0 temps 61,61,61 hdds 1111--", Answer(bios.Client));
+                Assert.True(bios.Client.GetPDInformation(out pds) & bios.Client.GetLDInformation(out lds) & bios.Client.GetSmartInformation(1, out smart));
+                Assert.Equal("PDS_ONLINE PDS_FAILED PDS_ONLINE PDS_ONLINE PDS_IGNORE", string.Join(" ", pds.Take(5).Select(pd => pd.state)));
+                Assert.Equal(BT_MCI_LD_STATE.PLS_DEGRADED, lds.Single().state);
+                Assert.Equal("PASSED", smart.Single().testResult);
+                Assert.Equal("52", smart.Single().itemList.Single(item => item.name == "Temperature_Celsius").rawvalue);
+            }
+        }
+
+        [Fact]
         public void ServicePublishesTheSugiDeviceToPriteTorWrapperClients()
         {
             var service = new StartedService();
