@@ -3520,7 +3520,7 @@ namespace IxmeRel
             }
             else if (platformType == BT_NAS_PLATFORM.DEBUG)
             {
-                DebugWrapperLibrary.DEBUG_HDD_LOCATION hddLoc = DebugWrapperLibrary.DEBUG_HDD_LOCATION.HL_HDD1;
+                DebugWrapperLibrary.DEBUG_HDD_LOCATION hddLoc = (DebugWrapperLibrary.DEBUG_HDD_LOCATION)_loc;   // same numbering: HL_IGNORE 0, HL_HDDn n
                 
                 if (hddLoc == DebugWrapperLibrary.DEBUG_HDD_LOCATION.HL_IGNORE)
                 {

@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using System.Text.RegularExpressions;
 using IxmeRel;
 using QuaviMex;
@@ -33,33 +36,49 @@ namespace WSUtil.Tests
         }
 
         /// <summary>
-        /// `./wsutil start IxmeRel` on the test drive with nas_feature.xml's PLATFORM_TYPE set to platform (PriteTor picks its
-        /// platform once per process), a client once the server answers; Dispose stops the service and puts back that file
-        /// and the device state.
+        /// nas_feature.xml's PLATFORM_TYPE on the test drive set to platform, the device as shipped; Dispose puts back both.
         /// </summary>
-        class PlatformService : IDisposable
+        class Platform : IDisposable
         {
             static readonly string feature = TestDrive.WSUtil + "/micon/etc/nas_feature.xml";
             readonly string shipped = File.ReadAllText(feature), device = File.ReadAllText(DeviceState);
-            public PriteTorWrapper Client;
 
-            public PlatformService(string platform)
+            public Platform(string platform)
             {
                 File.WriteAllText(feature, Regex.Replace(shipped, "(<Key>PLATFORM_TYPE</Key><Value>)\\w+", "${1}" + platform));
+                File.Copy(TestDrive.Repo + "/stubs/device/state.txt", DeviceState, true);
+            }
+
+            public virtual void Dispose()
+            {
+                File.WriteAllText(feature, shipped);
+                File.WriteAllText(DeviceState, device);
+            }
+        }
+
+        /// <summary>
+        /// `./wsutil start IxmeRel` on the platform (PriteTor picks its platform once per process), a client once the server
+        /// answers; Dispose stops the service.
+        /// </summary>
+        class PlatformService : Platform
+        {
+            public PriteTorWrapper Client;
+
+            public PlatformService(string platform) : base(platform)
+            {
                 Wsutil("start IxmeRel");
                 for (int wait = 0; Client == null; wait += 200)
                 {
                     try { Client = new PriteTorWrapper(); }
-                    catch (Exception) when (wait < 30000) { System.Threading.Thread.Sleep(200); }
+                    catch (Exception) when (wait < 30000) { Thread.Sleep(200); }
                 }
             }
 
-            public void Dispose()
+            public override void Dispose()
             {
                 Wsutil("stop IxmeRel");
-                for (int wait = 0; File.Exists(TestDrive.Path + "/run/IxmeRel.lock") && wait < 10000; wait += 100) System.Threading.Thread.Sleep(100);
-                File.WriteAllText(feature, shipped);
-                File.WriteAllText(DeviceState, device);
+                for (int wait = 0; File.Exists(TestDrive.Path + "/run/IxmeRel.lock") && wait < 10000; wait += 100) Thread.Sleep(100);
+                base.Dispose();
             }
 
             static void Wsutil(string args)
@@ -67,6 +86,41 @@ namespace WSUtil.Tests
                 var info = new ProcessStartInfo("bash", "\"" + TestDrive.Repo + "/wsutil\" " + args) { UseShellExecute = false, RedirectStandardOutput = true };
                 info.EnvironmentVariables["WSUTIL_DRIVE"] = TestDrive.Path;
                 using (var p = Process.Start(info)) { p.StandardOutput.ReadToEnd(); p.WaitForExit(); }
+            }
+        }
+
+        /// <summary>
+        /// The IxmeRel service and a client in an AppDomain of their own (PriteTor picks its platform once per domain), with
+        /// a thread there that closes each DebugWrapper dialog as it appears and counts it.
+        /// </summary>
+        public class DialogDomain : MarshalByRefObject
+        {
+            readonly HashSet<Form> dialogs = new HashSet<Form>();
+            StartedService service;
+            PriteTorWrapper client;
+
+            public void Start()
+            {
+                new Thread(CloseDialogs) { IsBackground = true }.Start();
+                service = new StartedService();
+                client = new PriteTorWrapper();
+            }
+
+            public string Answer(out int dialogsShown)
+            {
+                int before = dialogs.Count;
+                string answer = HardwareServerTests.Answer(client);
+                dialogsShown = dialogs.Count - before;
+                return answer;
+            }
+
+            public void Stop() { service.Stop(); }
+
+            void CloseDialogs()
+            {
+                for (;; Thread.Sleep(50))
+                    foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Text == "DebugWrapper").ToArray())
+                        if (dialogs.Add(dialog)) dialog.BeginInvoke((Action)dialog.Close);
             }
         }
 
@@ -87,7 +141,6 @@ namespace WSUtil.Tests
         {
             using (var matsu = new PlatformService("Matsu"))
             {
-                SetDevice("fan1.rpm", "3000");
                 SetDevice("fan2.rpm", "2200");
                 Assert.Equal("WS-MATSU-1U4BAY fans 3000,2200 temps 45,44,38 hdds 1111----", Answer(matsu.Client));
                 SetDevice("fan2.rpm", "0");
@@ -144,6 +197,33 @@ namespace WSUtil.Tests
                 Assert.Equal(BT_MCI_LD_STATE.PLS_DEGRADED, lds.Single().state);
                 Assert.Equal("PASSED", smart.Single().testResult);
                 Assert.Equal("52", smart.Single().itemList.Single(item => item.name == "Temperature_Celsius").rawvalue);
+            }
+        }
+
+        [Fact]
+        public void DebugPlatformShowsADialogPerCallAndAnswersFromTheDevice()
+        {
+            using (new Platform("Debug"))
+            {
+                AppDomain domain = AppDomain.CreateDomain("Debug", null, AppDomain.CurrentDomain.SetupInformation);
+                var debug = (DialogDomain)domain.CreateInstanceAndUnwrap(typeof(DialogDomain).Assembly.FullName, typeof(DialogDomain).FullName);
+                try
+                {
+                    int dialogs;
+                    debug.Start();
+                    Assert.Equal("WS-DEBUG-4BAY fans 3000,3000 temps 45,44,38 hdds 1111", debug.Answer(out dialogs));
+                    Assert.Equal(3, dialogs);   // getFanInformation, getTemperatureInformation, getHddInformation
+                    SetDevice("fan1.rpm", "0");
+                    SetDevice("temp.cpu2", "70");
+                    SetDevice("hdd2.power", "0");
+                    SetDevice("hdd4.present", "0");
+                    Assert.Equal("WS-DEBUG-4BAY fans 0,3000 temps 45,70,38 hdds 101-", debug.Answer(out dialogs));
+                }
+                finally
+                {
+                    debug.Stop();
+                    AppDomain.Unload(domain);
+                }
             }
         }
 
