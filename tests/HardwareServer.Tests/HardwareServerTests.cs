@@ -71,6 +71,7 @@ namespace WSUtil.Tests
                 {
                     try { Client = new PriteTorWrapper(); }
                     catch (Exception) when (wait < 30000) { Thread.Sleep(200); }
+                    catch (Exception) { Dispose(); throw; }
                 }
             }
 
