@@ -203,7 +203,7 @@ namespace ZenriTec
 
             public RebuildVolumeInfo()
             {
-                targetType = TargetType.TT_NONE;
+                targetType = TargetType.None;
             }
         }
         // ------------------------------------
@@ -591,7 +591,7 @@ namespace ZenriTec
                     for (int i = 0; i < this.maxHdd; i++)
                     {
                         isHddConnected = (hddInfo[i].presence 
-                            == QuaviMex.BT_HDD_STATUS.HDD_PRESENT) ? true : false;                        
+                            == QuaviMex.BT_HDD_STATUS.HS_PRESENCE) ? true : false;                        
                         hddStatus[i].Connected = isHddConnected;
 
                         if ((isHddConnected == false)
@@ -982,7 +982,7 @@ namespace ZenriTec
             // -------------------------------------------------------------
             // [Priority judgement] - The generated time is new until the latest state.  
             // Doesn't exist / success
-            this.nasInfo.WindowsBackupInfo.BackupStatus = SystemStatus.SS_UNKNOWN;
+            this.nasInfo.WindowsBackupInfo.BackupStatus = SystemStatus.Unknown;
 
           
             // The list is sorted newest first, so the first error or completed-information event
@@ -998,13 +998,13 @@ namespace ZenriTec
                     if (eventType == BackupEventTypeError)
                     {
                         // E80
-                        this.nasInfo.WindowsBackupInfo.BackupStatus = SystemStatus.SS_ERROR;
+                        this.nasInfo.WindowsBackupInfo.BackupStatus = SystemStatus.Error;
                     }
                     else if ((eventType == BackupEventTypeInformation)
                         && (eventCode == BackupCompletedEventCode))
                     {
                         // I91
-                        this.nasInfo.WindowsBackupInfo.BackupStatus = SystemStatus.SS_NORMAL;
+                        this.nasInfo.WindowsBackupInfo.BackupStatus = SystemStatus.Normal;
                     }
                     else
                     {
@@ -1031,8 +1031,8 @@ namespace ZenriTec
 
             // Unknown is reported as a recovery, the same as success, so a missing backup history
             // raises no alert.
-            if (this.nasInfo.WindowsBackupInfo.BackupStatus == SystemStatus.SS_UNKNOWN ||
-                this.nasInfo.WindowsBackupInfo.BackupStatus == SystemStatus.SS_NORMAL)
+            if (this.nasInfo.WindowsBackupInfo.BackupStatus == SystemStatus.Unknown ||
+                this.nasInfo.WindowsBackupInfo.BackupStatus == SystemStatus.Normal)
             {
                 this.errorInformation.Add(ValbetiaErrorStructDetail.CreateWindowsBackupFailureInfo().CreateRecovery());
             }
@@ -1073,34 +1073,34 @@ namespace ZenriTec
                     // mapping is explicit so unlisted values become unknown.
                     switch (cmosSettings.acpower) 
                     {
-                        // CMOSACPowerStatus.CAS_BACK_TO  = 1
-                        // CMOSACPowerStatus.CAS_REMEMBER = 2
-                        // CMOSACPowerStatus.CAS_OFF      = 3                       
-                        // BT_CMOS_ACPOWER.BT_CMOS_ACPOWER_POWERON = 1
-                        // BT_CMOS_ACPOWER.BT_CMOS_ACPOWER_LAST    = 2
-                        // BT_CMOS_ACPOWER.BT_CMOS_ACPOWER_OFF     = 3
-                        case BT_CMOS_ACPOWER.BT_CMOS_ACPOWER_OFF:
-                            this.nasInfo.CMOSInfo.ACPowerStatus = CMOSACPowerStatus.CAS_OFF;
+                        // CMOSACPowerStatus.PowerOff  = 1
+                        // CMOSACPowerStatus.PowerOn   = 2
+                        // CMOSACPowerStatus.LastState = 3
+                        // BT_CMOS_ACPOWER.CA_POWER_OFF  = 1
+                        // BT_CMOS_ACPOWER.CA_POWER_ON   = 2
+                        // BT_CMOS_ACPOWER.CA_LAST_STATE = 3
+                        case BT_CMOS_ACPOWER.CA_POWER_OFF:
+                            this.nasInfo.CMOSInfo.ACPowerStatus = CMOSACPowerStatus.PowerOff;
                             break;
-                        case BT_CMOS_ACPOWER.BT_CMOS_ACPOWER_POWERON:
-                            this.nasInfo.CMOSInfo.ACPowerStatus = CMOSACPowerStatus.CAS_BACK_TO;
+                        case BT_CMOS_ACPOWER.CA_POWER_ON:
+                            this.nasInfo.CMOSInfo.ACPowerStatus = CMOSACPowerStatus.PowerOn;
                             break;
-                        case BT_CMOS_ACPOWER.BT_CMOS_ACPOWER_LAST:                     
-                            this.nasInfo.CMOSInfo.ACPowerStatus = CMOSACPowerStatus.CAS_REMEMBER;
+                        case BT_CMOS_ACPOWER.CA_LAST_STATE:                     
+                            this.nasInfo.CMOSInfo.ACPowerStatus = CMOSACPowerStatus.LastState;
                             break;
                         default:
-                            this.nasInfo.CMOSInfo.ACPowerStatus = CMOSACPowerStatus.CAS_UNKNOWN;
+                            this.nasInfo.CMOSInfo.ACPowerStatus = CMOSACPowerStatus.Unknown;
                             break;
                     }
 
                     switch (cmosSettings.wol)
                     {
-                        // BT_CMOS_WOL.BT_CMOS_WOL_ENABLE = 1
-                        // BT_CMOS_WOL.BT_CMOS_WOL_DISABLE = 2
-                        case BT_CMOS_WOL.BT_CMOS_WOL_DISABLE:
+                        // BT_CMOS_WOL.CW_ENABLE = 1
+                        // BT_CMOS_WOL.CW_DISABLE = 2
+                        case BT_CMOS_WOL.CW_DISABLE:
                             this.nasInfo.CMOSInfo.Wol = false;
                             break;
-                        case BT_CMOS_WOL.BT_CMOS_WOL_ENABLE:
+                        case BT_CMOS_WOL.CW_ENABLE:
                             this.nasInfo.CMOSInfo.Wol = true;
                             break;
                         default:
@@ -1110,12 +1110,12 @@ namespace ZenriTec
 
                     switch (cmosSettings.Gbe_lan_boot)
                     {
-                        // BT_CMOS_GBE_LAN_BOOT.BT_CMOS_GBE_LAN_BOOT_ENABLE  = 1
-                        // BT_CMOS_GBE_LAN_BOOT.BT_CMOS_GBE_LAN_BOOT_DISABLE = 2
-                        case BT_CMOS_GBE_LAN_BOOT.BT_CMOS_GBE_LAN_BOOT_DISABLE:
+                        // BT_CMOS_GBE_LAN_BOOT.CG_ENABLE  = 1
+                        // BT_CMOS_GBE_LAN_BOOT.CG_DISABLE = 2
+                        case BT_CMOS_GBE_LAN_BOOT.CG_DISABLE:
                             this.nasInfo.CMOSInfo.GBELanBoot = false;
                             break;
-                        case BT_CMOS_GBE_LAN_BOOT.BT_CMOS_GBE_LAN_BOOT_ENABLE:
+                        case BT_CMOS_GBE_LAN_BOOT.CG_ENABLE:
                             this.nasInfo.CMOSInfo.GBELanBoot = true;
                             break;
                         default:
@@ -1125,7 +1125,7 @@ namespace ZenriTec
                 }
                 else
                 {
-                    this.nasInfo.CMOSInfo.ACPowerStatus = CMOSACPowerStatus.CAS_UNKNOWN;
+                    this.nasInfo.CMOSInfo.ACPowerStatus = CMOSACPowerStatus.Unknown;
                     this.nasInfo.CMOSInfo.Wol = false;
                     this.nasInfo.CMOSInfo.GBELanBoot = false;
                 }
@@ -1205,7 +1205,7 @@ namespace ZenriTec
                 else
                 {
                     //  nas System temperature can use drive temp now.
-                    nasInfo.TemperatureInfo.SystemTemperatureStatus = TemperatureStatus.TS_UNKNOWN;
+                    nasInfo.TemperatureInfo.SystemTemperatureStatus = TemperatureStatus.Unknown;
                 }
                 // The higher one is used as the speed of FAN. 
                 setFanSpeed =  driveFanSpeed;
@@ -1222,7 +1222,7 @@ namespace ZenriTec
                 else
                 {     
                     // cpu temp set
-                    nasInfo.TemperatureInfo.CpuTemperatureStatus = SystemStatus.SS_UNKNOWN;
+                    nasInfo.TemperatureInfo.CpuTemperatureStatus = SystemStatus.Unknown;
                 }
 
                 // The CPU can only raise the fan speed, never lower it. Its demand is ignored
@@ -1293,12 +1293,12 @@ namespace ZenriTec
             if (driveTemp >= MiconFanSpeed.danger)
             {
                 // Maximum speed.
-                driveFanSpeed = BT_FAN_SPEED.FS_5;
+                driveFanSpeed = BT_FAN_SPEED.FS_FULL;
                 // Cannot operate the device continuously.
                 this.errorInformation.Add(ValbetiaErrorStructDetail.CreateCoolingFailureError());   // E12
                 this.errorInformation.Add(ValbetiaErrorStructDetail.CreateTooHotInfo());            // I10
 
-                nasInfo.TemperatureInfo.SystemTemperatureStatus = TemperatureStatus.TS_TOO_HOT;
+                nasInfo.TemperatureInfo.SystemTemperatureStatus = TemperatureStatus.Error;
 
                 Logger.Notice("E12 occurred!" + "\r\n" +
                  "MiconFanSpeed.danger: " + MiconFanSpeed.danger.ToString() + "\r\n" +
@@ -1308,78 +1308,78 @@ namespace ZenriTec
             else if (driveTemp >= MiconFanSpeed.warn)
             {
                 // Maximum speed.
-                driveFanSpeed = BT_FAN_SPEED.FS_5;              
+                driveFanSpeed = BT_FAN_SPEED.FS_FULL;              
                 this.errorInformation.Add(ValbetiaErrorStructDetail.CreateCoolingFailureError().CreateRecovery());
                 this.errorInformation.Add(ValbetiaErrorStructDetail.CreateTooHotInfo());            // I10
 
-                nasInfo.TemperatureInfo.SystemTemperatureStatus = TemperatureStatus.TS_WARN;
+                nasInfo.TemperatureInfo.SystemTemperatureStatus = TemperatureStatus.Info;
                 
                 Logger.Notice("I10 occurred!");
             }
             else if (driveTemp >= MiconFanSpeed.full)
             {                
                 // Maximum speed.
-                driveFanSpeed = BT_FAN_SPEED.FS_5;
+                driveFanSpeed = BT_FAN_SPEED.FS_FULL;
 
                 this.errorInformation.Add(ValbetiaErrorStructDetail.CreateTooHotInfo().CreateRecovery());
 
-                nasInfo.TemperatureInfo.SystemTemperatureStatus = TemperatureStatus.TS_NORMAL;
+                nasInfo.TemperatureInfo.SystemTemperatureStatus = TemperatureStatus.Normal;
 
             }
             else if (driveTemp >= MiconFanSpeed.fast)
             {               
-                // Hysteresis between the fast and full bands. The fan stays at FS_5 only if it was
-                // already above FS_4 and the drive is more than offs degrees over fast. For
-                // example, with fast=45 and offs=3, a drive at 49 keeps FS_5 while one at 47 drops
-                // back to FS_4.
-                if ((previousSettingFanSpeed > BT_FAN_SPEED.FS_4)
+                // Hysteresis between the fast and full bands. The fan stays at FS_FULL only if it was
+                // already above FS_HIGH and the drive is more than offs degrees over fast. For
+                // example, with fast=45 and offs=3, a drive at 49 keeps FS_FULL while one at 47 drops
+                // back to FS_HIGH.
+                if ((previousSettingFanSpeed > BT_FAN_SPEED.FS_HIGH)
                     && (driveTemp > (MiconFanSpeed.fast + MiconFanSpeed.offs)))
                 {
-                    driveFanSpeed = BT_FAN_SPEED.FS_5;
+                    driveFanSpeed = BT_FAN_SPEED.FS_FULL;
                 }
                 else
                 {                  
-                    driveFanSpeed = BT_FAN_SPEED.FS_4;
+                    driveFanSpeed = BT_FAN_SPEED.FS_HIGH;
                 }
             }
             else if (driveTemp >= MiconFanSpeed.slow)
             {
-                // Same hysteresis one band lower. A fan already above FS_2 stays at FS_4 until the
+                // Same hysteresis one band lower. A fan already above FS_SLOW stays at FS_HIGH until the
                 // drive falls to slow+offs or below.
-                if ((previousSettingFanSpeed > BT_FAN_SPEED.FS_2)
+                if ((previousSettingFanSpeed > BT_FAN_SPEED.FS_SLOW)
                     && (driveTemp > (MiconFanSpeed.slow + MiconFanSpeed.offs)))
                 {
-                    driveFanSpeed = BT_FAN_SPEED.FS_4;
+                    driveFanSpeed = BT_FAN_SPEED.FS_HIGH;
                 }
                 else
                 {               
-                    driveFanSpeed = BT_FAN_SPEED.FS_2;
+                    driveFanSpeed = BT_FAN_SPEED.FS_SLOW;
                 }
             }
             else
             {
-                // Below slow, a running fan keeps FS_2 until the drive is no warmer than
+                // Below slow, a running fan keeps FS_SLOW until the drive is no warmer than
                 // slow-offs. This stops the fan toggling on and off around the slow threshold.
-                if ((previousSettingFanSpeed > BT_FAN_SPEED.FS_0)
+                if ((previousSettingFanSpeed > BT_FAN_SPEED.FS_STOP)
                     && (driveTemp > (MiconFanSpeed.slow - MiconFanSpeed.offs)))
                 {
-                    driveFanSpeed = BT_FAN_SPEED.FS_2;
+                    driveFanSpeed = BT_FAN_SPEED.FS_SLOW;
                 }
                 else
                 {                 
-                    driveFanSpeed = BT_FAN_SPEED.FS_0;
+                    driveFanSpeed = BT_FAN_SPEED.FS_STOP;
                 }
             }
 
-            // Any result under FS_5 clears both the cooling error and the too-hot info. The
+            // Any result under FS_FULL clears both the cooling error and the too-hot info. The
             // earlier branches therefore only matter at full speed or above.
-            if (driveFanSpeed < BT_FAN_SPEED.FS_5)
+            if (driveFanSpeed < BT_FAN_SPEED.FS_FULL)
             {               
                 // The alarm was also canceled in case of returning for the appropriate temperature.
                 this.errorInformation.Add(ValbetiaErrorStructDetail.CreateCoolingFailureError().CreateRecovery());
                 this.errorInformation.Add(ValbetiaErrorStructDetail.CreateTooHotInfo().CreateRecovery());
 
-                nasInfo.TemperatureInfo.SystemTemperatureStatus = TemperatureStatus.TS_NORMAL;
+                nasInfo.TemperatureInfo.SystemTemperatureStatus = TemperatureStatus.Normal;
             }
 
             return driveFanSpeed;
@@ -1427,17 +1427,17 @@ namespace ZenriTec
             BT_FAN_SPEED cpuFanSpeed = 0;
 
             // Strictly greater than the limit. With the default CPUTEMP_LIMIT of 70, a reading of
-            // 70 is still normal and 71 forces FS_5.
+            // 70 is still normal and 71 forces FS_FULL.
             if (cpuTemp > this.featureCpuTempLimit)
             {
                 // Maximum speed.
-                cpuFanSpeed = BT_FAN_SPEED.FS_5;
+                cpuFanSpeed = BT_FAN_SPEED.FS_FULL;
 
-                nasInfo.TemperatureInfo.CpuTemperatureStatus = SystemStatus.SS_ERROR;                
+                nasInfo.TemperatureInfo.CpuTemperatureStatus = SystemStatus.Error;                
             }
             else
             {
-                nasInfo.TemperatureInfo.CpuTemperatureStatus = SystemStatus.SS_NORMAL;
+                nasInfo.TemperatureInfo.CpuTemperatureStatus = SystemStatus.Normal;
             }
 
             return cpuFanSpeed;
@@ -1505,7 +1505,7 @@ namespace ZenriTec
                         for (int i = 0; i < this.nasInfo.FanInfoCollection.Count; i++)
                         {
                             this.nasInfo.FanInfoCollection[i].FanStatus 
-                                = (fanSpeed[i] < featureFanSpeedLimit) ? SystemStatus.SS_ERROR : SystemStatus.SS_NORMAL;
+                                = (fanSpeed[i] < featureFanSpeedLimit) ? SystemStatus.Error : SystemStatus.Normal;
                         }
                         Logger.Notice("E11 occurred!" + "\r\n" +
                             "featureFanSpeedLimit: " + this.featureFanSpeedLimit.ToString() + "\r\n" +
@@ -1517,7 +1517,7 @@ namespace ZenriTec
                         this.errorInformation.Add(ValbetiaErrorStructDetail.CreateFanFailureError().CreateRecovery());
                         foreach (FanInfo fanInfo in this.nasInfo.FanInfoCollection.Items)
                         {
-                            fanInfo.FanStatus = SystemStatus.SS_NORMAL;
+                            fanInfo.FanStatus = SystemStatus.Normal;
                         }
 
                   
@@ -1533,7 +1533,7 @@ namespace ZenriTec
                     this.errorInformation.Add(ValbetiaErrorStructDetail.CreateFanFailureError().CreateRecovery());
                     foreach (FanInfo fanInfo in this.nasInfo.FanInfoCollection.Items)
                     {
-                        fanInfo.FanStatus = SystemStatus.SS_NORMAL;
+                        fanInfo.FanStatus = SystemStatus.Normal;
                     }
 
                 }
@@ -1561,7 +1561,7 @@ namespace ZenriTec
                 {
                     foreach (FanInfo fanInfo in this.nasInfo.FanInfoCollection.Items)
                     {
-                        fanInfo.FanStatus = SystemStatus.SS_UNKNOWN;
+                        fanInfo.FanStatus = SystemStatus.Unknown;
                     }
 
                     Logger.Error(("PriteTorWrapper.GetFanSpeed() failed 5times."));
@@ -1583,7 +1583,7 @@ namespace ZenriTec
                 {
                     foreach (FanInfo fanInfo in this.nasInfo.FanInfoCollection.Items)
                     {
-                        fanInfo.FanStatus = SystemStatus.SS_UNKNOWN;
+                        fanInfo.FanStatus = SystemStatus.Unknown;
                     }
 
                     Logger.Error(("PriteTorWrapper.GetFanSpeed() failed 5times."));
@@ -1633,23 +1633,23 @@ namespace ZenriTec
                 BT_PSU_STATUS psuInfo;
                 if (bt.GetPsuStatus(out psuInfo))
                 {
-                    if (psuInfo == BT_PSU_STATUS.BT_PSU_STATUS_FAIL)
+                    if (psuInfo == BT_PSU_STATUS.PS_BROKEN)
                     {
                         this.errorInformation.Add(ValbetiaErrorStructDetail.CreatePsuFailureError());
 
-                        this.nasInfo.PsuInfo.PsuStatus = SystemStatus.SS_ERROR;
+                        this.nasInfo.PsuInfo.PsuStatus = SystemStatus.Error;
                     }
                     else
                     {                       
                         this.errorInformation.Add(ValbetiaErrorStructDetail.CreatePsuFailureError().CreateRecovery());
    
-                        this.nasInfo.PsuInfo.PsuStatus = SystemStatus.SS_NORMAL;
+                        this.nasInfo.PsuInfo.PsuStatus = SystemStatus.Normal;
                     }
                 }
                 else
                 {
                     //PsuInfo(PSUの状態情報)
-                    this.nasInfo.PsuInfo.PsuStatus = SystemStatus.SS_UNKNOWN;
+                    this.nasInfo.PsuInfo.PsuStatus = SystemStatus.Unknown;
                 }
             }
         }
@@ -1684,7 +1684,7 @@ namespace ZenriTec
                     Boolean hdOffExists = false;
                     for (int i = 0; i < this.maxHdd; i++)
                     {
-                        isHddConnected = (hddInfo[i].presence == BT_HDD_STATUS.HDD_PRESENT) ? true : false;
+                        isHddConnected = (hddInfo[i].presence == BT_HDD_STATUS.HS_PRESENCE) ? true : false;
                         this.nasInfo.DiskInfoCollection[i].DiskConnected = isHddConnected;                        
                         // A drive pulled while in error has its E30/E90 state cleared and
                         // recoveries sent. A replacement in that bay then starts clean.
@@ -1701,7 +1701,7 @@ namespace ZenriTec
 
 
                         isHddPower = 
-                            (hddInfo[i].power == BT_HDD_POWER.HDD_POWERON) ? true : false;
+                            (hddInfo[i].power == BT_HDD_POWER.HP_POWER_ON) ? true : false;
                         this.nasInfo.DiskInfoCollection[i].DiskPowerOn = isHddPower;
                         // A rising edge of power turns the bay's error LED off. A falling edge
                         // turns it on and blanks the disk name, capacity and sector size.
@@ -1862,14 +1862,14 @@ namespace ZenriTec
                         // On the Bios platform, a drive that reports failure but whose SMART
                         // self-test says PASSED is treated as normal. It therefore never enters
                         // the E30 path.
-                        if (hddList.Exists(r => r.state == BT_MCI_PD_STATE.BT_MCI_PD_STATE_FAILURE) == true)
+                        if (hddList.Exists(r => r.state == BT_MCI_PD_STATE.PDS_FAILED) == true)
                         {
                             Logger.Debug("GetSmartInformation Start");
                             int SmartCount = hddList.Count();
 
                             for (int i = 0; i < SmartCount; i++)
                             {
-                                if (pdInfo[i].state == BT_MCI_PD_STATE.BT_MCI_PD_STATE_FAILURE)
+                                if (pdInfo[i].state == BT_MCI_PD_STATE.PDS_FAILED)
                                 {
                                     BT_SMART_DRIVE_DATA[] smtInfo = new BT_SMART_DRIVE_DATA[0];
                                     if (bt.GetSmartInformation(i, out smtInfo) == true)
@@ -1878,7 +1878,7 @@ namespace ZenriTec
                                         if ((string.IsNullOrEmpty(smtInfo[0].testResult) != true) && (smtInfo[0].testResult == "PASSED"))
                                         {
                                             Logger.Debug("GetSmartInformation TestResult Passed.");
-                                            pdInfo[i].state = BT_MCI_PD_STATE.BT_MCI_PD_STATE_NORMAL;
+                                            pdInfo[i].state = BT_MCI_PD_STATE.PDS_ONLINE;
                                         }
                                     }
                                     else
@@ -1960,7 +1960,7 @@ namespace ZenriTec
                             pdInfo[i].temperature = 0;
                             pdInfo[i].mediaErrorCount = 0;
                             pdInfo[i].otherErrorCount = 0;
-                            pdInfo[i].state = BT_MCI_PD_STATE.BT_MCI_PD_STATE_UNKNOWN;
+                            pdInfo[i].state = BT_MCI_PD_STATE.PDS_UNKNOWN;
                             pdInfo[i].isLogicalDrive = false;
                             pdInfo[i].logicalDriveDiskGroup = 0;
                             pdInfo[i].productName = "";
@@ -1996,7 +1996,7 @@ namespace ZenriTec
                                 pdInfo[index].productName = smartInfo.Model;
                                 pdInfo[index].rawSize = smartInfo.Size;
                                 pdInfo[index].wwn = smartInfo.Signature;
-                                pdInfo[index].state = BT_MCI_PD_STATE.BT_MCI_PD_STATE_ONLINE;
+                                pdInfo[index].state = BT_MCI_PD_STATE.PDS_ONLINE;
                             }
                             else
                             {
@@ -2042,25 +2042,22 @@ namespace ZenriTec
                      
                             switch (tmpLdInfo.state)
                             {
-                                case BT_MCI_LD_STATE.BT_MCI_LD_STATE_OPTIMAL:
-                                    volumeInfo.VolumeStatus = DiskVolumeStatus.DVS_NORMAL;
+                                case BT_MCI_LD_STATE.PLS_OPTIMAL:
+                                    volumeInfo.VolumeStatus = DiskVolumeStatus.Normal;
                                     break;
-                                case BT_MCI_LD_STATE.BT_MCI_LD_STATE_DEGRADE:
-                                case BT_MCI_LD_STATE.BT_MCI_LD_STATE_PARTIALLY_DEGRADE:
-                                    volumeInfo.VolumeStatus = DiskVolumeStatus.DVS_WARNING;
+                                case BT_MCI_LD_STATE.PLS_DEGRADED:
+                                case BT_MCI_LD_STATE.PLS_PARTIALDEGRADED:
+                                    volumeInfo.VolumeStatus = DiskVolumeStatus.Degrade;
                                     break;
-                                case BT_MCI_LD_STATE.BT_MCI_LD_STATE_FAILED:
-                                case BT_MCI_LD_STATE.BT_MCI_LD_STATE_UNSUPPORED:
-                                    volumeInfo.VolumeStatus = DiskVolumeStatus.DVS_ERROR;
+                                case BT_MCI_LD_STATE.PLS_FAILED:
+                                case BT_MCI_LD_STATE.PLS_UNKNOWN:
+                                    volumeInfo.VolumeStatus = DiskVolumeStatus.Rebuilding;
                                     break;
-                                case BT_MCI_LD_STATE.BT_MCI_LD_STATE_OFFLINE:
-                                    volumeInfo.VolumeStatus = DiskVolumeStatus.DVS_OFFLINE;
+                                case BT_MCI_LD_STATE.PLS_OFFLINE:
+                                    volumeInfo.VolumeStatus = DiskVolumeStatus.Degrade;
                                     break;
-                                case BT_MCI_LD_STATE.BT_MCI_LD_STATE_NONE:
-                                case BT_MCI_LD_STATE.BT_MCI_LD_STATE_MORMAL:
+                                case BT_MCI_LD_STATE.PLS_IGNORE:
                                     break;                               
-                                case BT_MCI_LD_STATE.BT_MCI_LD_STATE_CHECK_CONSISTENCY:
-                                    break;
                             }
 
                             // On the Bios path every volume is reported as number 0, not boot,
@@ -2097,16 +2094,16 @@ namespace ZenriTec
 
                             if (srInfo[i].status == SoftRaidStatus.SRS_DEGRADE)
                             {
-                                ldInfo[i].state = BT_MCI_LD_STATE.BT_MCI_LD_STATE_DEGRADE;
+                                ldInfo[i].state = BT_MCI_LD_STATE.PLS_DEGRADED;
                             }
                             else
                             {
-                                ldInfo[i].state = BT_MCI_LD_STATE.BT_MCI_LD_STATE_NONE;
+                                ldInfo[i].state = BT_MCI_LD_STATE.PLS_IGNORE;
                             }
 
                             VolumeInfo tmp = new VolumeInfo();
                             tmp.VolumeNo = srInfo[i].volumeNo;
-                            tmp.VolumeStatus = srInfo[i].status;
+                            tmp.VolumeStatus = (DiskVolumeStatus)srInfo[i].status;
                             tmp.IsBootVolume = srInfo[i].isBootVolume;
                             tmp.DriveLetter = srInfo[i].driveLetter;
 
@@ -2570,7 +2567,7 @@ namespace ZenriTec
                 // Addited for SoftRAID
                 if (this.hasRAIDCard == false)
                 {
-                    // The previous pass's rebuild list is kept so that volumes that left DVS_ERROR
+                    // The previous pass's rebuild list is kept so that volumes that left Rebuilding
                     // get a recovery notice below.
                     var rebuildVolInfo = new List<RebuildVolumeInfo>(this.rebuildVolumeList);
                     this.rebuildVolumeList.Clear();
@@ -2578,22 +2575,22 @@ namespace ZenriTec
                     #region "Has rebuild volume"
                     for (int i = 0; i < this.nasInfo.VolumeInfoCollection.Count; i++)
                     {
-                        if (this.nasInfo.VolumeInfoCollection.Items[i].VolumeStatus == DiskVolumeStatus.DVS_ERROR)
+                        if (this.nasInfo.VolumeInfoCollection.Items[i].VolumeStatus == DiskVolumeStatus.Rebuilding)
                         {
-                            TargetType type = TargetType.TT_DRIVE;
+                            TargetType type = TargetType.Drive;
                             int target = 0;
 
                             if (this.nasInfo.VolumeInfoCollection.Items[i].DriveLetter.Length != 0)
                             {
-                                type = TargetType.TT_DRIVE;
+                                type = TargetType.Drive;
                                 // The drive letter's character code is used as the target number.
                                 // Volumes without a letter fall back to the volume number under
-                                // TT_NONE.
+                                // TargetType.None.
                                 target = this.nasInfo.VolumeInfoCollection.Items[i].DriveLetter[0];
                             }
                             else
                             {
-                                type = TargetType.TT_NONE;
+                                type = TargetType.None;
                                 target = (int)this.nasInfo.VolumeInfoCollection.Items[i].VolumeNo;
                             }
 
@@ -2737,14 +2734,14 @@ namespace ZenriTec
 
             // Only offline and failure count as failed. Rebuild is tracked separately.
             pdIsFailedOrOfflineOrMissing =
-                (pdInfo.state == BT_MCI_PD_STATE.BT_MCI_PD_STATE_OFFLINE)
-                 || (pdInfo.state == BT_MCI_PD_STATE.BT_MCI_PD_STATE_FAILURE);
+                (pdInfo.state == BT_MCI_PD_STATE.PDS_OFFLINE)
+                 || (pdInfo.state == BT_MCI_PD_STATE.PDS_FAILED);
 
             pdBelongsToLD = pdInfo.isLogicalDrive;
 
 
             pdIsRebuild =
-                (pdInfo.state == BT_MCI_PD_STATE.BT_MCI_PD_STATE_REBUILD);
+                (pdInfo.state == BT_MCI_PD_STATE.PDS_REBUILD);
 
 
 
@@ -2772,9 +2769,9 @@ namespace ZenriTec
 
             // Offline volumes are reported as degraded too.
             ldIsDegraded =
-                (ldInfo.state == BT_MCI_LD_STATE.BT_MCI_LD_STATE_DEGRADE)
-                || (ldInfo.state == BT_MCI_LD_STATE.BT_MCI_LD_STATE_PARTIALLY_DEGRADE)
-                || (ldInfo.state == BT_MCI_LD_STATE.BT_MCI_LD_STATE_OFFLINE);
+                (ldInfo.state == BT_MCI_LD_STATE.PLS_DEGRADED)
+                || (ldInfo.state == BT_MCI_LD_STATE.PLS_PARTIALDEGRADED)
+                || (ldInfo.state == BT_MCI_LD_STATE.PLS_OFFLINE);
             
 
          
@@ -2795,15 +2792,15 @@ namespace ZenriTec
                 // precedence over unexpected in the detail.
                 this.nasInfo.DiskInfoCollection[hdd].DiskStatus =
                     (this.hddStatus[hdd].ConnectionError == true ||  this.hddStatus[hdd].StatusError == true )
-                    ? SystemStatus.SS_ERROR : SystemStatus.SS_NORMAL;
-                if (this.nasInfo.DiskInfoCollection[hdd].DiskStatus == SystemStatus.SS_NORMAL)
+                    ? SystemStatus.Error : SystemStatus.Normal;
+                if (this.nasInfo.DiskInfoCollection[hdd].DiskStatus == SystemStatus.Normal)
                 {
-                    this.nasInfo.DiskInfoCollection[hdd].DiskStatusDetail = DiskStatusDetail.DSD_UNKNOWN;
+                    this.nasInfo.DiskInfoCollection[hdd].DiskStatusDetail = DiskStatusDetail.Normal;
                 }
                 else
                 {
                     this.nasInfo.DiskInfoCollection[hdd].DiskStatusDetail =
-                        (this.hddStatus[hdd].ConnectionError == true) ? DiskStatusDetail.DSD_NOT_FOUND : DiskStatusDetail.DSD_UNEXPECTED;
+                        (this.hddStatus[hdd].ConnectionError == true) ? DiskStatusDetail.ConnectionError : DiskStatusDetail.StatusError;
                 }               
             }
         }
@@ -3177,7 +3174,7 @@ namespace ZenriTec
                 LorreRio.DashboardCommandType cmd
                     = LorreRio.DashboardCommand.Receive(
                     this.dashboardPipe);
-                if (cmd == LorreRio.DashboardCommandType.Forciblymonitor)
+                if (cmd == LorreRio.DashboardCommandType.Init)
                 {
                     // Activation from dashboard driver start-up client.
 
@@ -3188,7 +3185,7 @@ namespace ZenriTec
                         this.forciblyMonitor = true;
                     }
                 }
-                else if (cmd == LorreRio.DashboardCommandType.Stop)
+                else if (cmd == LorreRio.DashboardCommandType.Terminate)
                 {
                     // Dashboard driver client shut-down.
 

@@ -2,10 +2,14 @@
 // It is laid next to the programs, so Mono loads it instead of its own. Only the members the WSUtil
 // code calls are here. Queries are answered from this machine; a class nobody answers yet throws
 // ManagementException(InvalidClass), as WMI does for a class it does not know.
-// Answered: SELECT * FROM Win32_NetworkAdapterConfiguration [WHERE IPEnabled = True] (BMailLib NetInfoCache).
+// Answered: SELECT * FROM Win32_NetworkAdapterConfiguration [WHERE IPEnabled = True] (BMailLib NetInfoCache);
+// Win32_OperatingSystem (ZenriTec's NAS info); Win32_NTLogEvent [WHERE Logfile = '...' AND TimeGenerated > '<DMTF>']
+// (ZenriTec's Windows backup check), from the event log Mono keeps (MONO_EVENTLOG_TYPE).
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Globalization;
 using System.Linq;
 using System.Net.NetworkInformation;
@@ -107,7 +111,7 @@ namespace System.Management
                 throw new ManagementException(ManagementStatus.InvalidQuery, "Invalid query: " + m_Query);
             }
             List<ManagementObject> result = new List<ManagementObject>();
-            foreach (Dictionary<string, object> instance in WmiClasses.GetInstances(m.Groups["class"].Value))
+            foreach (Dictionary<string, object> instance in WmiClasses.GetInstances(m.Groups["class"].Value, m.Groups["where"].Value))
             {
                 if (WmiClasses.Matches(instance, m.Groups["where"].Value)) result.Add(new ManagementObject(instance));
             }
@@ -162,34 +166,138 @@ namespace System.Management
     /// </summary>
     internal static class WmiClasses
     {
-        internal static IEnumerable<Dictionary<string, object>> GetInstances(string className)
+        internal static IEnumerable<Dictionary<string, object>> GetInstances(string className, string where = null)
         {
             switch (className.ToLowerInvariant())
             {
                 case "win32_networkadapterconfiguration":
                     return NetworkAdapterConfigurations();
+                case "win32_operatingsystem":
+                    return OperatingSystems();
+                case "win32_ntlogevent":
+                    Match log = Regex.Match(where ?? "", @"\bLogfile\s*=\s*'(?<log>[^']*)'", RegexOptions.IgnoreCase);
+                    return NTLogEvents(log.Success ? log.Groups["log"].Value : null);
             }
             throw new ManagementException(ManagementStatus.InvalidClass, "Invalid class " + className);
         }
 
         /// <summary>
-        /// WHERE prop = value [AND prop = value ...]; values may be quoted; True/False compare as booleans.
+        /// WHERE prop op value [AND prop op value ...], op one of = &lt;&gt; != &lt; &gt; &lt;= &gt;=; values may be quoted;
+        /// True/False compare as booleans, DMTF date-times as times, numbers as numbers.
         /// </summary>
         internal static bool Matches(Dictionary<string, object> instance, string where)
         {
             if (string.IsNullOrEmpty(where)) return true;
             foreach (string condition in Regex.Split(where, @"\s+AND\s+", RegexOptions.IgnoreCase))
             {
-                Match m = Regex.Match(condition.Trim(), @"^(?<prop>\w+)\s*=\s*'?(?<value>[^']*)'?$");
+                Match m = Regex.Match(condition.Trim(), @"^(?<prop>\w+)\s*(?<op><>|!=|<=|>=|=|<|>)\s*'?(?<value>[^']*)'?$");
                 if (!m.Success)
                 {
                     throw new ManagementException(ManagementStatus.InvalidQuery, "Invalid query: " + where);
                 }
                 object actual;
                 if (!instance.TryGetValue(m.Groups["prop"].Value, out actual) || actual == null) return false;
-                if (!string.Equals(Convert.ToString(actual, CultureInfo.InvariantCulture), m.Groups["value"].Value, StringComparison.OrdinalIgnoreCase)) return false;
+                int order = Compare(Convert.ToString(actual, CultureInfo.InvariantCulture), m.Groups["value"].Value);
+                switch (m.Groups["op"].Value)
+                {
+                    case "=": if (order != 0) return false; break;
+                    case "<>": case "!=": if (order == 0) return false; break;
+                    case "<": if (order >= 0) return false; break;
+                    case ">": if (order <= 0) return false; break;
+                    case "<=": if (order > 0) return false; break;
+                    case ">=": if (order < 0) return false; break;
+                }
             }
             return true;
+        }
+
+        private static int Compare(string actual, string value)
+        {
+            decimal a, b;
+            if (Regex.IsMatch(actual, @"^\d{14}\.\d{6}[+-]\d{3}$") && Regex.IsMatch(value, @"^\d{14}\.\d{6}[+-]\d{3}$"))
+            {
+                return ManagementDateTimeConverter.ToDateTime(actual).CompareTo(ManagementDateTimeConverter.ToDateTime(value));
+            }
+            if (decimal.TryParse(actual, NumberStyles.Number, CultureInfo.InvariantCulture, out a)
+                && decimal.TryParse(value, NumberStyles.Number, CultureInfo.InvariantCulture, out b))
+            {
+                return a.CompareTo(b);
+            }
+            return string.Compare(actual, value, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// The one operating system: this machine's (its name from /etc/os-release, as Windows gives its edition),
+        /// its version, no service pack, and the locale as Windows writes it (the LCID in hex).
+        /// </summary>
+        private static IEnumerable<Dictionary<string, object>> OperatingSystems()
+        {
+            string caption = Environment.OSVersion.VersionString;
+            if (File.Exists("/etc/os-release"))
+            {
+                foreach (string line in File.ReadAllLines("/etc/os-release"))
+                {
+                    if (line.StartsWith("PRETTY_NAME=")) caption = line.Substring(12).Trim('"');
+                }
+            }
+            Dictionary<string, object> instance = new Dictionary<string, object>();
+            instance["Caption"] = caption;
+            instance["Version"] = Environment.OSVersion.Version.ToString();
+            instance["CSDVersion"] = null;
+            instance["Locale"] = CultureInfo.CurrentCulture.LCID.ToString("X4", CultureInfo.InvariantCulture);
+            instance["CSName"] = Environment.MachineName;
+            return new List<Dictionary<string, object>> { instance };
+        }
+
+        /// <summary>
+        /// The entries of one event log (or of every log) that System.Diagnostics.EventLog keeps. EventType as
+        /// WMI numbers it: 1 error, 2 warning, 3 information, 4 audit success, 5 audit failure.
+        /// </summary>
+        private static IEnumerable<Dictionary<string, object>> NTLogEvents(string logName)
+        {
+            List<Dictionary<string, object>> result = new List<Dictionary<string, object>>();
+            List<string> logs = new List<string>();
+            if (logName == null)
+            {
+                logs.AddRange(EventLog.GetEventLogs().Select(l => l.Log));
+            }
+            else if (EventLog.Exists(logName))
+            {
+                logs.Add(logName);
+            }
+            foreach (string name in logs)
+            {
+                using (EventLog log = new EventLog(name))
+                {
+                    foreach (EventLogEntry entry in log.Entries)
+                    {
+                        Dictionary<string, object> instance = new Dictionary<string, object>();
+                        instance["Logfile"] = name;
+                        instance["RecordNumber"] = (uint)entry.Index;
+                        instance["SourceName"] = entry.Source;
+                        instance["EventCode"] = (ushort)(entry.InstanceId & 0xFFFF);
+                        instance["EventIdentifier"] = (uint)entry.InstanceId;
+                        instance["EventType"] = EventType(entry.EntryType);
+                        instance["TimeGenerated"] = ManagementDateTimeConverter.ToDmtfDateTime(entry.TimeGenerated);
+                        instance["TimeWritten"] = ManagementDateTimeConverter.ToDmtfDateTime(entry.TimeWritten);
+                        instance["Message"] = entry.Message;
+                        result.Add(instance);
+                    }
+                }
+            }
+            return result;
+        }
+
+        private static byte EventType(EventLogEntryType type)
+        {
+            switch (type)
+            {
+                case EventLogEntryType.Error: return 1;
+                case EventLogEntryType.Warning: return 2;
+                case EventLogEntryType.SuccessAudit: return 4;
+                case EventLogEntryType.FailureAudit: return 5;
+                default: return 3;
+            }
         }
 
         /// <summary>

@@ -64,8 +64,12 @@ int sugi_setFanSpeed(void *handle, int loc, int speed)
         return INVALID_LOCATION;
     if (speed < 0 || speed > 3)
         return INVALID_SPEED;
+    /* A new level brings the fan to its nominal rpm; the same level again leaves the tachometer as it is, so a
+     * fan stopped in the device (fanN.rpm=0) stays stopped. */
     for (int i = loc ? loc : 1; i <= (loc ? loc : FAN_COUNT); i++) {
         snprintf(key, sizeof key, "fan%d.speed", i);
+        if (dev_get(key, -1) == speed)
+            continue;
         dev_set(key, speed);
         snprintf(key, sizeof key, "fan%d.rpm", i);
         dev_set(key, nominal_rpm[speed]);

@@ -92,7 +92,7 @@ static int dev_set_str(const char *key, const char *value)
     return ok;
 }
 
-static int dev_set(const char *key, long value)
+static inline int dev_set(const char *key, long value)
 {
     char text[32];
     snprintf(text, sizeof text, "%ld", value);
