@@ -151,6 +151,7 @@ namespace ValbetiaWinInfoLibrary
                 disk.Index = disks.Count;
                 disk.Model = DeviceValue(device, "hdd" + bay + ".model");
                 disk.SerialNumber = DeviceValue(device, "hdd" + bay + ".serial");
+                disk.Signature = DeviceValue(device, "hdd" + bay + ".signature");
                 double size;
                 double.TryParse(DeviceValue(device, "hdd" + bay + ".capacity"), out size);
                 disk.Size = size;
