@@ -28,6 +28,37 @@ class option_analysis
 		stPassword = "";
 	}
 
+	/// <summary>
+	/// Reads the command line into the flags. -V stands alone; otherwise one target (-i or -b) and at least one
+	/// packet (-a, -k, -s) are needed, and with -b only -a. Returns false for anything else.
+	/// </summary>
+	public bool option_set(string[] args){
+		for(int i = 0; i < args.Length; i++){
+			switch(args[i]){
+			case "-V": bVersion = true; break;
+			case "-b": bBroadCast = true; break;
+			case "-a": bDiscover = true; break;
+			case "-k": bInfo = true; break;
+			case "-s": bShare = true; break;
+			case "-i":
+				if(++i >= args.Length) return false;
+				bUnicast = true;
+				stIpAddress = args[i];
+				break;
+			case "-p":
+				if(++i >= args.Length) return false;
+				bPassword = true;
+				stPassword = args[i];
+				break;
+			default: return false;
+			}
+		}
+		if(bVersion) return args.Length == 1;
+		if(bUnicast == bBroadCast) return false;
+		if(bBroadCast && (bInfo || bShare || !bDiscover)) return false;
+		return bDiscover || bInfo || bShare;
+	}
+
 	public void option_list(){
 		// Prints the error first, so this is meant for bad input, not as a plain help screen.
 		Console.Error.WriteLine("invalid option");

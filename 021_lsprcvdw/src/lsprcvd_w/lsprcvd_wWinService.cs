@@ -24,6 +24,11 @@ namespace lsprcvd_w
         private System.Diagnostics.EventLog eventLog;
         private System.ComponentModel.Container components = null;
 
+        static void Main()
+        {
+            ServiceBase.Run(new lsprcvd_wWinService());
+        }
+
         public lsprcvd_wWinService()
         {
             // This call is required by the Windows.Forms Component Designer.
