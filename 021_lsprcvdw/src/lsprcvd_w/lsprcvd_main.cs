@@ -161,6 +161,8 @@ namespace lsprcvd_w
             {
                 udp.EnableBroadcast = true;
                 udp.Bind(new IPEndPoint(IPAddress.Any, ACP.Port));
+                // A restart must not wait for the closed SHARE connections' TIME_WAIT on the port.
+                tcp.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
                 tcp.Start();
                 while (WaitHandle.WaitAny(new WaitHandle[] { stop, netcheck }, 0) == WaitHandle.WaitTimeout)
                 {
