@@ -28,6 +28,11 @@ namespace WSUtil.Tests
                 "Label:Docs\r\nPath:C:\\Backup\\Docs\r\nDrive:WinBuf\r\nPassword:pw1\r\n\r\nLabel:Photo\r\nPath:C:\\Backup\\Photo\r\nDrive:WinBuf\r\nPassword:pw2\r\n\r\n");
             Directory.SetCurrentDirectory(Dir);
             server.Start();
+            for (int i = 0; ; i++)
+            {
+                try { using (var tcp = new System.Net.Sockets.TcpClient("127.0.0.1", int.Parse(Port))) break; }
+                catch (System.Net.Sockets.SocketException) { if (i == 100) throw; System.Threading.Thread.Sleep(100); }
+            }
         }
 
         public void Dispose()

@@ -169,7 +169,11 @@ namespace lsprcvd_w
                     List<Socket> ready = new List<Socket> { udp, tcp.Server };
                     Socket.Select(ready, null, null, 500000);
                     if (ready.Contains(udp)) answer_udp(udp);
-                    if (ready.Contains(tcp.Server)) answer_share(tcp.AcceptTcpClient(), cert);
+                    if (ready.Contains(tcp.Server))
+                    {
+                        TcpClient client = tcp.AcceptTcpClient();
+                        ThreadPool.QueueUserWorkItem(delegate { answer_share(client, cert); });
+                    }
                 }
             }
             finally
@@ -186,6 +190,7 @@ namespace lsprcvd_w
             int len = udp.ReceiveFrom(buf, ref from);
             if (len < sizeof(_ACPHeader)) return;
             byte[] reply;
+            lock (this)
             fixed (byte* p = buf)
             {
                 if (!request((_ACPHeader*)p)) return;
@@ -223,9 +228,10 @@ namespace lsprcvd_w
         }
 
         /// <summary>
-        /// One SHARE request: the header and the password. The reply lists the shares of SetBackupFolder.bpfl
-        /// the password opens (those without a password too); when there are shares and it opens none, the
-        /// reply carries ACP.ResultPassword and no share.
+        /// One SHARE request, on a pool thread so that a slow client holds up no other: the header and the
+        /// password. The reply lists the shares of SetBackupFolder.bpfl the password opens (those without a
+        /// password too); when there are shares and it opens none, the reply carries ACP.ResultPassword and no
+        /// share.
         /// </summary>
         private unsafe void answer_share(TcpClient client, X509Certificate2 cert)
         {
@@ -243,6 +249,7 @@ namespace lsprcvd_w
                         if (r <= 0) return;
                     }
                     byte[] reply;
+                    lock (this)
                     fixed (byte* p = req)
                     {
                         if (!request((_ACPHeader*)p) || *(ushort*)(p + 10) != ACP.SHARE) return;
