@@ -138,7 +138,7 @@ namespace RsyncModule
 
                 // Released explicitly so the COM object does not wait for finalization; an
                 // exception in the calls above skips this release.
-                Marshal.ReleaseComObject(ibufipc);
+                if (Marshal.IsComObject(ibufipc)) Marshal.ReleaseComObject(ibufipc);
 
                 if (sts == false)
                 {
@@ -194,7 +194,7 @@ namespace RsyncModule
                 // As in BackupError, only this second result decides sts.
                 sts = ibufipc.NotificationErrorByPipeName(0, 33, 0, 0, _recovery, timestamp, ErrorNotify.PIPENAME_DASHBOARD);
 
-                Marshal.ReleaseComObject(ibufipc);
+                if (Marshal.IsComObject(ibufipc)) Marshal.ReleaseComObject(ibufipc);
 
                 if (sts == false)
                 {
