@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 
 using BUG.NorvaTor.Pelnotia.Nas.BMailLib;
-using BUG.NorvaTor.Pelnotia.Nas.BMailLib.Types;
+using static BUG.NorvaTor.Pelnotia.Nas.BMailLib.Types;
 using BUG.NorvaTor.Pelnotia.Nas.BMailSetup.Properties;
 
 using LanguageXML;
@@ -64,13 +64,13 @@ namespace BUG.NorvaTor.Pelnotia.Nas.BMailSetup
             // item's log type over the one about to be loaded.
             m_StopSyncViewToModel = true;
             Int32[] ddsVals = new Int32[] {
-                (Int32)EventLogType.Error,
-                (Int32)EventLogType.Information,
-                (Int32)EventLogType.Warning };
+                (Int32)EventLogType.Application,
+                (Int32)EventLogType.System,
+                (Int32)EventLogType.Security };
             String[] ddsLabels = new String[] {
-                EventLogType.Error.ToString(),
-                EventLogType.Information.ToString(),
-                EventLogType.Warning.ToString() };
+                EventLogType.Application.ToString(),
+                EventLogType.System.ToString(),
+                EventLogType.Security.ToString() };
             ControlUtils.SetDataSourceToDropDown(m_LogTypeDropDown, ddsVals, ddsLabels);
             m_StopSyncViewToModel = false;
 

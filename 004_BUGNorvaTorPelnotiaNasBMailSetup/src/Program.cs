@@ -100,7 +100,7 @@ namespace BUG.NorvaTor.Pelnotia.Nas.BMailSetup
 
             // Reached on every path, including after an exception, so nothing more is logged once
             // Main ends.
-            Logger.Instance.SetLogLevel(LOG_LEVEL.LVL_QUIET);
+            Logger.Instance.SetLogLevel((int)BUG.Products.Lib.Util.Log.LogLevel.Emergency);
             cLang.Close();
         }
 
@@ -189,7 +189,7 @@ namespace BUG.NorvaTor.Pelnotia.Nas.BMailSetup
                 Logger.Notice("Remove the trigger registed in the eventtrigger");
                 // Triggerの削除
                 EventTriggersMgr etMgr = EventTriggersMgr.Instance;
-                EventTriggerInfo[] etInfoList = etMgr.QueryTriggers(Types.EventCategory.GV_EVENT_CATEGORY_ALL);
+                EventTriggerInfo[] etInfoList = etMgr.QueryTriggers(Types.EventCategory.All);
                 foreach (EventTriggerInfo etInfo in etInfoList)
                 {
                     Logger.Notice("Remove the trigger[" + etInfo.TriggerName + "]");
@@ -226,17 +226,17 @@ namespace BUG.NorvaTor.Pelnotia.Nas.BMailSetup
                 SettingParams prm = new SettingParams();
                 // Read first so that the settings not touched below are written back unchanged.
                 prm.Read();
-                prm.SetNotifyTypeEnabled(Types.NotifyMask.GV_NOTIFY_MASK_UNIV, false);
+                prm.SetNotifyTypeEnabled(Types.NotifyMask.PeriodicReport, false);
                 prm.PeriodicReportTaskName = String.Empty;
-                prm.SetNotifyTypeEnabled(Types.NotifyMask.GV_NOTIFY_MASK_LOGIN, false);
+                prm.SetNotifyTypeEnabled(Types.NotifyMask.BootReboot, false);
                 prm.BootRebootCommandName = String.Empty;
-                prm.SetNotifyTypeEnabled(Types.NotifyMask.GV_NOTIFY_MASK_POLICY, false);
-                prm.SetNotifyTypeEnabled(Types.NotifyMask.GV_NOTIFY_MASK_REPORT, false);
-                prm.SetNotifyTypeEnabled(Types.NotifyMask.GV_NOTIFY_MASK_STOP, false);
-                prm.SetNotifyTypeEnabled(Types.NotifyMask.GV_NOTIFY_MASK_SERVICE_ABORT, false);
-                prm.SetNotifyTypeEnabled(Types.NotifyMask.GV_NOTIFY_MASK_UPDATE, false);
-                prm.SetNotifyTypeEnabled(Types.NotifyMask.GV_NOTIFY_MASK_TEST, false);
-                prm.SetNotifyTypeEnabled(Types.NotifyMask.GV_NOTIFY_MASK_FIRST_UPDATE, false);
+                prm.SetNotifyTypeEnabled(Types.NotifyMask.EventID, false);
+                prm.SetNotifyTypeEnabled(Types.NotifyMask.HddError, false);
+                prm.SetNotifyTypeEnabled(Types.NotifyMask.FanError, false);
+                prm.SetNotifyTypeEnabled(Types.NotifyMask.PSUError, false);
+                prm.SetNotifyTypeEnabled(Types.NotifyMask.ReplicationError, false);
+                prm.SetNotifyTypeEnabled(Types.NotifyMask.TempError, false);
+                prm.SetNotifyTypeEnabled(Types.NotifyMask.BackupError, false);
                 prm.ClearEventTriggerList();
                 prm.Write();
             }

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 
 using BUG.NorvaTor.Pelnotia.Nas.BMailLib;
-using BUG.NorvaTor.Pelnotia.Nas.BMailLib.Types;
+using static BUG.NorvaTor.Pelnotia.Nas.BMailLib.Types;
 using BUG.NorvaTor.Pelnotia.Nas.BMailSetup.Properties;
 
 using LanguageXML;
