@@ -126,6 +126,19 @@ namespace BUG.NorvaTor.Pelnotia.Nas.BMailSetup
 
             return ret;
         }
+
+        public bool isSupportSystemRAIDRestore()
+        {
+            bool ret = false;
+            // A missing key counts as not supported: the restore wipes the disk it mirrors onto.
+            string strValue = this.getValue(@"SUPPORT_SYSTEM_RAID_RESTORE", "false");
+            if (strValue == @"true")
+            {
+                ret = true;
+            }
+
+            return ret;
+        }
     }
 
 }

@@ -13,6 +13,7 @@ using System.Collections;
 using System.Text.RegularExpressions;
 using System.Threading;
 using IO = System.IO;
+using BUG.NorvaTor.Pelnotia.Nas.BMailSetup;
 
 namespace RAIDBuilder
 {
@@ -161,7 +162,7 @@ namespace RAIDBuilder
                 ibufObj = (IPriteTor)bufObj;
                 // false is turned into an exception so that both failure kinds end in the same
                 // catch.
-                if (ibufObj.getMaxHdd(ref maxHddCount) == false)
+                if (ibufObj.getMaxHdd(out maxHddCount) == false)
                     throw new Exception(Language.m_lang.GetLangText("IDS_RAID_HDD_MAXCOUNT"));
             }
             catch(Exception ex)
@@ -171,8 +172,9 @@ namespace RAIDBuilder
             }
             finally
             {
-                // Releases the COM object on every path, including the rethrow.
-                if (ibufObj != null)
+                // Releases the COM object on every path, including the rethrow. (Where the class stands in
+                // for COM without being a COM object, there is nothing to release.)
+                if (ibufObj != null && Marshal.IsComObject(ibufObj))
                     Marshal.ReleaseComObject(ibufObj);
             }
 
@@ -890,8 +892,9 @@ namespace RAIDBuilder
 
             // The folder holding diskpartScript.vbs is passed as the argument; only the exit code
             // comes back.
-            raidProc.StartInfo.FileName = script;
-            raidProc.StartInfo.Arguments = dir_path.Replace(" ", "-");
+            // Started through its host, as the .vbs association would start it.
+            raidProc.StartInfo.FileName = "wscript";
+            raidProc.StartInfo.Arguments = "\"" + script + "\" " + dir_path.Replace(" ", "-");
             raidProc.StartInfo.CreateNoWindow = true;
             raidProc.Start();
             raidProc.WaitForExit();
@@ -2621,9 +2624,9 @@ namespace RAIDBuilder
         /// </summary>
         private string CallRaidProc(string script_path, string folder_path)
         {
-            raidProc.StartInfo.FileName = script_path;
+            raidProc.StartInfo.FileName = "wscript";
             // Spaces are turned into '-' so the folder arrives as a single unquoted argument.
-            raidProc.StartInfo.Arguments = folder_path.Replace(" ", "-");
+            raidProc.StartInfo.Arguments = "\"" + script_path + "\" " + folder_path.Replace(" ", "-");
             raidProc.StartInfo.CreateNoWindow = true;
             raidProc.Start();
             raidProc.WaitForExit();
@@ -2724,7 +2727,9 @@ namespace RAIDBuilder
         {
             sbProcOutput.Length = 0;
             Process p = new Process();
-            p.StartInfo.FileName = filePath;
+            // A batch file runs through its host, as its association would run it.
+            p.StartInfo.FileName = "cmd";
+            p.StartInfo.Arguments = "/c \"" + filePath + "\"";
             p.StartInfo.CreateNoWindow = true;
             p.StartInfo.UseShellExecute = false;
             p.StartInfo.RedirectStandardOutput = true;

@@ -61,7 +61,7 @@ namespace RAIDBuilder
                   objComI = (QuaviMex.IPriteTor)objCom;
 
                   // If the drive count cannot be read, no status check runs.
-                  if (objComI.getMaxHdd(ref maxhdd))
+                  if (objComI.getMaxHdd(out maxhdd))
                   {
                       disk_st.GetDiskStatus(maxhdd);
                   }

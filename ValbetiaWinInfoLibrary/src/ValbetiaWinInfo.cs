@@ -36,6 +36,12 @@ namespace ValbetiaWinInfoLibrary
         public string Model = "";
         public string Signature = "";
         public double Size;
+        public bool IsGPT = true;
+        public ulong BytesPerSector = 512;
+        /// <summary>Bytes no volume takes (unallocated).</summary>
+        public ulong FreeSize;
+        /// <summary>Letters of the volumes on the disk ("D:"); the system volume's is %SystemDrive%.</summary>
+        public string[] DriveLetters = new string[0];
     }
 
     /// <summary>
@@ -155,6 +161,10 @@ namespace ValbetiaWinInfoLibrary
                 double size;
                 double.TryParse(DeviceValue(device, "hdd" + bay + ".capacity"), out size);
                 disk.Size = size;
+                disk.IsGPT = DeviceValue(device, "hdd" + bay + ".gpt") != "0";
+                ulong sector;
+                if (ulong.TryParse(DeviceValue(device, "hdd" + bay + ".sector"), out sector)) disk.BytesPerSector = sector;
+                FillVolumes(device, bay, disk);
                 disks.Add(disk);
             }
             return disks;
@@ -176,6 +186,35 @@ namespace ValbetiaWinInfoLibrary
                 letters.Add(info);
             }
             return letters;
+        }
+
+        /// <summary>
+        /// The software volumes (volN.*) on the disk of a bay: their letters, and the space left over. A volume
+        /// takes volN.size MB on each member (one value for all, or one a member in volN.disks order; the whole
+        /// disk without that key).
+        /// </summary>
+        private static void FillVolumes(Dictionary<string, string> device, int bay, WinSmartInfo disk)
+        {
+            double used = 0;
+            List<string> letters = new List<string>();
+            for (int n = 1; n <= 32; n++)
+            {
+                string[] members = DeviceValue(device, "vol" + n + ".disks").Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
+                if (!members.Contains(bay.ToString()))
+                {
+                    continue;
+                }
+                string[] sizes = DeviceValue(device, "vol" + n + ".size").Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
+                double size;
+                used += sizes.Length > 0 && double.TryParse(sizes[Math.Min(Array.IndexOf(members, bay.ToString()), sizes.Length - 1)], out size) ? size * 1024 * 1024 : disk.Size;
+                string letter = DeviceValue(device, "vol" + n + ".letter");
+                if (letter != "")
+                {
+                    letters.Add(DeviceValue(device, "vol" + n + ".boot") == "1" ? Environment.GetEnvironmentVariable("SystemDrive") : letter + ":");
+                }
+            }
+            disk.FreeSize = used >= disk.Size ? 0 : (ulong)(disk.Size - used);
+            disk.DriveLetters = letters.ToArray();
         }
 
         /// <summary>
