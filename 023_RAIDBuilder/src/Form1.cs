@@ -2619,8 +2619,8 @@ namespace RAIDBuilder
 
         /// <summary>
         /// raidProc is the designer-created Process shared by every script run, and its StartInfo
-        /// is rewritten each time. UseShellExecute keeps its .NET Framework default of true, so the
-        /// .vbs starts through its file association and only the exit code comes back.
+        /// is rewritten each time. The .vbs starts through its host, wscript, as its file association
+        /// would start it, and only the exit code comes back.
         /// </summary>
         private string CallRaidProc(string script_path, string folder_path)
         {
