@@ -17,7 +17,7 @@ namespace WSUtil.Tests
     /// RAID Builder's window as Program.Main opens it (language file loaded, IxmeRel's hardware server answering the
     /// bay count) on the simulated Sugi device, whose disks 2 to 4 (bays 2-4) hold no volume. The test host's folder
     /// stands for the install folder (scripts\RaidCreate.vbs and the program's log beside it, removed after each
-    /// test); each message box is closed and kept.
+    /// test); each message box is answered OK (not Yes: no reboot) and kept.
     /// </summary>
     public class RAIDBuilderTests : IDisposable
     {
@@ -62,7 +62,7 @@ namespace WSUtil.Tests
                     if (seen.Add(box))
                     {
                         lock (messages) messages.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box));
-                        box.BeginInvoke((Action)box.Close);
+                        box.BeginInvoke((Action)(() => box.DialogResult = DialogResult.OK));
                     }
         }
 
@@ -113,6 +113,22 @@ namespace WSUtil.Tests
             Control<Button>("button3").PerformClick();
             Assert.Equal("Disks with different sector sizes cannot be used together.", Create(1, 1, 2));
             Assert.False(File.Exists(Scripts + "/diskpartScript.vbs"));
+        }
+
+        [Fact]
+        public void SystemRAIDRestoreMirrorsTheSystemDiskAndItsBootEntries()
+        {
+            Control<ComboBox>("comboBox1").SelectedIndex = 1;
+            Assert.True(Control<ListView>("listView1").Items[0].Checked);   // the system disk, checked by the form
+            Control<ListView>("listView1").Items[1].Checked = true;
+            Control<Button>("button1").PerformClick();
+
+            lock (messages) Assert.Equal(new[] { "Everything on disk 2 will be erased and the disk added to the system mirror.\nContinue?",
+                "The system RAID was created.\nRestart the computer now?" }, messages);
+            Assert.Equal("1 2|0", Device("vol1.disks") + "|" + Device("vol1.rebuild"));
+            string bcd = File.ReadAllText(TestDrive.Path + "/device/efi/hdd2/EFI/Microsoft/Boot/BCD");
+            Assert.Contains("Windows Boot Manager Clone", bcd);
+            Assert.Matches("displayorder +\\{9dea862c-5cdd-4e70-acc1-f32b344d4795\\} \\{", bcd);
         }
     }
 }
