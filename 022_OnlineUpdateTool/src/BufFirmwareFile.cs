@@ -1,5 +1,5 @@
 using SelreNex;
-using BufLanguageLibrary;
+using LanguageXML;
 using LanbeLixLibrary;
 using System;
 using System.Collections.Generic;
@@ -271,6 +271,40 @@ namespace OnlineUpdateTool
         {
             type = "";
             text = "";
+        }
+    }
+
+    /// <summary>
+    /// update/regionの属性
+    /// </summary>
+    public class SettingFirmwareRegion
+    {
+        /// <summary>
+        /// XMLルート部　region属性value
+        /// </summary>
+        [XmlAttribute("value")]
+        public string value { get; set; }
+
+        /// <summary>
+        /// XMLルート部　release_note情報
+        /// </summary>
+        [XmlElement("release_note")]
+        public string release_note { get; set; }
+
+        /// <summary>
+        /// XMLルート部　downloadinfo要素
+        /// </summary>
+        [XmlElement("downloadinfo")]
+        public SettingFirmwareDownloadinfo downloadinfo { get; set; }
+
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        public SettingFirmwareRegion()
+        {
+            value = "";
+            release_note = "";
+            downloadinfo = new SettingFirmwareDownloadinfo();
         }
     }
 

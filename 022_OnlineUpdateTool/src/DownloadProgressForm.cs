@@ -24,7 +24,7 @@ namespace OnlineUpdateTool
         private Stopwatch watch;
         bool isDownloadEnd = false;
         int timeoutSec = 100;
-        private CountInterval interval;
+        private FirmwareCountInterval interval;
         private long cycle = 1000L;
         private long remaining = 0L;
         private Thread thread;
@@ -80,7 +80,7 @@ namespace OnlineUpdateTool
                 this.webClient = new WebClient();
                 this.webClient.DownloadProgressChanged += this.webClient_DownloadProgressChanged;
                 this.webClient.DownloadFileCompleted += this.webClient_DownloadFileCompleted;
-                this.interval = new CountInterval(timeoutSec);
+                this.interval = new FirmwareCountInterval(timeoutSec);
                 this.watch = new Stopwatch();
                 this.watch.Start();
                 this.isDownloadEnd = false;

@@ -57,7 +57,7 @@ namespace OnlineUpdateTool
         [STAThread]
         static void Main(string[] args)
         {
-            Logger.Instance.SetLogLevel(Logger.LogLevels.Debug);
+            Logger.Instance.SetLogLevel(8);
 
             Logger.Notice("Application launch.");
 
