@@ -120,9 +120,13 @@ namespace OnlineUpdateTool
                 SelreNex.Logger.ExceptionError(ex);
             }
 
-            // Reached after success, timeout or a caught exception alike.
-            this.Close();
-            this.Dispose();
+            // Reached after success, timeout or a caught exception alike. The form is closed on its own
+            // thread: closed from this one, Mono's modal loop waits forever for the window to unmap.
+            this.Invoke(new MethodInvoker(delegate
+            {
+                this.Close();
+                this.Dispose();
+            }));
         }
 
         private void button_Click(object sender, EventArgs e)
