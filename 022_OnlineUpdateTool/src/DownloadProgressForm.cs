@@ -24,7 +24,7 @@ namespace OnlineUpdateTool
         private Stopwatch watch;
         bool isDownloadEnd = false;
         int timeoutSec = 100;
-        private CountInterval interval;
+        private FirmwareCountInterval interval;
         private long cycle = 1000L;
         private long remaining = 0L;
         private Thread thread;
@@ -80,7 +80,7 @@ namespace OnlineUpdateTool
                 this.webClient = new WebClient();
                 this.webClient.DownloadProgressChanged += this.webClient_DownloadProgressChanged;
                 this.webClient.DownloadFileCompleted += this.webClient_DownloadFileCompleted;
-                this.interval = new CountInterval(timeoutSec);
+                this.interval = new FirmwareCountInterval(timeoutSec);
                 this.watch = new Stopwatch();
                 this.watch.Start();
                 this.isDownloadEnd = false;
@@ -120,9 +120,13 @@ namespace OnlineUpdateTool
                 SelreNex.Logger.ExceptionError(ex);
             }
 
-            // Reached after success, timeout or a caught exception alike.
-            this.Close();
-            this.Dispose();
+            // Reached after success, timeout or a caught exception alike. The form is closed on its own
+            // thread: closed from this one, Mono's modal loop waits forever for the window to unmap.
+            this.Invoke(new MethodInvoker(delegate
+            {
+                this.Close();
+                this.Dispose();
+            }));
         }
 
         private void button_Click(object sender, EventArgs e)
