@@ -40,7 +40,7 @@ namespace WSUtil.Tests
             Assert.True((bool)typeof(RAIDBuilder.Form1).Assembly.GetType("RAIDBuilder.Language").GetMethod("Init").Invoke(null, null));
             hardware.Start();
             lock (messages) messages.Clear();
-            new Thread(CloseMessageBoxes) { IsBackground = true }.Start();
+            closer.Value.ToString();
             form = new RAIDBuilder.Form1();
             form.Show();
             Application.DoEvents();
@@ -53,6 +53,8 @@ namespace WSUtil.Tests
             Directory.Delete(Scripts, true);
             File.Delete(Path.GetDirectoryName(Scripts) + "/RAIDBuilder.log.txt");
         }
+
+        static readonly Lazy<Thread> closer = new Lazy<Thread>(() => { var t = new Thread(CloseMessageBoxes) { IsBackground = true }; t.Start(); return t; });
 
         static void CloseMessageBoxes()
         {
