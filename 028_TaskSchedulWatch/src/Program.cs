@@ -259,7 +259,7 @@ namespace TaskSchedulWatch
             // 
             this.serviceInstaller.Description = "TaskScheduleLogWatch_Service";
             this.serviceInstaller.DisplayName = "Task Schedule Watch";
-            this.serviceInstaller.ServiceName = "Task Schedule Watch";
+            this.serviceInstaller.ServiceName = "TaskScheduleWatch";
             this.serviceInstaller.StartType = System.ServiceProcess.ServiceStartMode.Automatic;
             // 
             // ProjectInstaller

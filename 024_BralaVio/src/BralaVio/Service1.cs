@@ -394,7 +394,7 @@ namespace BralaVio
             // 
             // Service1
             // 
-            this.ServiceName = "Service1";
+            this.ServiceName = "Replication";
             ((System.ComponentModel.ISupportInitialize)(this.timer1)).EndInit();
         }
         #endregion
