@@ -58,7 +58,7 @@ namespace WSUtil.Tests
         }
 
         /// <summary>A source folder, a daemon module folder, and the files the settings program would write.</summary>
-        static string Prepare(string name, string daemon)
+        static string Prepare(string name, bool daemon)
         {
             string src = TestDrive.Path + "/" + name, dst = TestDrive.Path + "/" + name + ".nas";
             Directory.CreateDirectory(src + "/skip");
@@ -154,6 +154,7 @@ namespace WSUtil.Tests
         {
             object list = New("ListFile");
             var events = new RsyncModule.ErrorString();
+            events.XML_Reader(Folder + "/err/Replication.xml");
             Directory.SetCurrentDirectory(Folder);
             foreach (var c in new[] {
                 new { log = "", result = true, mask = 0u },
