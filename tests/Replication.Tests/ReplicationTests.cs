@@ -65,8 +65,8 @@ namespace WSUtil.Tests
             Directory.CreateDirectory(dst);
             File.WriteAllText(src + "/old.txt", "old");
             File.WriteAllText(src + "/skip/x.txt", "x");
-            File.WriteAllText(Folder + "/Replication.bptl", "No:1\r\nMode:Replication\r\nI_Folder:" + src + "\r\nO_Folder:nas1@share\r\n");
-            File.WriteAllText(Folder + "/ReplicationExclude.eptn", "Path:" + src + "/skip\r\n");
+            File.WriteAllText(Folder + "/Replication.bptl", "No:1\r\nMode:Replication\r\nI_Folder:D:\\" + name + "\r\nO_Folder:nas1@share\r\n");
+            File.WriteAllText(Folder + "/ReplicationExclude.eptn", "Path:D:\\" + name + "\\skip\r\n");
             File.WriteAllText(Folder + "/RsyncSetting.ini", "[Retry]\r\nMaxRetry=1\r\nRetryInterval=0\r\nInitCheckRetryCount=0\r\nInitCheckRetryInterval=0\r\n[Option]\r\nTimeout=30\r\n");
             File.WriteAllText(Folder + "/ls_list.lsw", "nas1<>127.0.0.1<>ls2ls<>0<>00:11:22:33:44:55<>932;\r\n");
             File.WriteAllText(Folder + "/replication_dstlist.lsw", "nas1<>share<>WinBuf<>100;\r\n");

@@ -82,7 +82,7 @@ namespace BralaVio
 								header = header.Replace("Path:", "");	//Pathを除く
 								// Replace removes every occurrence of "Path:", not just the
 								// prefix, so a path containing that text is altered too.
-								ExcludeList.PathList.Add(header);
+								ExcludeList.PathList.Add(DataList.Local_Path(header));
 							}
 							else
 							{
