@@ -23,16 +23,17 @@ unsafe class send_cmd
 	}
 
 	/// <summary>
-	/// DISCOVER to the -i host, or to the broadcast addresses and this host; every machine that answers is
+	/// DISCOVER to the -i host, or to this host and the broadcast addresses (this host first, so that its own
+	/// answer, from 127.0.0.1, is the one kept); every machine that answers is
 	/// asked for its INFO (address and MAC). ls_list.lsw gets one line per machine:
 	/// host&lt;&gt;ip&lt;&gt;ls2ls&lt;&gt;sleep&lt;&gt;mac&lt;&gt;codepage;
 	/// </summary>
 	public bool discover(bool broadcast, List<string> broadAddresses){
 		List<IPEndPoint> to = new List<IPEndPoint>();
 		if(broadcast){
+			to.Add(new IPEndPoint(IPAddress.Loopback, ACP.Port));
 			to.Add(new IPEndPoint(IPAddress.Broadcast, ACP.Port));
 			foreach(string b in broadAddresses) to.Add(new IPEndPoint(IPAddress.Parse(b), ACP.Port));
-			to.Add(new IPEndPoint(IPAddress.Loopback, ACP.Port));
 		}
 		else{
 			IPAddress ip = resolve(stIpAddress);

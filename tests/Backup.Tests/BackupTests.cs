@@ -78,7 +78,7 @@ namespace WSUtil.Tests
             try
             {
                 Assert.Equal("locked", lockHolder.StandardOutput.ReadLine());
-                Process daemon = Start("rsync", "--daemon --no-detach --port=873 --config=\"" + TestDrive.Path + "/rsyncd.conf\"");
+                Process daemon = Start("rsync", "--daemon --no-detach --address=127.0.0.1 --port=873 --config=\"" + TestDrive.Path + "/rsyncd.conf\"");
                 for (int i = 0; i < 100; i++)
                 {
                     try { new TcpClient("127.0.0.1", 873).Close(); break; } catch (SocketException) { Thread.Sleep(100); }
