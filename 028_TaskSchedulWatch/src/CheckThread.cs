@@ -72,7 +72,7 @@ namespace TaskSchedulWatch
 
                             string Locate_path = Thre_Data.Schedul_log_Path();
                             // With SystemRoot set to C:\Windows this gives
-                            // C:\Windows\tasks\SchedLgU.Txt.
+                            // C:\Windows\Tasks\SchedLgU.Txt, the Tasks folder 025 reads too.
                             Locate_path = Locate_path + DataList.task_log_path;
 
                             FileStream fs = new FileStream(Locate_path , FileMode.Open, FileAccess.Read, FileShare.ReadWrite);

@@ -20,7 +20,7 @@ namespace TaskSchedulWatch
 
         public const String event_xml_source_str = "TaskScheduleWatch";
                
-        public const String task_log_path = @"/tasks/SchedLgU.Txt";
+        public const String task_log_path = @"/Tasks/SchedLgU.Txt";
 
         /// <summary>
         /// Milliseconds: one timer tick per minute.

@@ -188,8 +188,8 @@ namespace WSUtil.Tests
             File.WriteAllText(Folder + "/BackupSchedule.bptl", "Task:Good\r\nF_cnt:1\r\nTask:Bad\r\nF_cnt:1\r\nTask:BadJa\r\nF_cnt:1\r\n");
             DateTime hour = DateTime.Now.AddHours(-1);
             string at = hour.ToString("yyyy/MM/dd ") + hour.Hour + ":05:00";
-            Directory.CreateDirectory(TestDrive.Path + "/Windows/tasks");
-            File.WriteAllText(TestDrive.Path + "/Windows/tasks/SchedLgU.Txt",
+            Directory.CreateDirectory(TestDrive.Path + "/Windows/Tasks");
+            File.WriteAllText(TestDrive.Path + "/Windows/Tasks/SchedLgU.Txt",
                 "\"Good.job\" (Good.bat)\r\n\tFinished " + at + "\r\n\tResult: The task completed with an exit code of (0).\r\n" +
                 "\"Bad.job\" (Bad.bat)\r\n\tFinished " + at + "\r\n\tResult: The task completed with an exit code of (1).\r\n" +
                 "\"BadJa.job\" (BadJa.bat)\r\n\t完了 " + at + "\r\n\t結果: 終了コード (2).\r\n", Encoding.Unicode);
