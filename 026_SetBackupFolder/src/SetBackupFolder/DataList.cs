@@ -370,6 +370,12 @@ namespace SetBackupFolder
 			int str_len = Windows_path.Length;
 
 			int i = Windows_path.IndexOf(':');
+			// A path of this system with no drive letter is already in the form rsync reads.
+			if (i < 0)
+			{
+				Rsync_Source = " " + Windows_path;
+				return true;
+			}
 
 			int j=i +1;
 
