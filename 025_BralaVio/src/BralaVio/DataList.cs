@@ -323,6 +323,19 @@ namespace BralaVio
         }
 
         /// <summary>
+        /// A Windows folder of the settings ("D:\Share\A") as this host names it: the drive letter becomes the
+        /// SystemDrive folder, as the rsync stand-in maps /cygdrive/<d>/.
+        /// </summary>
+        public static string Local_Path(string Windows_path)
+        {
+            if (Windows_path.IndexOf(':') != 1)
+            {
+                return Windows_path;
+            }
+            return Environment.GetEnvironmentVariable("SystemDrive") + Windows_path.Substring(2).Replace('\\', '/');
+        }
+
+        /// <summary>
         /// Sets the process current directory to the install folder. Every relative file name in
         /// this class resolves against it, so this must run before any other file operation here.
         /// </summary>
@@ -1134,7 +1147,7 @@ namespace BralaVio
                         // straight to the existence check.
                         if (list[i].m_StrMyFolderPath.IndexOf(':') == 1)
                         {
-                            System.IO.DriveInfo dinfo = new System.IO.DriveInfo(list[i].m_StrMyFolderPath.Substring(0, 1));
+                            System.IO.DriveInfo dinfo = new System.IO.DriveInfo(Path.GetPathRoot(DataList.Local_Path(list[i].m_StrMyFolderPath)));
                             if (dinfo.DriveType == System.IO.DriveType.Network)
                             {
                                 MessageBox.Show(cLanguage.GetLangText("Msg_Error_07")
@@ -1144,7 +1157,7 @@ namespace BralaVio
                             }
                         }
                     }
-                    if (!System.IO.Directory.Exists(list[i].m_StrMyFolderPath))
+                    if (!System.IO.Directory.Exists(DataList.Local_Path(list[i].m_StrMyFolderPath)))
                     {
                         MessageBox.Show(cLanguage.GetLangText("Msg_Error_08")
                             + "\r\n" + (i + 1).ToString() + ". " + list[i].m_StrMyFolderPath,
@@ -1243,13 +1256,13 @@ namespace BralaVio
             createerrlist.Clear();
             foreach (BackupFolderPare pare in list)
             {
-                // A separator is appended to both paths before comparing. This way C:\Data does
+                // A backslash is appended to both paths before comparing. This way C:\Data does
                 // not match C:\Database, while a folder equal to an excluded path still matches.
                 // The comparison ignores case.
-                string foldername = pare.m_StrMyFolderPath + Path.DirectorySeparatorChar;
+                string foldername = pare.m_StrMyFolderPath + @"\";
                 foreach (string exfilename in Exclude.EX_PATH)
                 {
-                    string filename = exfilename + Path.DirectorySeparatorChar;
+                    string filename = exfilename + @"\";
                     if ((foldername.StartsWith(filename, true, null))
                         && (!createerrlist.Contains(pare.m_StrMyFolderPath)))
                     {
@@ -1272,8 +1285,8 @@ namespace BralaVio
             // Warns about excluded paths that exist neither as a file nor as a folder.
             foreach (string exfilename in Exclude.EX_PATH)
             {
-                if ((!System.IO.File.Exists(exfilename))
-                    && (!System.IO.Directory.Exists(exfilename))
+                if ((!System.IO.File.Exists(DataList.Local_Path(exfilename)))
+                    && (!System.IO.Directory.Exists(DataList.Local_Path(exfilename)))
                     && (!Folderisfilelist.Contains(exfilename)))
                 {
                     Folderisfilelist.Add(exfilename);
@@ -1292,7 +1305,7 @@ namespace BralaVio
             // Warns about excluded paths that lie under one of the chosen source folders.
             foreach (BackupFolderPare pare in list)
             {
-                string foldername = pare.m_StrMyFolderPath + Path.DirectorySeparatorChar;
+                string foldername = pare.m_StrMyFolderPath + @"\";
                 foreach (string exfilename in Exclude.EX_PATH)
                 {
                     if ((exfilename.StartsWith(foldername, true, null))

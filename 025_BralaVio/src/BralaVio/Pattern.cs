@@ -216,7 +216,7 @@ namespace BralaVio
 
             // pXf[^ݒ
             int removeThePathNum = 
-                FolderPath.LastIndexOf(Path.DirectorySeparatorChar) + 1;
+                FolderPath.LastIndexOf(@"\") + 1;
 
             // removeThePathNum is the index just past the last separator. "C:\public\img" gives
             // 10, so UseFolder is "img". The root "C:\" gives 3, equal to its length, so the drive
@@ -241,13 +241,13 @@ namespace BralaVio
                 removePath = FolderPath;
                 // For the root, the prefix keeps its separator ("C:\") while FolderPath becomes
                 // "C:". Cutting FolderPath.Length below then still leaves a leading separator.
-                FolderPath = FolderPath.TrimEnd(Path.DirectorySeparatorChar);
+                FolderPath = FolderPath.TrimEnd('\\');
             }
             else
             {
                 // The trailing separator keeps "C:\public\img2\..." from matching the folder
                 // "C:\public\img".
-                removePath = FolderPath + Path.DirectorySeparatorChar;
+                removePath = FolderPath + @"\";
             }
 
             foreach (string addPath in Exclude.EX_PATH)

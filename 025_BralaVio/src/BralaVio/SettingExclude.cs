@@ -143,8 +143,8 @@ namespace BralaVio
             {
                 for (int ii = 0; ii < ExcludePath.Count; ++ii)
                 {
-					// Strips one trailing separator, so "C:\data\" becomes "C:\data".
-					if (ExcludePath[ii].EndsWith(Path.DirectorySeparatorChar.ToString()))
+					// Strips one trailing backslash, so "C:\data\" becomes "C:\data".
+					if (ExcludePath[ii].EndsWith("\\"))
 					{
 						ExcludePath[ii] = ExcludePath[ii].Remove(ExcludePath[ii].Length - 1, 1);
 					}

@@ -873,4 +873,31 @@ namespace BralaVio
 			this.ReleaseComObject();
 		}
 	}
+
+	/// <summary>
+	/// SYSTEMTIME (8 WORD) のクラス版。ITask が実行日時を書き込むので、呼び出し側は MinValue で
+	/// 作った新しいインスタンスを渡し、後で読む。一度も実行されていない日時は全項目 0 のまま。
+	/// </summary>
+	[StructLayout(LayoutKind.Sequential)]
+	class SystemTimeClass
+	{
+		public ushort wYear;
+		public ushort wMonth;
+		public ushort wDayOfWeek;
+		public ushort wDay;
+		public ushort wHour;
+		public ushort wMinute;
+		public ushort wSecond;
+		public ushort wMilliseconds;
+
+		public static SystemTimeClass MinValue
+		{
+			get { return new SystemTimeClass(); }
+		}
+
+		public bool IsInvalid
+		{
+			get { return wYear == 0 || wMonth == 0 || wDay == 0; }
+		}
+	}
 }

@@ -38,6 +38,15 @@ namespace SetBackupFolder
 		static public string ProgramFiles_Path()
 			{return Environment.GetEnvironmentVariable("ProgramFiles");}
 
+		// A Windows folder ("D:\Share\A") as this host names it: the drive letter becomes the SystemDrive
+		// folder, as the rsync stand-in maps /cygdrive/<d>/.
+		static public string Local_Path(string Windows_path)
+		{
+			if (Windows_path.IndexOf(':') != 1)
+				return Windows_path;
+			return Environment.GetEnvironmentVariable("SystemDrive") + Windows_path.Substring(2).Replace('\\', '/');
+		}
+
 		#endregion
 
         #region properties
@@ -178,7 +187,7 @@ namespace SetBackupFolder
 					return false;
 				}
 		
-				if(Directory.Exists(list[x].m_StrFolderPath) == false)
+				if(Directory.Exists(Local_Path(list[x].m_StrFolderPath)) == false)
 				{
 					MessageBox.Show(cLanguage.GetLangText("Msg_Error_05") + "\r\n"
 									+ (x + 1) + ". " + list[x].m_StrFolderPath, 
@@ -199,7 +208,7 @@ namespace SetBackupFolder
 				}
 				if (list[x].m_StrFolderPath.IndexOf(':') == 1)
 				{
-					DriveInfo info = new DriveInfo(list[x].m_StrFolderPath.Substring(0,1));
+					DriveInfo info = new DriveInfo(Path.GetPathRoot(Local_Path(list[x].m_StrFolderPath)));
 					if (info.DriveType == DriveType.Network)
 					{
 						MessageBox.Show(cLanguage.GetLangText("Msg_Error_06") + "\r\n"
@@ -370,12 +379,6 @@ namespace SetBackupFolder
 			int str_len = Windows_path.Length;
 
 			int i = Windows_path.IndexOf(':');
-			// A path of this system with no drive letter is already in the form rsync reads.
-			if (i < 0)
-			{
-				Rsync_Source = " " + Windows_path;
-				return true;
-			}
 
 			int j=i +1;
 
