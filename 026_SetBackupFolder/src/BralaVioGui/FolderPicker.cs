@@ -19,11 +19,20 @@ namespace BralaVioGui
 		private void m_BtnBrowse_Click(object sender, EventArgs e)
 		{
 			if(m_DlgBrowseFolder.ShowDialog() == DialogResult.OK){
-				m_TxtDirPath.Text = m_DlgBrowseFolder.SelectedPath;
+				m_TxtDirPath.Text = Windows_Path(m_DlgBrowseFolder.SelectedPath);
 			}
 		}
 
 		#endregion
+
+		// A folder in the drive folder (SystemDrive) is named as Windows names it, "C:\...", the form the
+		// settings hold; any other folder is kept as the dialog gives it.
+		private static string Windows_Path(string path)
+		{
+			string drive = Environment.GetEnvironmentVariable("SystemDrive");
+			if(drive == null || !(path + "/").StartsWith(drive + "/")) return path;
+			return "C:\\" + path.Substring(drive.Length).TrimStart('/').Replace('/', '\\');
+		}
 
 		#region property
 
