@@ -20,7 +20,7 @@ namespace OnlineUpdateTool
                 obj = new PriteTorClass();
                 obj2 = (IPriteTor)obj;
                 ret = obj2.getProductID(out tempproductId);
-                Marshal.ReleaseComObject(obj2);
+                if (Marshal.IsComObject(obj2)) Marshal.ReleaseComObject(obj2);
             }
             catch (Exception)
             {
