@@ -1,4 +1,5 @@
 using System;
+using RsyncModule;
 using System.IO;
 using System.Diagnostics;
 using System.Text;
@@ -300,7 +301,7 @@ namespace BackupTaskSync
 			error_log = "";
 			output_log = "";
 
-			string path = DataList.Local_Path(log_path);
+			string path = WindowsPath.Local_Path(log_path);
 			// The file name uses dtNow rather than the current time, so Start_Log_Creat and
 			// End_Log_Creat for the same run write to one file; e.g. Task1_20240105093000.log.
 			string filename = path + "/" + Task_name + dtNow.ToString("_yyyyMMddHHmmss") + ".log";
@@ -342,7 +343,7 @@ namespace BackupTaskSync
 		}
 		public void End_Log_Creat(DateTime dtNow)
 		{
-			string path = DataList.Local_Path(log_path);
+			string path = WindowsPath.Local_Path(log_path);
 			string filename = path + "/" + Task_name + dtNow.ToString("_yyyyMMddHHmmss") + ".log";
 			
 			try

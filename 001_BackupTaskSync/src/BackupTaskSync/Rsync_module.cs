@@ -180,19 +180,6 @@ namespace BackupTaskSync
 		{
 			return Environment.GetEnvironmentVariable("ProgramFiles");
 		}
-
-		/// <summary>
-		/// A Windows folder of the schedule ("D:\Share\A") as this host names it: the drive letter becomes the
-		/// SystemDrive folder, as the rsync stand-in maps /cygdrive/<d>/.
-		/// </summary>
-		public static string Local_Path(string Windows_path)
-		{
-			if (Windows_path.IndexOf(':') != 1)
-			{
-				return Windows_path;
-			}
-			return Environment.GetEnvironmentVariable("SystemDrive") + Windows_path.Substring(2).Replace('\\', '/');
-		}
 	}
 	
 
@@ -229,7 +216,7 @@ namespace BackupTaskSync
 			host_name_str = List_Data.Send_Host_Name[FolderPare].Substring(ushiro, nLen - ushiro);
 
 			//作業ファイルとrsync実行ファイル判定
-			if (!Directory.Exists(DataList.Local_Path(List_Data.My_Folder_Path[FolderPare])))	//作業フォルダ確認
+			if (!Directory.Exists(WindowsPath.Local_Path(List_Data.My_Folder_Path[FolderPare])))	//作業フォルダ確認
 			{
 				EventUtil.Error( EventStr.Error_Source_Names,EventStr.EventID_0000[0] + "\r\n" + List_Data.My_Folder_Path[FolderPare], DataList.event_found_folder);
 				ErrorLog = ErrorLog + EventStr.EventID_0000[0] + "\r\n" + List_Data.My_Folder_Path[FolderPare] + '\n';

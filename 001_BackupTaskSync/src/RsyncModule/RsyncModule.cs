@@ -282,6 +282,22 @@ namespace RsyncModule
                                                             StringBuilder lpReturnedString, uint nSize, string lpFileName );
     }
 
+	internal static class WindowsPath
+	{
+		/// <summary>
+		/// A Windows folder of the settings ("D:\Share\A") as this host names it: the drive letter becomes the
+		/// SystemDrive folder, as the rsync stand-in maps /cygdrive/<d>/.
+		/// </summary>
+		public static string Local_Path(string Windows_path)
+		{
+			if (Windows_path.IndexOf(':') != 1)
+			{
+				return Windows_path;
+			}
+			return Environment.GetEnvironmentVariable("SystemDrive") + Windows_path.Substring(2).Replace('\\', '/');
+		}
+	}
+
 	// RsyncSetting.ini 読込
 	internal static class RsyncSetting
     {

@@ -60,7 +60,7 @@ namespace BralaVio
 			string userName = List_Data.Send_Host_Name.Substring(0, at_pos);
 			string folderName = List_Data.Send_Host_Name.Substring(slash_pos, len - slash_pos);
 
-			if (Directory.Exists(DataList.Local_Path(List_Data.My_Folder_Path)))
+			if (Directory.Exists(WindowsPath.Local_Path(List_Data.My_Folder_Path)))
 			{
 				if (Windows_path_Creat(ref Path_Source, List_Data.My_Folder_Path) == false)
 				{

@@ -195,19 +195,6 @@ namespace BralaVio
 			return Environment.GetEnvironmentVariable("ProgramFiles");
 		}
 
-		/// <summary>
-		/// A Windows folder of the settings ("D:\Share\A") as this host names it: the drive letter becomes the
-		/// SystemDrive folder, as the rsync stand-in maps /cygdrive/<d>/.
-		/// </summary>
-		public static string Local_Path(string Windows_path)
-		{
-			if (Windows_path.IndexOf(':') != 1)
-			{
-				return Windows_path;
-			}
-			return Environment.GetEnvironmentVariable("SystemDrive") + Windows_path.Substring(2).Replace('\\', '/');
-		}
-
         //////////////////////////////////////////////////////
         /// 共通用　Replicationのサービスのフォルダ
         //		固定値

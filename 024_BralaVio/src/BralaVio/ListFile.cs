@@ -3,6 +3,7 @@ using System.Text;
 using System.IO;
 using System.Diagnostics;
 using System;
+using RsyncModule;
 
 namespace BralaVio
 {
@@ -82,7 +83,7 @@ namespace BralaVio
 								header = header.Replace("Path:", "");	//Pathを除く
 								// Replace removes every occurrence of "Path:", not just the
 								// prefix, so a path containing that text is altered too.
-								ExcludeList.PathList.Add(DataList.Local_Path(header));
+								ExcludeList.PathList.Add(WindowsPath.Local_Path(header));
 							}
 							else
 							{

@@ -120,7 +120,7 @@ internal class RepThread
 					{
 						// The trailing separator is normalised so "C:\data" matches "C:\data\x"
 						// but not "C:\database\x".
-						if( changedPath.StartsWith( DataList.Local_Path(Thre_Data.Replication_List[ix].My_Folder_Path).TrimEnd( Path.DirectorySeparatorChar ) + Path.DirectorySeparatorChar ))
+						if( changedPath.StartsWith( WindowsPath.Local_Path(Thre_Data.Replication_List[ix].My_Folder_Path).TrimEnd( Path.DirectorySeparatorChar ) + Path.DirectorySeparatorChar ))
 						{//	監視ディレクトリ配下の場合
 							targetIndexes.Add(ix);
 						}

@@ -94,7 +94,7 @@ namespace BralaVio
                     if (Rep_Thre.Thre_Data.Replication_List[i].My_Folder_Path != null)
                     {
                         //定義ファイルの共有フォルダチェック
-                        if (Directory.Exists(DataList.Local_Path(Rep_Thre.Thre_Data.Replication_List[i].My_Folder_Path)) == false)
+                        if (Directory.Exists(WindowsPath.Local_Path(Rep_Thre.Thre_Data.Replication_List[i].My_Folder_Path)) == false)
                         {
                             // A missing shared folder is logged and that slot is skipped; the
                             // other slots still start.
@@ -109,7 +109,7 @@ namespace BralaVio
                                 // all set before any event arrives; it is switched back on only
                                 // after the last handler is attached.
                                 fileSystemWatchers[i].EnableRaisingEvents = false;
-                                fileSystemWatchers[i].Path = DataList.Local_Path(Rep_Thre.Thre_Data.Replication_List[i].My_Folder_Path);
+                                fileSystemWatchers[i].Path = WindowsPath.Local_Path(Rep_Thre.Thre_Data.Replication_List[i].My_Folder_Path);
                                 fileSystemWatchers[i].IncludeSubdirectories = true;
                                 // 0x10000 is a 64 KB event buffer; if a burst of changes overflows
                                 // it, filesystemwatcher_error runs instead of the path handlers.

@@ -131,7 +131,7 @@ namespace BralaVio
 
             // Failures come back as fixed strings instead of a command line, so callers must test
             // for these values before running rsync.
-            if (Directory.Exists(DataList.Local_Path(My_Folder_Path)))
+            if (Directory.Exists(WindowsPath.Local_Path(My_Folder_Path)))
             {
                 if (Windows_path_Creat(ref rsync_source, My_Folder_Path) == false)
                 {

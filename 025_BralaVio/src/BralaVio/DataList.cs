@@ -323,19 +323,6 @@ namespace BralaVio
         }
 
         /// <summary>
-        /// A Windows folder of the settings ("D:\Share\A") as this host names it: the drive letter becomes the
-        /// SystemDrive folder, as the rsync stand-in maps /cygdrive/<d>/.
-        /// </summary>
-        public static string Local_Path(string Windows_path)
-        {
-            if (Windows_path.IndexOf(':') != 1)
-            {
-                return Windows_path;
-            }
-            return Environment.GetEnvironmentVariable("SystemDrive") + Windows_path.Substring(2).Replace('\\', '/');
-        }
-
-        /// <summary>
         /// Sets the process current directory to the install folder. Every relative file name in
         /// this class resolves against it, so this must run before any other file operation here.
         /// </summary>
@@ -1147,7 +1134,7 @@ namespace BralaVio
                         // straight to the existence check.
                         if (list[i].m_StrMyFolderPath.IndexOf(':') == 1)
                         {
-                            System.IO.DriveInfo dinfo = new System.IO.DriveInfo(Path.GetPathRoot(DataList.Local_Path(list[i].m_StrMyFolderPath)));
+                            System.IO.DriveInfo dinfo = new System.IO.DriveInfo(Path.GetPathRoot(WindowsPath.Local_Path(list[i].m_StrMyFolderPath)));
                             if (dinfo.DriveType == System.IO.DriveType.Network)
                             {
                                 MessageBox.Show(cLanguage.GetLangText("Msg_Error_07")
@@ -1157,7 +1144,7 @@ namespace BralaVio
                             }
                         }
                     }
-                    if (!System.IO.Directory.Exists(DataList.Local_Path(list[i].m_StrMyFolderPath)))
+                    if (!System.IO.Directory.Exists(WindowsPath.Local_Path(list[i].m_StrMyFolderPath)))
                     {
                         MessageBox.Show(cLanguage.GetLangText("Msg_Error_08")
                             + "\r\n" + (i + 1).ToString() + ". " + list[i].m_StrMyFolderPath,
@@ -1285,8 +1272,8 @@ namespace BralaVio
             // Warns about excluded paths that exist neither as a file nor as a folder.
             foreach (string exfilename in Exclude.EX_PATH)
             {
-                if ((!System.IO.File.Exists(DataList.Local_Path(exfilename)))
-                    && (!System.IO.Directory.Exists(DataList.Local_Path(exfilename)))
+                if ((!System.IO.File.Exists(WindowsPath.Local_Path(exfilename)))
+                    && (!System.IO.Directory.Exists(WindowsPath.Local_Path(exfilename)))
                     && (!Folderisfilelist.Contains(exfilename)))
                 {
                     Folderisfilelist.Add(exfilename);
