@@ -27,44 +27,4 @@ class selfnetwork
 	/// </summary>
 	public nicData[] nisarray;
 	public string errMsg;
-
-	/// <summary>
-	/// Fills nisarray with the IPv4 address of every adapter that is up, loopback last. Returns false with
-	/// errMsg set when the adapters cannot be read.
-	/// </summary>
-	public bool getnetwork(){
-		System.Collections.Generic.List<nicData> list = new System.Collections.Generic.List<nicData>();
-		int own = 0;
-		try{
-			foreach(NetworkInterface nic in NetworkInterface.GetAllNetworkInterfaces()){
-				if(nic.OperationalStatus != OperationalStatus.Up && nic.NetworkInterfaceType != NetworkInterfaceType.Loopback) continue;
-				IPInterfaceProperties prop = nic.GetIPProperties();
-				foreach(UnicastIPAddressInformation uni in prop.UnicastAddresses){
-					if(uni.Address.AddressFamily != AddressFamily.InterNetwork) continue;
-					nicData nd = new nicData();
-					nd.stNicName = nic.Name;
-					nd.ipIpAddress = uni.Address;
-					nd.paMacAddress = nic.GetPhysicalAddress();
-					nd.ipSubnetMask = uni.IPv4Mask ?? IPAddress.Any;
-					byte[] ip = uni.Address.GetAddressBytes();
-					byte[] mask = nd.ipSubnetMask.GetAddressBytes();
-					for(int i = 0; i < 4; i++) ip[i] |= (byte)~mask[i];
-					nd.stBroadAdress = new IPAddress(ip).ToString();
-					nd.uiBroadAdress = (uint)ip[0] << 24 | (uint)ip[1] << 16 | (uint)ip[2] << 8 | ip[3];
-					if(prop.GatewayAddresses.Count > 0){
-						nd.giGateWayAdress = prop.GatewayAddresses[0];
-						nd.ipGateWayAddress = nd.giGateWayAdress.Address;
-					}
-					if(nic.NetworkInterfaceType == NetworkInterfaceType.Loopback) list.Add(nd);
-					else list.Insert(own++, nd);
-				}
-			}
-		}
-		catch(Exception ex){
-			errMsg = ex.Message;
-			return false;
-		}
-		nisarray = list.ToArray();
-		return true;
-	}
 }
