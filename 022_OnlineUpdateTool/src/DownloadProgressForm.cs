@@ -93,7 +93,7 @@ namespace OnlineUpdateTool
                     // keeps counting down. At zero or below, the label is left unchanged.
                     if (this.remaining > 0L)
                     {
-                        this.sublabel.Text = this.getTimerText(this.remaining);
+                        this.Invoke(new MethodInvoker(delegate { this.sublabel.Text = this.getTimerText(this.remaining); }));
                     }
 
                     if (this.isDownloadEnd)
@@ -121,7 +121,8 @@ namespace OnlineUpdateTool
             }
 
             // Reached after success, timeout or a caught exception alike. The form is closed on its own
-            // thread: closed from this one, Mono's modal loop waits forever for the window to unmap.
+            // thread, as its controls are changed only there: from another thread, Mono's X11 driver
+            // hangs or exits (the modal loop waits forever for the window to unmap).
             this.Invoke(new MethodInvoker(delegate
             {
                 this.Close();
@@ -157,12 +158,15 @@ namespace OnlineUpdateTool
                 long bytesReceived = e.BytesReceived;
 
                 // The estimate and label are refreshed only when the whole percentage changes.
-                if (this.progressBar.Value != percentage)
+                this.Invoke(new MethodInvoker(delegate
                 {
-                    this.remaining = this.getRemainingTime(watchMillisec, percentage);
-                    this.progressBar.Value = percentage;
-                    this.sublabel.Text = this.getTimerText(this.remaining);
-                }
+                    if (this.progressBar.Value != percentage)
+                    {
+                        this.remaining = this.getRemainingTime(watchMillisec, percentage);
+                        this.progressBar.Value = percentage;
+                        this.sublabel.Text = this.getTimerText(this.remaining);
+                    }
+                }));
 
                 // Reset on every progress event, even without a percentage change, so a slow but
                 // steady download does not time out.
@@ -195,8 +199,11 @@ namespace OnlineUpdateTool
                     this.DownloadProgressResult = DOWNLOADPROGRESS_RESULT.SUCCESS;
                 }
 
-                this.progressBar.Value = 0;
-                this.sublabel.Text = this.getTimerText(0L);
+                this.Invoke(new MethodInvoker(delegate
+                {
+                    this.progressBar.Value = 0;
+                    this.sublabel.Text = this.getTimerText(0L);
+                }));
             }
             catch (Exception ex)
             {

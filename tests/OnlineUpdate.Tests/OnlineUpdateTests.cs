@@ -84,14 +84,18 @@ namespace WSUtil.Tests
             return micon.items.onlineUpdate;
         }
 
-        /// <summary>Runs the program and clicks each named button when it shows.</summary>
+        /// <summary>
+        /// Runs the program and clicks each named button when it shows, once a second until it has gone twice in a row:
+        /// xdotool fails when a window goes away while it searches, and a click can come before the window takes it.
+        /// </summary>
         static void Run(string function, params string[] buttons)
         {
             using (var program = Process.Start(new ProcessStartInfo("mono", "OnlineUpdateTool.exe " + function) { WorkingDirectory = Bin, UseShellExecute = false }))
             {
                 foreach (string button in buttons)
                 {
-                    var click = Process.Start("timeout", "60 xdotool search --sync --onlyvisible --name \"^" + button + "$\" mousemove --window %1 5 5 click 1");
+                    var click = Process.Start("bash", "-c 'gone=0; for i in {1..60}; do if xdotool search --onlyvisible --name \"^" + button
+                        + "$\" mousemove --window %1 5 5 click 1 2>/dev/null; then found=1; gone=0; elif [ -n \"$found\" ] && ((++gone == 2)); then exit 0; fi; sleep 1; done; exit 1'");
                     click.WaitForExit();
                     Assert.True(click.ExitCode == 0, "no button " + button);
                 }
