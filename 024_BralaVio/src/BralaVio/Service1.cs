@@ -217,7 +217,7 @@ namespace BralaVio
         {
             try
             {
-                Rep_Thre.Queue1.Enqueue(e.FullPath.ToString());
+                lock (Rep_Thre.Queue1) Rep_Thre.Queue1.Enqueue(e.FullPath.ToString());
             }
             catch (System.Exception ex)
             {
@@ -233,7 +233,7 @@ namespace BralaVio
                 // Only create and delete events record their path in Del_Make_Folder; rename and
                 // change events are only queued.
                 Flag_Set(e.FullPath.ToString());
-                Rep_Thre.Queue1.Enqueue(e.FullPath.ToString());
+                lock (Rep_Thre.Queue1) Rep_Thre.Queue1.Enqueue(e.FullPath.ToString());
             }
             catch (System.Exception ex)
             {
@@ -247,7 +247,7 @@ namespace BralaVio
             try
             {
                 Flag_Set(e.FullPath.ToString());
-                Rep_Thre.Queue1.Enqueue(e.FullPath.ToString());
+                lock (Rep_Thre.Queue1) Rep_Thre.Queue1.Enqueue(e.FullPath.ToString());
             }
             catch (Exception ex)
             {
@@ -260,7 +260,7 @@ namespace BralaVio
         {
             try
             {
-                Rep_Thre.Queue1.Enqueue(e.FullPath.ToString());
+                lock (Rep_Thre.Queue1) Rep_Thre.Queue1.Enqueue(e.FullPath.ToString());
             }
             catch (System.Exception ex)
             {
