@@ -56,7 +56,7 @@ namespace WSUtil.Tests
                 string message = smtp.Messages[0];
                 string body = Encoding.UTF8.GetString(Convert.FromBase64String(message.Substring(message.IndexOf("\r\n\r\n")).Trim()));
                 Assert.Contains("Log: Application\nSource: BMailTest\nEvent ID: 4321\n", body);
-                Assert.Contains("Message: disk went away", body);
+                Assert.EndsWith("Message: disk went away", body.TrimEnd());
             }
         }
 
