@@ -117,16 +117,19 @@ namespace WSUtil.Tests
             Assert.False(File.Exists(Scripts + "/diskpartScript.vbs"));
         }
 
-        [Fact]
-        public void SystemRAIDRestoreMirrorsTheSystemDiskAndItsBootEntries()
+        [Theory]
+        [InlineData("1", "created")]
+        [InlineData("1 m1", "restored")]   // a system mirror whose second disk is gone, a new disk in bay 2
+        public void SystemRAIDRestoreMirrorsTheSystemDiskAndItsBootEntries(string members, string done)
         {
+            File.WriteAllText(State, Regex.Replace(File.ReadAllText(State), "^vol1.disks=.*$", "vol1.disks=" + members, RegexOptions.Multiline));
             Control<ComboBox>("comboBox1").SelectedIndex = 1;
             Assert.True(Control<ListView>("listView1").Items[0].Checked);   // the system disk, checked by the form
             Control<ListView>("listView1").Items[1].Checked = true;
             Control<Button>("button1").PerformClick();
 
             lock (messages) Assert.Equal(new[] { "Everything on disk 2 will be erased and the disk added to the system mirror.\nContinue?",
-                "The system RAID was created.\nRestart the computer now?" }, messages);
+                "The system RAID was " + done + ".\nRestart the computer now?" }, messages);
             Assert.Equal("1 2|0", Device("vol1.disks") + "|" + Device("vol1.rebuild"));
             string bcd = File.ReadAllText(TestDrive.Path + "/device/efi/hdd2/EFI/Microsoft/Boot/BCD");
             Assert.Contains("Windows Boot Manager Clone", bcd);
