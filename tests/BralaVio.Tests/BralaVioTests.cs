@@ -98,6 +98,10 @@ namespace WSUtil.Tests
                 // The service was restarted: the row says so, and the launcher's lock file names it.
                 Assert.Equal("Synchronizing", Field<DataGridView>(form, "m_GridReplicationList").Rows[0].Cells[1].Value);
                 Assert.True(File.Exists(TestDrive.Path + "/run/Replication.lock"));
+
+                Directory.CreateDirectory(TestDrive.Path + "/src/b");   // a second Save replaces the first one's pattern folder
+                Assert.Equal(new[] { "Save the replication settings?" }, Save(form, @"C:\src\b", "nas@share"));
+                Assert.Equal("._*\0Icon\r\0", File.ReadAllText(Etc + "/exclude/Replication/Replication_00.eptn"));
             }
             finally
             {

@@ -1893,9 +1893,12 @@ namespace BralaVio
             DataGridView dgv = (DataGridView)sender;
 
             // 選択セルが複数ある場合は、セレクトモードを抜ける
-            if (dgv.SelectedCells.Count != 1)
+            if (dgv.SelectedCells.Count != 1 || dgv.CurrentRow.IsNewRow)
             {
-                // With several cells selected, edit mode is not entered.
+                // With several cells selected, edit mode is not entered. Nor in the new row, where a
+                // keystroke starts the edit: Mono's grid adds the new row to the list whenever an edit
+                // in it ends, typed in or not, and moves to the next new row, so an edit forced here
+                // leaves an empty row behind.
                 return;
             }
 

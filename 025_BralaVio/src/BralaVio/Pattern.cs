@@ -60,7 +60,7 @@ namespace BralaVio
                 if (Directory.Exists(PtnFolderName))
                 {
                     // DirectoryInfo̍쐬
-                    DirectoryInfo dirInfo = new DirectoryInfo(PtnFolderName.ToLower());
+                    DirectoryInfo dirInfo = new DirectoryInfo(PtnFolderName);
 
                     // ǂݎpĂ @
                     RemoveReadonlyAttribute(dirInfo);
