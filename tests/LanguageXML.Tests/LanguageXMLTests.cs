@@ -17,7 +17,7 @@ namespace WSUtil.Tests
             Assert.Equal(0, lang.Open(TestDrive.WSUtil + "/Backup_Replication/ReplicationSetting.xml"));
 
             Assert.Equal("Error", lang.GetLangText("Msg_Title_Error"));
-            Assert.Contains("\\n", lang.GetLangText("Msg_Warning_06"));
+            Assert.Contains("\\n", lang.GetLangText("Msg_Warning_Password_Change"));
             Assert.Equal("", lang.GetLangText("No_Such_Key"));
             Assert.Equal(-1, lang.GetLangTextID("No_Such_Key"));
 
