@@ -35,12 +35,18 @@ namespace WSUtil.Tests
             void Answer()
             {
                 for (; !done; Thread.Sleep(50))
-                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+                {
+                    Form[] boxes;
+                    // the UI thread opens and closes forms while this walks OpenForms: a walk that fails is made again next round
+                    try { boxes = Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray(); }
+                    catch (Exception) { continue; }
+                    foreach (Form box in boxes)
                         if (seen.Add(box))
                         {
                             lock (Texts) Texts.Add((string)box.GetType().GetField("msgbox_text", Any).GetValue(box));
                             box.BeginInvoke((Action)(() => box.DialogResult = DialogResult.OK));
                         }
+                }
             }
 
             public void Dispose() { done = true; }

@@ -120,8 +120,14 @@ namespace WSUtil.Tests
             void CloseDialogs()
             {
                 for (;; Thread.Sleep(50))
-                    foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Text == "DebugWrapper").ToArray())
+                {
+                    Form[] shown;
+                    // the UI thread opens and closes forms while this walks OpenForms: a walk that fails is made again next round
+                    try { shown = Application.OpenForms.Cast<Form>().Where(f => f.Text == "DebugWrapper").ToArray(); }
+                    catch (Exception) { continue; }
+                    foreach (Form dialog in shown)
                         if (dialogs.Add(dialog)) dialog.BeginInvoke((Action)dialog.Close);
+                }
             }
         }
 

@@ -60,12 +60,18 @@ namespace WSUtil.Tests
         {
             var seen = new HashSet<Form>();
             for (;; Thread.Sleep(100))
-                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+            {
+                Form[] boxes;
+                // the UI thread opens and closes forms while this walks OpenForms: a walk that fails is made again next round
+                try { boxes = Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray(); }
+                catch (Exception) { continue; }
+                foreach (Form box in boxes)
                     if (seen.Add(box))
                     {
                         lock (messages) messages.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box));
                         box.BeginInvoke((Action)(() => box.DialogResult = DialogResult.OK));
                     }
+            }
         }
 
         T Control<T>(string name)
