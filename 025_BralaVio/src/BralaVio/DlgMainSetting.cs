@@ -1892,6 +1892,11 @@ namespace BralaVio
         {
             DataGridView dgv = (DataGridView)sender;
 
+            // The grid takes the keyboard focus, so that a keystroke starts the edit. On Mono no control
+            // has the focus once a dialog has closed, and a click does not focus the grid again while it
+            // is still the form's active control.
+            dgv.Focus();
+
             // 選択セルが複数ある場合は、セレクトモードを抜ける
             if (dgv.SelectedCells.Count != 1 || dgv.CurrentRow.IsNewRow)
             {
