@@ -31,6 +31,13 @@ namespace BralaVio.GUI
             // Must follow InitializeComponent: it swaps the designer's type placeholder for this
             // instance, so the text box reads and writes this object's Password.
             this.dlgSettingSearchPasswordBindingSource.DataSource = this;
+            // Runs after RegisterButton_Click. On Mono no control has the keyboard focus once its
+            // message box has closed, and a click does not give it back, so an OK that leaves the
+            // dialog open gives it to the password box for the correction.
+            this.RegisterButton.Click += (sender, e) =>
+            {
+                if (this.DialogResult != DialogResult.OK) this.PasswordTextBox.Focus();
+            };
         }
 
         protected override void Dispose(bool disposing)
