@@ -97,10 +97,12 @@ namespace BackupTaskSync
                 Environment.Exit(-1);
             }
 
-            // Task not in the failed list: report a recovery for it (BackupError with true).
+            // Task already in the failed list (an earlier run failed): a recovery is reported for it once every pair
+            // succeeds (BackupError with true).
+            bool recovery_flg = false;
             if (List_File.ErrorTaskList_check(Rs.Task_name, retry_flg, ref Rs.error_log) == false)
             {
-                ErrorNotify.BackupError(true, task_no);
+                recovery_flg = true;
             }
 
             string eventlogmsg;
@@ -114,7 +116,7 @@ namespace BackupTaskSync
 
             RsyncSetting.RsyncSetting_Initialize(Error_String);
 
-            // When retry is disabled and the task is not in the failed list, it logs, reports an
+            // When retry is disabled and the task is already in the failed list, it logs, reports an
             // error and exits without syncing anything.
             if (Dl.Replication_List.Error_Retry == false && List_File.ErrorTaskList_check(Rs.Task_name, retry_flg, ref Rs.error_log) == false)
             {
@@ -233,6 +235,10 @@ namespace BackupTaskSync
             // Reached only when every pair succeeded; an empty list also ends here with 0.
             eventlogmsg = "BackupTask [" + Rs.Task_name + "] End" + "\r\n";
             EventLog.WriteEntry(Error_String.Source_Names, eventlogmsg, EventLogEntryType.Information, 10001);
+            if (recovery_flg == true)
+            {
+                ErrorNotify.BackupError(true, task_no);
+            }
             return (0);
         }
     }
