@@ -116,10 +116,10 @@ namespace BackupTaskSync
 
                 proc.WaitForExit();
 
-                // Each reader gets only 10 ms after exit to finish before it is aborted, so very
-                // late output can be lost from the log.
-                if (Rsync_error_thread.Join(10) == false) Rsync_error_thread.Abort();
-                if (Rsync_output_thread.Join(10) == false) Rsync_output_thread.Abort();
+                // Each reader is waited on until it has read its pipe to the end, so output still
+                // buffered at exit reaches the log.
+                Rsync_error_thread.Join();
+                Rsync_output_thread.Join();
 
                 // Info log
                 RsyncModule.EventUtil.Info(EventStr.Source_Names, "command\r\nrsync.exe " + Command, 10012);
