@@ -100,7 +100,18 @@ namespace BiosWrapperLibrary
       }
       // Capacity in decimal GB from the sector count, e.g. 97696368 + 1953504 * 950 sectors gives
       // 950 + 50 = 1000; the division is integer, so Math.Round has nothing left to round.
-      UInt64 capacity = (UInt64)Math.Round((double)((this.TotalSectorSize - 97696368) / 1953504 + 50));
+      UInt64 capacitySectors = this.TotalSectorSize;
+      Int32 word106 = data[212] | (data[213] << 8);
+      if ((word106 & 0xD000) == 0x5000 && data.Length > 237)
+      {
+        // Words 117-118 give the logical sector size in 16-bit words; scale the count to 512-byte sectors.
+        UInt64 logicalWords = (UInt64)data[234] | ((UInt64)data[235] << 8) | ((UInt64)data[236] << 16) | ((UInt64)data[237] << 24);
+        if (logicalWords > 256)
+        {
+          capacitySectors = this.TotalSectorSize * logicalWords / 256;
+        }
+      }
+      UInt64 capacity = (UInt64)Math.Round((double)((capacitySectors - 97696368) / 1953504 + 50));
       // Decimal GB to binary GiB, truncated: 1000 becomes 931.
       this.Size = (Int32)Math.Round((double)(capacity * 1000 * 1000 * 1000 / 1024 / 1024 / 1024));
 
