@@ -93,6 +93,17 @@ namespace WSUtil.Tests
             }
         }
 
+        [Fact]
+        public void AMailTheServerRefusesLeavesTheNextOneToBeSent()
+        {
+            using (var smtp = new FakeServer { RefusedRecipient = "a@example.com" })
+            {
+                BMailSend(Settings(smtp.Port), "21", "2");
+
+                Assert.Equal(new[] { "To: b@example.com" }, smtp.Messages.Select(m => m.Split('\n')[1].Trim()));
+            }
+        }
+
         static int BMailSend(string settings, params string[] args)
         {
             File.WriteAllText(Dir + "/BMailSetting.xml", settings);
@@ -118,13 +129,16 @@ namespace WSUtil.Tests
         /// <summary>
         /// Answers one client at a time: SMTP (EHLO, HELO, STARTTLS, AUTH LOGIN/CRAM-MD5, MAIL, RCPT, DATA, QUIT) or,
         /// when made with another server's log, POP (USER, PASS, QUIT). Log holds each command in order ("235" after
-        /// a sign-in with the right password, "TLS" once TLS is up), Messages each mail's DATA.
+        /// a sign-in with the right password, "TLS" once TLS is up), Messages each mail's DATA. A MAIL while a mail is
+        /// open (not ended by DATA or RSET) is refused, and so is RCPT for RefusedRecipient.
         /// </summary>
         class FakeServer : IDisposable
         {
             public readonly List<string> Log;
             public readonly List<string> Messages = new List<string>();
             public string EhloReply = "250-fake.example\r\n250-AUTH LOGIN CRAM-MD5\r\n250 STARTTLS\r\n";
+            public string RefusedRecipient;
+            bool mailOpen;
             public readonly int Port;
             readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             readonly bool pop;
@@ -201,8 +215,12 @@ namespace WSUtil.Tests
                         var data = new StringBuilder();
                         for (string l; (l = reader.ReadLine()) != "."; ) data.Append(l).Append("\r\n");
                         lock (Messages) Messages.Add(data.ToString());
+                        mailOpen = false;
                         Reply(stream, "250 queued\r\n");
                     }
+                    else if (command == "MAIL") { Reply(stream, mailOpen ? "503 nested MAIL\r\n" : "250 ok\r\n"); mailOpen = true; }
+                    else if (command == "RCPT" && RefusedRecipient != null && line.Contains(RefusedRecipient)) Reply(stream, "550 no such user\r\n");
+                    else if (command == "RSET") { mailOpen = false; Reply(stream, "250 ok\r\n"); }
                     else if (command == "QUIT") { Reply(stream, "221 bye\r\n"); return; }
                     else Reply(stream, "250 ok\r\n");
                 }

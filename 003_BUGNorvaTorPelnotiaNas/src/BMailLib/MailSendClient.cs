@@ -131,6 +131,13 @@ namespace BUG.NorvaTor.Pelnotia.Nas.BMailLib
 					catch(Exception ex) {
 						Logger.ExceptionError(ex);
 						errMessage += msg.From + System.Environment.NewLine;
+						// Clear the open mail transaction so the next message can start.
+						try {
+							SendAndReceive("RSET");
+						}
+						catch(Exception rsetEx) {
+							Logger.ExceptionError(rsetEx);
+						}
 					}
 				}
 	
