@@ -151,7 +151,13 @@ namespace BUG.NorvaTor.Pelnotia.Nas.BMailLib
 			}
 			finally {
 				if (this.m_Connection != null && this.m_Connection.IsConnected) {
-					SendAndReceive(MailSendConsts.SmtpQuit);
+					// A server that has already closed makes this QUIT throw; the close below still runs.
+					try {
+						SendAndReceive(MailSendConsts.SmtpQuit);
+					}
+					catch(Exception quitEx) {
+						Logger.ExceptionError(quitEx);
+					}
 				}
 				if (this.m_Connection != null) {
 					this.m_Connection.Close();

@@ -101,7 +101,7 @@ namespace BUG.NorvaTor.Pelnotia.Nas.BMailLib {
               ResultX509ChainStatusFlags = s.Status;
             });
 
-            if(accept) {
+            if(accept && (inErrors & ~SslPolicyErrors.RemoteCertificateChainErrors) == 0) {
               result = true;
             }
           }
@@ -259,6 +259,9 @@ namespace BUG.NorvaTor.Pelnotia.Nas.BMailLib {
         do {
           readLength = 0;
           readLength = m_Stream.Read(dReceivedBytes, 0, dReceivedBytes.Length);
+          if(0 == readLength) {
+            throw new IOException("The connection was closed by the server.");
+          }
 
           memoryStream.Write(dReceivedBytes, 0, readLength);
 
