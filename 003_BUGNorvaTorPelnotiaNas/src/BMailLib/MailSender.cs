@@ -273,7 +273,7 @@ namespace BUG.NorvaTor.Pelnotia.Nas.BMailLib
                         break;
                 }
                 oSendParams.SslTlsMode = sslTlsMode;
-                oSendParams.SslTlsProtocol = SslProtocols.Default;
+                oSendParams.SslTlsProtocol = SslProtocols.Tls | SslProtocols.Tls11 | SslProtocols.Tls12;
                 oSendParams.AcceptUntrustedRootOnSslTls = this.m_SettingParams.AcceptUntrustedRoot;
 
                 // メールの設定
