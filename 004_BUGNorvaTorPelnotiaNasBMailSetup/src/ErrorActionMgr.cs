@@ -71,6 +71,7 @@ namespace BUG.NorvaTor.Pelnotia.Nas.BMailSetup
             catch (Exception ex)
             {
                 Logger.ExceptionError(ex);
+                throw;
             }
             finally
             {
