@@ -70,7 +70,7 @@ namespace BUG.NorvaTor.Pelnotia.Nas.BMailSetup
             try
             {
                 // Copied on every keystroke so the OK state tracks the box. The ASCII check
-                // happens only in TextBox_Validating.
+                // happens in TextBox_Validating and, for OK, in CheckValues.
                 m_ToAddress = m_ToAddressTextBox.Text;
             }
             catch (Exception ex)
@@ -153,6 +153,13 @@ namespace BUG.NorvaTor.Pelnotia.Nas.BMailSetup
         {
             outControl = null;
             outMessage = String.Empty;
+
+            if (StringUtils.HasNonAsciiChars(m_ToAddressTextBox.Text))
+            {
+                outControl = m_ToAddressTextBox;
+                outMessage = Resources.Error_InvalidCharsInString;
+                return false;
+            }
 
             return true;
         }
