@@ -21,8 +21,10 @@ internal partial class Module1
 	[DllImport("kernel32", SetLastError=true, CallingConvention=CallingConvention.StdCall)]
 	public static extern void Sleep([MarshalAs(UnmanagedType.U4)] uint dwMilliseconds);
 
-	[DllImport("libcrypto-3", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
-	public static extern void EVP_cleanup();
+	// From version 1.1 on the library releases these tables itself, so this call has nothing to do.
+	public static void EVP_cleanup()
+	{
+	}
 
 	[DllImport("libcrypto-3", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
 	public static extern void ERR_remove_state([MarshalAs(UnmanagedType.U4)] uint pid);
@@ -115,11 +117,10 @@ internal partial class Module1
 	public static extern int closesocket([MarshalAs(UnmanagedType.U4)] uint s);
 
 	/// <summary>
-	/// strcpy_s is bound to the library at this absolute path, so the call works only where that
-	/// file is present and exports the function.
+	/// strcpy_s is bound to the C runtime library, which exports the function.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.I4)]
-	[DllImport("c:\\program files (x86)\\windows kits\\8.1\\lib\\winv6.3\\um\\x86\\wbemuuid", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+	[DllImport("msvcrt", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
 	public static extern unsafe int strcpy_s(sbyte* dst, [MarshalAs(UnmanagedType.U4)] uint dst_size, sbyte* src);
 
 	[return: MarshalAs(UnmanagedType.I4)]
@@ -137,7 +138,7 @@ internal partial class Module1
 	public static extern void SSL_load_error_strings();
 
 	[return: MarshalAs(UnmanagedType.U4)]
-	[DllImport("libssl-1_1", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+	[DllImport("libcrypto-1_1", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
 	public static extern uint ERR_get_error();
 
 	[return: MarshalAs(UnmanagedType.I4)]
@@ -164,8 +165,14 @@ internal partial class Module1
 	public static extern uint GetLastError();
 
 	[return: MarshalAs(UnmanagedType.I4)]
+	public static int SSL_library_init()
+	{
+		return OPENSSL_init_ssl(0UL, System.IntPtr.Zero);
+	}
+
+	[return: MarshalAs(UnmanagedType.I4)]
 	[DllImport("libssl-1_1", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
-	public static extern int SSL_library_init();
+	private static extern int OPENSSL_init_ssl(ulong opts, System.IntPtr settings);
 
 	[return: MarshalAs(UnmanagedType.I4)]
 	[DllImport("msvcrt", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
