@@ -120,7 +120,7 @@ namespace SelreNex
 
         public static string GetAppName()
         {
-            return ForceEndSeparator(AppDomain.CurrentDomain.SetupInformation.ApplicationName);
+            return AppDomain.CurrentDomain.SetupInformation.ApplicationName;
         }
 
         public static bool CheckFileName(string inFileName)
