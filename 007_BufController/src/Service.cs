@@ -249,8 +249,7 @@ namespace BufController
                         if (powerbuttonpushed)
                         {
                             // Each pass is about 100 ms, so 10000 means about 10 s of holding. The
-                            // count never drops back, so any presses adding up to 10 s after the
-                            // first one still force shutdown.
+                            // count starts again from zero when the button is released.
                             powerButtonCount += 100;
 
                             if (powerButtonCount >= 10000)
@@ -268,6 +267,11 @@ namespace BufController
                         {
                             powerbuttonpushed = true;
                             AltaLin.Micon.BuzzerOnBoot(bt);
+                        }
+                        else if (newstatus != BT_BUTTON_STATUS.BN_PRESSED)
+                        {
+                            powerbuttonpushed = false;
+                            powerButtonCount = 0;
                         }
                         buttonstatus = newstatus;
                         Thread.Sleep(100);

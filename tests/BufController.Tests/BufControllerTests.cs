@@ -62,11 +62,17 @@ namespace WSUtil.Tests
             return false;
         }
 
-        /// <summary>A value of the simulated device (LEDs, LCD rows).</summary>
+        /// <summary>A value of the simulated device (LEDs, LCD rows, the power button).</summary>
         public static string Device(string key)
         {
             string line = ReadLines(TestDrive.Path + "/device/state.txt").FirstOrDefault(l => l.StartsWith(key + "="));
             return line == null ? null : line.Substring(key.Length + 1);
+        }
+
+        public static void SetDevice(string key, string value)
+        {
+            string path = TestDrive.Path + "/device/state.txt";
+            File.WriteAllLines(path, File.ReadAllLines(path).Select(l => l.StartsWith(key + "=") ? key + "=" + value : l));
         }
 
         public static string[] ReadLines(string path)
@@ -104,6 +110,18 @@ namespace WSUtil.Tests
             int before = clockWrites();
 
             Assert.True(Services.WaitFor(() => clockWrites() >= before + 2));
+        }
+
+        [Fact]
+        public void AShortPressOfThePowerButtonForcesNoShutdown()
+        {
+            Services.SetDevice("button.power", "2");
+            Thread.Sleep(500);
+            Services.SetDevice("button.power", "1");
+            // A press held for 10 s forces the shutdown; this one was let go long before.
+            Thread.Sleep(15000);
+
+            Assert.DoesNotContain(new EventLog("Application").Entries.Cast<EventLogEntry>(), e => e.Source == "EventCreate" && e.InstanceId == 300);
         }
 
         [Fact]
