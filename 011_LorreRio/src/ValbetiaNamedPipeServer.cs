@@ -508,6 +508,10 @@ namespace LorreRio
                     }
 
                     nasInfo = (NasInfo)ss.ReadXML(typeof(NasInfo));
+                    if (nasInfo == null)
+                    {
+                        return receiveSuccessed;
+                    }
                     receiveSuccessed = true;
 
                     // 取得後、処理が完了したことをレスポンスする
