@@ -89,11 +89,10 @@ namespace MegaCliWrapperLibrary
             }
             cmd += CONTROLLER;
 
-            // The tool's output is discarded, so this method returns true whenever the tool
-            // starts, whatever the result of the command.
-            getCliResult(cmd);
-
-            ret = true;
+            // Returns true only when the tool finishes in time with exit code 0.
+            int exitcode;
+            string result;
+            ret = getCliResultEx(cmd, out exitcode, out result) && exitcode == 0;
 
             return ret;
         }
@@ -643,6 +642,12 @@ namespace MegaCliWrapperLibrary
             // 起動
             p.Start();
 
+            // Output is read on a separate thread so a full pipe cannot stall the tool.
+            string output = "";
+            Thread reader = new Thread(() => { output = p.StandardOutput.ReadToEnd(); });
+            reader.IsBackground = true;
+            reader.Start();
+
             // Polls for at most 20 cycles of TIMEOUT_MEGACLI_CHECK_CYCLE (20 x 100 ms = about 2
             // s). If the tool is still running after that, the method returns false and the exit
             // code stays 0. TIMEOUT_MEGACLI is not used here.
@@ -663,7 +668,10 @@ namespace MegaCliWrapperLibrary
             }
 
             // 出力を読み取る
-            _result = p.StandardOutput.ReadToEnd();
+            if (reader.Join(ret ? Timeout.Infinite : 0))
+            {
+                _result = output;
+            }
 
             _result = _result.Replace("\r", "\n");
 
