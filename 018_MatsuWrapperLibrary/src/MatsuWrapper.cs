@@ -635,8 +635,16 @@ namespace MatsuWrapperLibrary
 				}
 
 				// 結果の確認
+				int retry = 0;
 				do
 				{
+					if (retry++ >= 50)
+					{
+						Logger.Error("setHddPower wha_getHDDPower timeout(" + handle + ")");
+						ret_code = OP_FAILURE;
+						break;
+					}
+
 					// wait
 					System.Threading.Thread.Sleep(100);
 
