@@ -35,17 +35,23 @@ public class setEventLog
         // startdEventLog must have initialized lpLogSection before this is called, and endEventLog
         // must not run while any thread may still log.
         Module1.EnterCriticalSection(lpLogSection);
-        tid = Module1.GetCurrentThreadId();
-        dicIpAddress.TryGetValue(tid, out stIP);
-        // A thread that never called SetIpAddress still logs, with its thread id in place of the
-        // IP.
-        if (stIP == null)
+        try
         {
-            stIP = string.Format("Error [{0}] not found.", tid);
+            tid = Module1.GetCurrentThreadId();
+            dicIpAddress.TryGetValue(tid, out stIP);
+            // A thread that never called SetIpAddress still logs, with its thread id in place of the
+            // IP.
+            if (stIP == null)
+            {
+                stIP = string.Format("Error [{0}] not found.", tid);
+            }
+            stwriteMessage = string.Format("{0} : IP[{1}] [{2}],[{3}],[{4}]", message, stIP, Module1.GetLastError(), Module1.ERR_get_error(), Module1.WSAGetLastError());
+            eventlog.WriteEntry(stwriteMessage, type, (int)eventID);
         }
-        stwriteMessage = string.Format("{0} : IP[{1}] [{2}],[{3}],[{4}]", message, stIP, Module1.GetLastError(), Module1.ERR_get_error(), Module1.WSAGetLastError());
-        eventlog.WriteEntry(stwriteMessage, type, (int)eventID);
-        Module1.LeaveCriticalSection(lpLogSection);
+        finally
+        {
+            Module1.LeaveCriticalSection(lpLogSection);
+        }
     }
 
     public unsafe void startdEventLog()
