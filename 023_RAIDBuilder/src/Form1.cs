@@ -420,7 +420,7 @@ namespace RAIDBuilder
             Dictionary<int, int> set_list = new Dictionary<int, int>();
             foreach (HardDrive h in hdd)
             {
-                set_list.Add(h.GetSCSIBus(), 0);
+                set_list[h.GetSCSIBus()] = 0;
             }
 
             int j;
