@@ -394,6 +394,7 @@ namespace BralaVio
 				pc.StartInfo.Arguments = arg;
 
 				pc.Start();
+				var errorRead = pc.StandardError.ReadToEndAsync();
 
 
 				// Polls every 500 ms, so clearing thread_flag kills the tool within about half a
@@ -409,7 +410,7 @@ namespace BralaVio
 					pc.Refresh();
 				}
 
-				baseerror = pc.StandardError.ReadToEnd();
+				baseerror = errorRead.Result;
 			}
 			catch (Exception error)
 			{
