@@ -308,6 +308,11 @@ namespace Replication
                 process.StartInfo.StandardErrorEncoding = Encoding.UTF8;
                 process.StartInfo.Arguments = str;
                 process.Start();
+                StreamReader errReader = process.StandardError;
+                string errText = null;
+                Thread errThread = new Thread(delegate () { errText = errReader.ReadToEnd(); });
+                errThread.IsBackground = true;
+                errThread.Start();
                 // Polls every 500 ms and kills the tool once Sonar_flag is cleared, so a stop does
                 // not wait for discovery.
                 while (!process.HasExited)
@@ -319,7 +324,8 @@ namespace Replication
                     }
                     process.Refresh();
                 }
-                str2 = process.StandardError.ReadToEnd();
+                errThread.Join();
+                str2 = errText;
             }
             catch (Exception exception)
             {
