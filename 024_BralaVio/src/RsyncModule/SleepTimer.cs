@@ -127,8 +127,13 @@ namespace RsyncModule
 
 			// The state object is this same instance, passed in SetTimer.
 			SleepTimer _st = (SleepTimer)_obj;			//タイマー満了時
+			AutoResetEvent _ev = _st.TimerFinish;
+			if (_ev == null)
+			{
+				return;
+			}
 			_st.Result = true;
-			_st.TimerFinish.Set();
+			_ev.Set();
 		}
 
 	}
