@@ -454,8 +454,12 @@ namespace BralaVio
                 outputst.StartInfo.StandardErrorEncoding = Encoding.UTF8;
                 outputst.StartInfo.Arguments = ArgumentText;
                 outputst.Start();
+                String errText = null;
+                System.Threading.Thread errThread = new System.Threading.Thread(() => { errText = outputst.StandardError.ReadToEnd(); });
+                errThread.IsBackground = true;
+                errThread.Start();
                 // Polls every 500 ms. Once thread_flag turns false, the process is killed and the
-                // loop ends when it exits. stderr is read only after exit.
+                // loop ends when it exits. stderr is read on a separate thread while it runs.
                 while (outputst.HasExited == false)
                 {
                     //****** サービスを停止 ******
@@ -466,7 +470,8 @@ namespace BralaVio
                     }
                     outputst.Refresh();
                 }
-                error_log = outputst.StandardError.ReadToEnd();
+                errThread.Join();
+                error_log = errText;
             }
             catch(Exception ex)
             {
