@@ -1441,6 +1441,7 @@ namespace BralaVio
                         }
                     }
                 }
+                flag = true;
                 sr.Close();
                 return flag;
             }
@@ -1519,6 +1520,7 @@ namespace BralaVio
                         }
                     }
                 }
+                flag = true;
                 sr.Close();
                 return flag;
             }
