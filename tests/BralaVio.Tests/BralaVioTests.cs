@@ -15,7 +15,7 @@ namespace WSUtil.Tests
 {
     /// <summary>
     /// The replication settings window (025 DlgMainSetting) and the backup folder dialog (026 DlgSetBackupDir), driven
-    /// through their own handlers; every message box is answered OK and its text kept.
+    /// through their own handlers; every message box is answered (OK unless told) and its text kept.
     /// </summary>
     public class BralaVioTests
     {
@@ -23,14 +23,15 @@ namespace WSUtil.Tests
         static string Etc { get { return TestDrive.Path + "/cygwin/etc"; } }
         const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
-        /// <summary>Answers each message box that opens with OK and keeps its text.</summary>
+        /// <summary>Answers each message box that opens with the given answer and keeps its text.</summary>
         class Boxes : IDisposable
         {
             public readonly List<string> Texts = new List<string>();
             readonly HashSet<Form> seen = new HashSet<Form>();
+            readonly DialogResult answer;
             volatile bool done;
 
-            public Boxes() { new Thread(Answer) { IsBackground = true }.Start(); }
+            public Boxes(DialogResult answer) { this.answer = answer; new Thread(Answer) { IsBackground = true }.Start(); }
 
             void Answer()
             {
@@ -44,7 +45,7 @@ namespace WSUtil.Tests
                         if (seen.Add(box))
                         {
                             lock (Texts) Texts.Add((string)box.GetType().GetField("msgbox_text", Any).GetValue(box));
-                            box.BeginInvoke((Action)(() => box.DialogResult = DialogResult.OK));
+                            box.BeginInvoke((Action)(() => box.DialogResult = answer));
                         }
                 }
             }
@@ -52,9 +53,9 @@ namespace WSUtil.Tests
             public void Dispose() { done = true; }
         }
 
-        static List<string> Click(object form, string handler)
+        static List<string> Click(object form, string handler, DialogResult answer = DialogResult.OK)
         {
-            using (var boxes = new Boxes())
+            using (var boxes = new Boxes(answer))
             {
                 form.GetType().GetMethod(handler, Any).Invoke(form, new object[] { null, EventArgs.Empty });
                 return boxes.Texts;
@@ -113,6 +114,24 @@ namespace WSUtil.Tests
             {
                 Close(form);
                 if (service.Status != ServiceControllerStatus.Stopped) service.Stop();
+            }
+        }
+
+        [Fact]
+        public void CancellingTheCloseOfAWindowWithUnsavedChangesKeepsItsWorkerRunning()
+        {
+            Form form = MainWindow();
+            try
+            {
+                Field<ToolStripButton>(form, "m_TBtnResync").Enabled = false;   // as after an edit not yet saved
+                Assert.Equal(new[] { "Discard the changes that have not been saved?" }, Click(form, "m_BtnOk_Click", DialogResult.Cancel));
+
+                Assert.True(form.Visible);
+                Assert.True(Field<Thread>(form, "thread_rsync").IsAlive);
+            }
+            finally
+            {
+                Close(form);
             }
         }
 

@@ -1688,6 +1688,14 @@ namespace BralaVio
                 if (result == DialogResult.Cancel)
                 {
                     e.Cancel = true;
+                    // 閉じるボタンで停止済みのワーカーを再開する
+                    if (!thread_end)
+                    {
+                        apli_flag = true;
+                        thread_end = true;
+                        thread_rsync = new Thread(this.Rsync_Control);
+                        thread_rsync.Start();
+                    }
                     return;
                 }
             }
