@@ -62,6 +62,12 @@ namespace BralaVio
 			// Reset to true for each run. A throwing Stop or Start sets it to false, so false
 			// means a step failed.
 			error = true;
+			// The worker sets the bar through Invoke, which needs the window handle, and the caller
+			// starts it before ShowDialog.
+			if (!this.IsHandleCreated)
+			{
+				this.CreateHandle();
+			}
 			Wait_thread = new System.Threading.Thread(new ThreadStart(this.Service_ReStart));
 			Wait_thread.Start();
 		}
@@ -80,9 +86,12 @@ namespace BralaVio
 
 				// There are four steps: stop sent, stopped, start sent, and the running wait
 				// ended. Four increments reach Maximum.
-				ProgressBar.Minimum = 0;
-				ProgressBar.Maximum = 4;
-				ProgressBar.Value = 0;
+				this.Invoke(new MethodInvoker(delegate()
+				{
+					ProgressBar.Minimum = 0;
+					ProgressBar.Maximum = 4;
+					ProgressBar.Value = 0;
+				}));
 
 				if (ctr.Status != ServiceControllerStatus.Stopped)
 				{
@@ -102,7 +111,7 @@ namespace BralaVio
 					}
 				}
 
-				ProgressBar.Value += 1;
+				this.Invoke(new MethodInvoker(delegate() { ProgressBar.Value += 1; }));
 				// This loop has no time limit. It polls every 500 ms until the service reports
 				// Stopped, and if the service is seen Running again, it waits 3 s and sends Stop
 				// once more.
@@ -127,7 +136,7 @@ namespace BralaVio
 					}
 					Thread.Sleep(500);
 				}
-				ProgressBar.Value += 1;
+				this.Invoke(new MethodInvoker(delegate() { ProgressBar.Value += 1; }));
 
 				Thread.Sleep(1000);
 				try
@@ -142,7 +151,7 @@ namespace BralaVio
 						MessageBox.Show(this, cLanguage.GetLangText("Msg_Error_05"), cLanguage.GetLangText("Msg_Title_Error"), MessageBoxButtons.OK, MessageBoxIcon.Error);
 					}));
 				}
-				ProgressBar.Value += 1;
+				this.Invoke(new MethodInvoker(delegate() { ProgressBar.Value += 1; }));
 
 				timeout_count = 0;
 				// This wait is bounded. The eleventh refresh breaks out after about 10 × 500 ms =
@@ -158,9 +167,12 @@ namespace BralaVio
 					}
 					Thread.Sleep(500);
 				}
-				ProgressBar.Value += 1;
+				this.Invoke(new MethodInvoker(delegate()
+				{
+					ProgressBar.Value += 1;
 
-				ProgressBar.Value = ProgressBar.Maximum;
+					ProgressBar.Value = ProgressBar.Maximum;
+				}));
 			}
 			catch (Exception e)
 			{
