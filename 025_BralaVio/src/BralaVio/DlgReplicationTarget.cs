@@ -66,13 +66,19 @@ namespace BralaVio
         /// </summary>
         private void CleanEvent_Execute()
         {
+            if (this.InvokeRequired) { this.Invoke((MethodInvoker)CleanEvent_Execute); return; }
             if (CleanEvent != null) { // nullのときはイベントハンドラが実行する処理が定義されていないのでnullチェックを行う
                 UpdateEventArgs _e = new UpdateEventArgs();
                 CleanEvent(this, _e);
             }
         }
+        private void ProgressBar_Invoke(MethodInvoker action)
+        {
+            if (this.InvokeRequired) { this.Invoke(action); } else { action(); }
+        }
         private void UpdateEvent_Execute(List<HostFolderInfo> hostlist)
         {
+            if (this.InvokeRequired) { this.Invoke((MethodInvoker)delegate { UpdateEvent_Execute(hostlist); }); return; }
             if (UpdateEvent != null)
             {
                 UpdateEventArgs _e = new UpdateEventArgs();
@@ -435,12 +441,15 @@ namespace BralaVio
             scandata.IpAddress_read(ref readdata);
 
             // IPアドレス直書きでの状態監視
+            ProgressBar_Invoke(delegate
+            {
             if (this.toolStripProgressBar != null)
             {
                 this.toolStripProgressBar.Minimum = 0;
                 this.toolStripProgressBar.Maximum = 100;
                 this.toolStripProgressBar.Value = 0;
             }
+            });
             // The view is cleared before any result of this scan arrives.
             CleanEvent_Execute();
 
@@ -454,8 +463,11 @@ namespace BralaVio
                 // The bar has two steps per saved address plus room for the broadcast. For
                 // example, 3 saved addresses give Maximum 10 and start at 1. Each address adds 1,
                 // so the value is 4 after the loop and 5 after a successful broadcast.
+                ProgressBar_Invoke(delegate
+                {
                 this.toolStripProgressBar.Maximum = (readdata.Count + 2)*2;
                 this.toolStripProgressBar.Value = 1;
+                });
             }
 
             foreach (String ip_str in readdata)
@@ -480,14 +492,14 @@ namespace BralaVio
                         if (Thread_flag == false) { return; }
                     }
                 }
-                if (this.toolStripProgressBar != null){ this.toolStripProgressBar.Value += 1; }
+                ProgressBar_Invoke(delegate { if (this.toolStripProgressBar != null){ this.toolStripProgressBar.Value += 1; } });
                 if (Thread_flag == false) { return; }
             }
 
             // ブロードキャストによる状態監視
             if (scandata.ls_sonar_drive((String)Password, null, true) == true)
             {
-                if (this.toolStripProgressBar != null) { this.toolStripProgressBar.Value += 1; }
+                ProgressBar_Invoke(delegate { if (this.toolStripProgressBar != null) { this.toolStripProgressBar.Value += 1; } });
                 scandata.lslist_read(ref aliveNAS);
             }
             else
@@ -504,12 +516,15 @@ namespace BralaVio
             if (Thread_flag == false) { return; }
             if (this.toolStripProgressBar != null) 
             {
+                ProgressBar_Invoke(delegate
+                {
                 this.toolStripProgressBar.Value = 0;
                 // The bar is reset to start half full. Every found device adds exactly one step,
                 // either as skipped or as scanned, so 4 devices give Maximum 8, a start of 4 and
                 // an end of 8. With no devices both are 0.
                 this.toolStripProgressBar.Maximum = aliveNAS.Count*2;
                 this.toolStripProgressBar.Value = aliveNAS.Count;
+                });
             }
 
             foreach (IpAddressPare _m in aliveNAS)
@@ -522,7 +537,7 @@ namespace BralaVio
                     if (ip_str == _m.m_StrIPaddress)
                     {
                         _flag = true;
-                        toolStripProgressBar.Value += 1;
+                        ProgressBar_Invoke(delegate { toolStripProgressBar.Value += 1; });
                         break;
                     }
                 }
@@ -531,7 +546,7 @@ namespace BralaVio
                     hostlist = new List<HostFolderInfo>();
                     if (scandata.ls_sonar_drive((String)Password, _m.m_StrIPaddress, false) == false)
                     { ErrorIP = ErrorIP + "\r\nIP:" + _m.m_StrIPaddress; }
-                    if (this.toolStripProgressBar != null) { this.toolStripProgressBar.Value += 1; }
+                    ProgressBar_Invoke(delegate { if (this.toolStripProgressBar != null) { this.toolStripProgressBar.Value += 1; } });
                     scandata.dstlist_read(ref hostlist, aliveNAS, false); //Sonarからhostlistを作る
                     UpdateEvent_Execute(hostlist);
                     if (Thread_flag == false) { return; }
@@ -553,15 +568,15 @@ namespace BralaVio
             //全体情報を出力・表示する
             hostlist = new List<HostFolderInfo>();
             scandata.dstlist_read(ref hostlist, aliveNAS, false);
-            if (this.toolStripProgressBar != null) { this.toolStripProgressBar.Value = this.toolStripProgressBar.Maximum; }
+            ProgressBar_Invoke(delegate { if (this.toolStripProgressBar != null) { this.toolStripProgressBar.Value = this.toolStripProgressBar.Maximum; } });
 
             //イベント処理
+            UpdateEvent_Execute(hostlist);
             CleanEvent = null;
             // m_ls_sonar attaches both handlers again on every run, so they are emptied at the end
             // of each run to stop them stacking up.
             UpdateEvent = null;
             Thread_flag = false;
-            UpdateEvent_Execute(hostlist);
 
         }
 
@@ -571,15 +586,20 @@ namespace BralaVio
         private void m_NasList_Clean(object sender, UpdateEventArgs e)
         {
             this.CleanDetectedList();
+            this.m_listHostFolder = new List<HostFolderInfo>();
         }
 
 
         private void m_NasList_Update(object sender, UpdateEventArgs e)
         {
-            // The field is replaced by each batch, while the list view keeps rows from earlier
-            // batches. Only rows from the latest batch can be matched in m_BtnSelect_Click.
-            this.m_listHostFolder = e.HostFolderList;
-            this.UpdateDetectedList(this.m_listHostFolder);
+            // Each batch is added to the field, like the list view keeps rows from earlier
+            // batches. Rows from every batch can be matched in m_BtnSelect_Click.
+            foreach (HostFolderInfo info in e.HostFolderList)
+            {
+                if (!this.m_listHostFolder.Exists(h => h.m_StrHostName == info.m_StrHostName && h.m_StrIPaddress == info.m_StrIPaddress && h.m_StrFolder == info.m_StrFolder))
+                { this.m_listHostFolder.Add(info); }
+            }
+            this.UpdateDetectedList(e.HostFolderList);
         }
 
 
