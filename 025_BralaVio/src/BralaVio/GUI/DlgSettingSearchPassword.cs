@@ -193,6 +193,7 @@ namespace BralaVio.GUI
             var dataList = new DataList(cLanguage);
 
             //使用可能な文字のチェック (a-z,A-Z,0-9)
+            if (this.Password == null) this.Password = string.Empty;
             byte[] buf = Encoding.UTF8.GetBytes(this.Password);
             // ASCII characters encode to one UTF-8 byte each, so any longer byte count means a
             // character outside ASCII.
