@@ -346,7 +346,7 @@ namespace BralaVio
 
 		/// <summary>
 		/// Creates a task that runs the batch file once, at the start date and time. Errors are
-		/// logged, not rethrown, so the caller cannot tell whether registration succeeded.
+		/// logged and then rethrown to the caller.
 		/// </summary>
 		public void Task_One(BackupTask DataObj)
 		{
@@ -393,6 +393,7 @@ namespace BralaVio
 			catch (Exception ex)
 			{
 				EventUtil.ExceptionError("BackupReplication", ex, 10099);
+				throw;
 			}
 			finally
 			{
@@ -452,8 +453,8 @@ namespace BralaVio
 			}
 		}
 		/// <summary>
-		/// Creates a task that repeats every Day_interval days from the start date. Unlike Task_One
-		/// and Task_Run, errors propagate to the caller.
+		/// Creates a task that repeats every Day_interval days from the start date. Unlike
+		/// Task_Run, errors propagate to the caller.
 		/// </summary>
 		public void Task_Day(BackupTask DataObj)
 		{
