@@ -120,6 +120,17 @@ namespace WSUtil.Tests
         }
 
         [Fact]
+        public void ARetryWaitClearedWithoutBeingWaitedOnEndsQuietly()
+        {
+            // As the Replication service's retry loop does when stopping: the wait is set, not started, and cleared, and
+            // its timeout still comes (called here as the timer calls it).
+            var wait = new RsyncModule.SleepTimer();
+            wait.SetTimer(60000);
+            wait.ClearTimer();
+            typeof(RsyncModule.SleepTimer).GetMethod("TimeOutCallback", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(wait, new object[] { wait });
+        }
+
+        [Fact]
         public void ErrorCodeCheckPassesWarningsAndFailsOnEachErrorClassWithItsEvent()
         {
             var messages = new RsyncModule.ErrorString();

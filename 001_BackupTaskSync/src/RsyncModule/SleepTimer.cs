@@ -37,8 +37,8 @@ namespace RsyncModule
 
         public void ClearTimer()
         {
-            // Only drops references; the timer and event are not disposed here, so a pending
-            // callback still holds its own state.
+            // Only drops references; the timer and event are not disposed here, so a callback
+            // still pending finds no event and does nothing.
             this.dgtTimer = null;
             this.timer = null;
             this.TimerFinish = null;
@@ -54,8 +54,13 @@ namespace RsyncModule
         {
             // State is the SleepTimer passed in SetTimer, so Self is this same instance.
             SleepTimer Self = (SleepTimer)_obj;
+            AutoResetEvent finish = Self.TimerFinish;
+            if (finish == null)
+            {
+                return;
+            }
             Self.Result = true;
-            Self.TimerFinish.Set();
+            finish.Set();
         }
     }
 }

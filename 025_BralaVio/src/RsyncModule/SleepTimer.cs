@@ -51,8 +51,13 @@ namespace RsyncModule
         private void TimeOutCallback(Object _obj)
         {
             SleepTimer myself = (SleepTimer)_obj;
+            AutoResetEvent finish = myself.TimerFinish;
+            if (finish == null)
+            {
+                return;
+            }
             myself.Result = true;
-            myself.TimerFinish.Set();
+            finish.Set();
         }
     }
 
