@@ -131,7 +131,7 @@ namespace BUG.Products.Lib.Util {
 		}
 
 		public static string GetAppName() {
-            return FileUtil.ForceEndSeparator(AppDomain.CurrentDomain.SetupInformation.ApplicationName);
+            return AppDomain.CurrentDomain.SetupInformation.ApplicationName;
 		}
 
         public static bool CheckFileName(string inFileName)
