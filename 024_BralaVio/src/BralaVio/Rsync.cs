@@ -78,12 +78,9 @@ namespace BralaVio
                     }
                     rsync_Process.Refresh();
                 }
-                // After the process exits, the reader gets at most 200 ms to finish before it is
-                // aborted.
-                if (!error_Stream_Thread.Join(200))
-                {
-                    error_Stream_Thread.Abort();
-                }
+                // After the process exits, the reader is waited on until it has read its pipe to the
+                // end, so error output still buffered at exit reaches error_log.
+                error_Stream_Thread.Join();
                 EventUtil.Info(EventStr.Source_Names, "command\r\n" + "rsync.exe " + Command, 10012);
             }
             catch (Exception e)
