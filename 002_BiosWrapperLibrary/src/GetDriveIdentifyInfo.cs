@@ -115,9 +115,9 @@ namespace BiosWrapperLibrary
       // Decimal GB to binary GiB, truncated: 1000 becomes 931.
       this.Size = (Int32)Math.Round((double)(capacity * 1000 * 1000 * 1000 / 1024 / 1024 / 1024));
 
-      Int32 wordData108 = data[212];
-      wordData108 |= data[213] << 8;
-      char[] wordData108bStr = Convert.ToString(wordData108, 2).ToCharArray();
+      Int32 wordData106 = data[212];
+      wordData106 |= data[213] << 8;
+      char[] wordData106bStr = Convert.ToString(wordData106, 2).ToCharArray();
       // Sector size guessed as capacity bytes per sector, then snapped to 512 or 4096 when close.
       this.SectorSize = Convert.ToInt32(Convert.ToUInt64(this.Size) * 1024 * 1024 * 1024 / this.TotalSectorSize);
       if (500 < this.SectorSize && this.SectorSize < 521)
@@ -130,13 +130,13 @@ namespace BiosWrapperLibrary
       }
       // A 15-character binary string means bit 14 set and bit 15 clear; index 13 is bit 1, and
       // indexes 0 to 2 are bits 14 to 12, read in reverse as a power-of-two multiplier.
-      if (wordData108bStr.Length == 15 && wordData108bStr[13] == '1')
+      if (wordData106bStr.Length == 15 && wordData106bStr[13] == '1')
       {
-        System.Text.StringBuilder wordData108DStr = new System.Text.StringBuilder();
-        wordData108DStr.Append(wordData108bStr[2]);
-        wordData108DStr.Append(wordData108bStr[1]);
-        wordData108DStr.Append(wordData108bStr[0]);
-        for (Int32 i = 0; i < Convert.ToInt32(wordData108DStr.ToString(),2); i++)
+        System.Text.StringBuilder wordData106DStr = new System.Text.StringBuilder();
+        wordData106DStr.Append(wordData106bStr[2]);
+        wordData106DStr.Append(wordData106bStr[1]);
+        wordData106DStr.Append(wordData106bStr[0]);
+        for (Int32 i = 0; i < Convert.ToInt32(wordData106DStr.ToString(),2); i++)
         {
           this.SectorSize = this.SectorSize * 2;
         }
