@@ -642,11 +642,8 @@ namespace MegaCliWrapperLibrary
             // 起動
             p.Start();
 
-            // Output is read on a separate thread so a full pipe cannot stall the tool.
-            string output = "";
-            Thread reader = new Thread(() => { output = p.StandardOutput.ReadToEnd(); });
-            reader.IsBackground = true;
-            reader.Start();
+            // Output is read while the tool runs, so a full pipe cannot stall it.
+            var outputRead = p.StandardOutput.ReadToEndAsync();
 
             // Polls for at most 20 cycles of TIMEOUT_MEGACLI_CHECK_CYCLE (20 x 100 ms = about 2
             // s). If the tool is still running after that, the method returns false and the exit
@@ -668,9 +665,9 @@ namespace MegaCliWrapperLibrary
             }
 
             // 出力を読み取る
-            if (reader.Join(ret ? Timeout.Infinite : 0))
+            if (outputRead.Wait(ret ? Timeout.Infinite : 0))
             {
-                _result = output;
+                _result = outputRead.Result;
             }
 
             _result = _result.Replace("\r", "\n");

@@ -308,11 +308,7 @@ namespace Replication
                 process.StartInfo.StandardErrorEncoding = Encoding.UTF8;
                 process.StartInfo.Arguments = str;
                 process.Start();
-                StreamReader errReader = process.StandardError;
-                string errText = null;
-                Thread errThread = new Thread(delegate () { errText = errReader.ReadToEnd(); });
-                errThread.IsBackground = true;
-                errThread.Start();
+                var errorRead = process.StandardError.ReadToEndAsync();
                 // Polls every 500 ms and kills the tool once Sonar_flag is cleared, so a stop does
                 // not wait for discovery.
                 while (!process.HasExited)
@@ -324,8 +320,7 @@ namespace Replication
                     }
                     process.Refresh();
                 }
-                errThread.Join();
-                str2 = errText;
+                str2 = errorRead.Result;
             }
             catch (Exception exception)
             {

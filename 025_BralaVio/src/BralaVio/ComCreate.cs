@@ -454,12 +454,9 @@ namespace BralaVio
                 outputst.StartInfo.StandardErrorEncoding = Encoding.UTF8;
                 outputst.StartInfo.Arguments = ArgumentText;
                 outputst.Start();
-                String errText = null;
-                System.Threading.Thread errThread = new System.Threading.Thread(() => { errText = outputst.StandardError.ReadToEnd(); });
-                errThread.IsBackground = true;
-                errThread.Start();
+                var errorRead = outputst.StandardError.ReadToEndAsync();
                 // Polls every 500 ms. Once thread_flag turns false, the process is killed and the
-                // loop ends when it exits. stderr is read on a separate thread while it runs.
+                // loop ends when it exits. stderr is read while it runs.
                 while (outputst.HasExited == false)
                 {
                     //****** サービスを停止 ******
@@ -470,8 +467,7 @@ namespace BralaVio
                     }
                     outputst.Refresh();
                 }
-                errThread.Join();
-                error_log = errText;
+                error_log = errorRead.Result;
             }
             catch(Exception ex)
             {
