@@ -98,11 +98,12 @@ namespace BiosWrapperLibrary
         Logger.Warning("Total Sector Size under 97696368");
         return false;
       }
+      Int32 wordData106 = data[212];
+      wordData106 |= data[213] << 8;
       // Capacity in decimal GB from the sector count, e.g. 97696368 + 1953504 * 950 sectors gives
       // 950 + 50 = 1000; the division is integer, so Math.Round has nothing left to round.
       UInt64 capacitySectors = this.TotalSectorSize;
-      Int32 word106 = data[212] | (data[213] << 8);
-      if ((word106 & 0xD000) == 0x5000 && data.Length > 237)
+      if ((wordData106 & 0xD000) == 0x5000 && data.Length > 237)
       {
         // Words 117-118 give the logical sector size in 16-bit words; scale the count to 512-byte sectors.
         UInt64 logicalWords = (UInt64)data[234] | ((UInt64)data[235] << 8) | ((UInt64)data[236] << 16) | ((UInt64)data[237] << 24);
@@ -115,8 +116,6 @@ namespace BiosWrapperLibrary
       // Decimal GB to binary GiB, truncated: 1000 becomes 931.
       this.Size = (Int32)Math.Round((double)(capacity * 1000 * 1000 * 1000 / 1024 / 1024 / 1024));
 
-      Int32 wordData106 = data[212];
-      wordData106 |= data[213] << 8;
       char[] wordData106bStr = Convert.ToString(wordData106, 2).ToCharArray();
       // Sector size guessed as capacity bytes per sector, then snapped to 512 or 4096 when close.
       this.SectorSize = Convert.ToInt32(Convert.ToUInt64(this.Size) * 1024 * 1024 * 1024 / this.TotalSectorSize);
