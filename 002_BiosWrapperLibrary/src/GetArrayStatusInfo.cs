@@ -44,7 +44,7 @@ namespace BiosWrapperLibrary
 
     public bool unmarshall(byte[] data)
     {
-      // All fixed offsets below, up to 149, are within the first 256 bytes.
+      // All fixed offsets below, up to 151, are within the first 256 bytes.
       if (data.Length < 256)
       {
         return false;
@@ -74,10 +74,9 @@ namespace BiosWrapperLibrary
       TempList = new uint[TEMP_COUNT];
       for (int i = 0; i < TempList.Length; i++)
       {
-        uint msb = data[146 + i];
-        uint lsb = data[147 + i];
-        // Each reading is two bytes, low first, in tenths, truncated to whole units; windows start
-        // one byte apart, so adjacent readings share a byte.
+        uint msb = data[146 + i * 2];
+        uint lsb = data[147 + i * 2];
+        // Each reading is two bytes, low first, in tenths, truncated to whole units.
         TempList[i] = (msb + lsb * 0x100u) / 10;
       }
       return true;

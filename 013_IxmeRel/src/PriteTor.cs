@@ -358,7 +358,6 @@ namespace IxmeRel
                         {
                             temp = tmp.temp;
                         }
-                        break;
                     }
                 }
             }
@@ -2538,6 +2537,8 @@ namespace IxmeRel
                 lock (syncMiconapl)
                 {
                     process.Start();
+                    // Stays -1 unless the tool exits within the wait, so a timeout is not taken for exit code 0.
+                    _exitcode = -1;
                     for (int loop = 0; loop < (TIMEOUT_MICONAPL / TIMEOUT_MICONAPL_CHECK_CYCLE); loop++)
                     {
                         if (process.HasExited == false)
@@ -2552,7 +2553,8 @@ namespace IxmeRel
                             break;
                         }
                     }
-                    _standardoutput = process.StandardOutput.ReadToEnd();
+                    // A tool still running after the wait is not read, as the read would block until it ends.
+                    _standardoutput = ret ? process.StandardOutput.ReadToEnd() : "";
                     _standardoutput = _standardoutput.Replace("\r", "\n");
                     _standardoutput = _standardoutput.Trim();
                 }
@@ -2576,6 +2578,8 @@ namespace IxmeRel
                     lock (syncMiconapl)
                     {
                         process.Start();
+                        // Stays -1 unless the tool exits within the wait, so a timeout is not taken for exit code 0.
+                        _exitcode = -1;
                         for (int loop = 0; loop < (TIMEOUT_MICONAPL / TIMEOUT_MICONAPL_CHECK_CYCLE); loop++)
                         {
                             if (process.HasExited == false)
@@ -2590,7 +2594,8 @@ namespace IxmeRel
                                 break;
                             }
                         }
-                        _standardoutput = process.StandardOutput.ReadToEnd();
+                        // A tool still running after the wait is not read, as the read would block until it ends.
+                        _standardoutput = ret ? process.StandardOutput.ReadToEnd() : "";
                         _standardoutput = _standardoutput.Replace("\r", "\n");
                         _standardoutput = _standardoutput.Trim();
                     }
@@ -3491,7 +3496,7 @@ namespace IxmeRel
             }
             else if (platformType == BT_NAS_PLATFORM.BIOS)
             {
-                BiosWrapperLibrary.BIOS_HDD_LOCATION hddLoc = BiosWrapperLibrary.BIOS_HDD_LOCATION.HL_HDD1;
+                BiosWrapperLibrary.BIOS_HDD_LOCATION hddLoc = (BiosWrapperLibrary.BIOS_HDD_LOCATION)_loc;   // same numbering: HL_IGNORE 0, HL_HDDn n
                 if (hddLoc == BiosWrapperLibrary.BIOS_HDD_LOCATION.HL_IGNORE)
                 {
                     string errstr = "invalid paramater! (" + _loc.ToString() + ")";

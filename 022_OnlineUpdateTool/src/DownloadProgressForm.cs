@@ -107,6 +107,10 @@ namespace OnlineUpdateTool
                     {
                         SelreNex.Logger.Notice("Download timeout.");
                         this.DownloadProgressResult = DOWNLOADPROGRESS_RESULT.TIMEOUT;
+                        // The stalled download is cancelled, and its completion, which would record
+                        // CANCEL over TIMEOUT and touch the closed form, is no longer handled.
+                        this.webClient.DownloadFileCompleted -= this.webClient_DownloadFileCompleted;
+                        this.webClient.CancelAsync();
                         break;
                     }
 

@@ -253,8 +253,8 @@ namespace SugiWrapperLibrary
         public const int HDD_ARRAY_COUNT = 8;       // SUGI_HDD_LOCATION数
 
         /// <summary>
-        /// -1 marks "not read yet". After the first read, getBoardId returns this cached value
-        /// without opening the device.
+        /// -1 marks "not read yet". After the first successful read, getBoardId returns this cached
+        /// value without opening the device.
         /// </summary>
         int m_board_id;     // Board ID
 
@@ -290,8 +290,11 @@ namespace SugiWrapperLibrary
 
               // Get board id
               SUGI_HW_PLATFORM rtn_id = SUGI_HW_PLATFORM.SUGI_UNKNOWN;
-              sugi_getBoardID(hDevice, ref rtn_id); 
-              m_board_id = (int)rtn_id;
+              // Cached only when read, so a failed read gives -1 and the next call asks again.
+              if(sugi_getBoardID(hDevice, ref rtn_id) == OP_SUCCESS)
+              {
+                m_board_id = (int)rtn_id;
+              }
 
               // Close
               _id = m_board_id;
@@ -310,8 +313,8 @@ namespace SugiWrapperLibrary
         }
 
         /// <summary>
-        /// On success tiBuf is replaced by a new three-entry array; on failure the caller's array
-        /// is left as it was. Returns OP_SUCCESS, OP_FAILURE or the sugi_open code.
+        /// On success tiBuf is replaced by a new three-entry array; when the native call fails the
+        /// caller's array is left as it was. Returns OP_SUCCESS, OP_FAILURE or the sugi_open code.
         /// </summary>
         public int getTemperatureInformation(ref SUGI_TEMP_INFORMATION[] tiBuf)
         {
@@ -364,6 +367,7 @@ namespace SugiWrapperLibrary
             catch(Exception ex)
             {
               Logger.ExceptionError(ex);
+              status = OP_FAILURE;
             }
             finally
             {
@@ -436,6 +440,7 @@ namespace SugiWrapperLibrary
           catch(Exception ex)
           {
             Logger.ExceptionError(ex);
+            status = OP_FAILURE;
           }
           finally
           {
@@ -592,6 +597,7 @@ namespace SugiWrapperLibrary
           catch(Exception ex)
           {
             Logger.ExceptionError(ex);
+            status = OP_FAILURE;
           }
           finally
           {
@@ -774,6 +780,7 @@ namespace SugiWrapperLibrary
             catch(Exception ex)
             {
               Logger.ExceptionError(ex);
+              status = OP_FAILURE;
             }
             finally
             {

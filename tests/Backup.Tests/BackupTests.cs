@@ -131,6 +131,15 @@ namespace WSUtil.Tests
         }
 
         [Fact]
+        public void AWaitWhoseTimeoutComesBeforeItIsWaitedOnReportsTheTimeout()
+        {
+            var wait = new RsyncModule.SleepTimer();
+            wait.SetTimer(10);
+            Thread.Sleep(500);
+            Assert.True(wait.StartTimer());
+        }
+
+        [Fact]
         public void ErrorCodeCheckPassesWarningsAndFailsOnEachErrorClassWithItsEvent()
         {
             var messages = new RsyncModule.ErrorString();

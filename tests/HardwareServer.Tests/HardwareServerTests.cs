@@ -180,6 +180,11 @@ namespace WSUtil.Tests
                 Assert.Equal("PDS_ONLINE PDS_FAILED PDS_ONLINE PDS_ONLINE PDS_UNKNOWN", string.Join(" ", pds.Take(5).Select(pd => pd.state)));
                 Assert.Equal("SIM-HDD-2000", pds[1].productName);
                 Assert.Equal(BT_MCI_LD_STATE.PLS_DEGRADED, lds.Single().state);
+
+                int hottest;
+                SetDevice("temp.system2", "50");
+                Assert.True(kiri.Client.GetMaxDriveTemperature(out hottest));
+                Assert.Equal(50, hottest);
             }
         }
 
@@ -276,6 +281,32 @@ namespace WSUtil.Tests
                 service.Stop();
             }
             Assert.ThrowsAny<Exception>(() => new PriteTorWrapper());
+        }
+
+        [Fact]
+        public void ASugiBoardIdThatCouldNotBeReadIsAskedForAgain()
+        {
+            var sugi = new SugiWrapperLibrary.SugiWrapper();
+            string device = File.ReadAllText(DeviceState);
+            try
+            {
+                SetDevice("board", "0");
+                Assert.NotEqual(SugiWrapperLibrary.SugiWrapper.OP_SUCCESS, sugi.setFanSpeed(SugiWrapperLibrary.SUGI_FAN_SPEED.FS_HIGH));
+                SetDevice("board", "3");
+                Assert.Equal(SugiWrapperLibrary.SugiWrapper.OP_SUCCESS, sugi.setFanSpeed(SugiWrapperLibrary.SUGI_FAN_SPEED.FS_HIGH));
+            }
+            finally
+            {
+                File.WriteAllText(DeviceState, device);
+            }
+        }
+
+        [Fact]
+        public void TheArrayStatusTemperaturesAreReadTwoBytesEach()
+        {
+            var data = new byte[256];
+            new byte[] { 0x86, 0x01, 0x5E, 0x01, 0x2C, 0x01 }.CopyTo(data, 146);
+            Assert.Equal(new uint[] { 39, 35, 30 }, new BiosWrapperLibrary.GetArrayStatusInfo(data).TempList);
         }
 
         [Fact]

@@ -18,6 +18,8 @@ namespace RsyncModule
 
         public bool SetTimer(int _msec)
         {
+            // Reset before the timer is armed, so a timeout that comes before StartTimer keeps its true.
+            this.Result = false;
             this.TimerFinish = new AutoResetEvent(false);
             this.dgtTimer = new System.Threading.TimerCallback(TimeOutCallback);
             // Due time is _msec and period -1, so the callback fires once and never repeats. The
@@ -28,9 +30,8 @@ namespace RsyncModule
 
         public bool StartTimer()
         {
-            this.Result = false;
             // Blocks the calling thread until either the due time elapses (Result true) or
-            // timerBreak signals early (Result stays false).
+            // timerBreak signals early (Result stays false); a timeout already come returns at once.
             this.TimerFinish.WaitOne();
             return (this.Result);
         }

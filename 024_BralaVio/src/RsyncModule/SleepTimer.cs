@@ -37,6 +37,10 @@ namespace RsyncModule
 			//ここで、TimerFinish、dgtTimer、timerをそれぞれ
 			//新しいインスタンスで初期化します。
 
+			// Reset before the timer is armed, so that a break reports false and a timeout that
+			// comes before StartTimer keeps its true.
+			Result = false;
+
 			//AutoResetEventは、T(待機)/F(待機解除)を切替するオブジェクト。
 			TimerFinish = new AutoResetEvent(false);
 
@@ -66,10 +70,6 @@ namespace RsyncModule
 		 *========================================================*/
 		public bool StartTimer()
 		{
-			// Reset before waiting so that a break reports false; a timeout firing before this
-			// line is overwritten, though the event set stays and the wait returns at once.
-			Result = false;
-
 			//TimeOutCallback()またはtimerBreak()でSetされるまで待機
 			TimerFinish.WaitOne();
 

@@ -112,12 +112,18 @@ namespace BralaVio
 				}
 
 				this.Invoke(new MethodInvoker(delegate() { ProgressBar.Value += 1; }));
-				// This loop has no time limit. It polls every 500 ms until the service reports
-				// Stopped, and if the service is seen Running again, it waits 3 s and sends Stop
-				// once more.
-				while (ctr.Status != ServiceControllerStatus.Stopped)
+				// It polls every 500 ms until the service reports Stopped, and if the service is
+				// seen Running again, it waits 3 s and sends Stop once more. A refused Stop, or
+				// about 30 s of polls, ends the wait; the Start below then fails and says so.
+				timeout_count = 0;
+				while (ctr.Status != ServiceControllerStatus.Stopped && error)
 				{
 					ctr.Refresh();
+					timeout_count += 1;
+					if (timeout_count > 60)
+					{
+						break;
+					}
 					if (ctr.Status == ServiceControllerStatus.Running)
 					{
 						Thread.Sleep(3000); //なんかStartした直後にStartが発生したため、連続起動禁止（3sec）。

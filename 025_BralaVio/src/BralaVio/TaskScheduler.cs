@@ -402,8 +402,8 @@ namespace BralaVio
 		}
 
 		/// <summary>
-		/// Like Task_One, but the task is started at once after saving. Errors are logged, not
-		/// rethrown.
+		/// Like Task_One, but the task is started at once after saving. Errors are logged and then
+		/// rethrown to the caller.
 		/// </summary>
 		public void Task_Run(BackupTask DataObj)
 		{
@@ -446,6 +446,7 @@ namespace BralaVio
 			catch (Exception ex)
 			{
 				EventUtil.ExceptionError("BackupReplication", ex, 10099);
+				throw;
 			}
 			finally
 			{
@@ -453,8 +454,8 @@ namespace BralaVio
 			}
 		}
 		/// <summary>
-		/// Creates a task that repeats every Day_interval days from the start date. Unlike
-		/// Task_Run, errors propagate to the caller.
+		/// Creates a task that repeats every Day_interval days from the start date. Errors
+		/// propagate to the caller.
 		/// </summary>
 		public void Task_Day(BackupTask DataObj)
 		{

@@ -20,6 +20,9 @@ namespace RsyncModule
 
         public Boolean SetTimer(int _msec)
         {
+            // Result is reset before the timer is armed, so an early timerBreak yields false and a
+            // timeout that comes before StartTimer keeps its true.
+            Result = false;
             TimerFinish = new AutoResetEvent(false);
             dgtTimer = new TimerCallback(TimeOutCallback);
             timer = new Timer(dgtTimer, this, _msec, -1);
@@ -28,9 +31,7 @@ namespace RsyncModule
 
         public Boolean StartTimer()
         {
-            // Result is reset before waiting, so an early timerBreak yields false. SetTimer must
-            // be called first, or TimerFinish is null.
-            Result = false;
+            // SetTimer must be called first, or TimerFinish is null.
             TimerFinish.WaitOne();
 	        return Result;
         }
