@@ -287,17 +287,12 @@ namespace WSUtil.Tests
         public void ASugiBoardIdThatCouldNotBeReadIsAskedForAgain()
         {
             var sugi = new SugiWrapperLibrary.SugiWrapper();
-            string device = File.ReadAllText(DeviceState);
-            try
+            using (new Platform("Sugi"))
             {
                 SetDevice("board", "0");
                 Assert.NotEqual(SugiWrapperLibrary.SugiWrapper.OP_SUCCESS, sugi.setFanSpeed(SugiWrapperLibrary.SUGI_FAN_SPEED.FS_HIGH));
                 SetDevice("board", "3");
                 Assert.Equal(SugiWrapperLibrary.SugiWrapper.OP_SUCCESS, sugi.setFanSpeed(SugiWrapperLibrary.SUGI_FAN_SPEED.FS_HIGH));
-            }
-            finally
-            {
-                File.WriteAllText(DeviceState, device);
             }
         }
 
