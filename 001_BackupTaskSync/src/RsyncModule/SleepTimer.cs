@@ -31,7 +31,7 @@ namespace RsyncModule
         public bool StartTimer()
         {
             // Blocks the calling thread until either the due time elapses (Result true) or
-            // timerBreak signals early (Result stays false); a timeout already come returns at once.
+            // timerBreak signals early (Result stays false); a timeout that has already come returns at once.
             this.TimerFinish.WaitOne();
             return (this.Result);
         }
